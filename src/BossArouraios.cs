@@ -1,0 +1,5 @@
+/// <summary> UNIT </summary>
+public class BossArouraios : Unit_R1_THIEF
+{
+
+}

@@ -1,0 +1,4 @@
+/// <summary> UNIT </summary>
+public class BossGrukktgash : Unit_W1_PAWN
+{
+}

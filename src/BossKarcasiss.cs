@@ -1,0 +1,4 @@
+/// <summary> UNIT </summary>
+public class BossKarcasiss : Unit_W1_PAWN
+{
+}

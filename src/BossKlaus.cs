@@ -1,0 +1,5 @@
+/// <summary> UNIT </summary>
+public class BossKlaus : Unit_G1_SQUIRE
+{
+
+}

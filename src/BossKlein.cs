@@ -1,0 +1,5 @@
+/// <summary> UNIT </summary>
+public class BossKlein : Unit_G1_SQUIRE
+{
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Consume success callback that receives the consumed Purchase.
+/// </summary>
+public delegate void OnConsumeSuccess(Purchase purchase);

@@ -1,0 +1,4 @@
+using Pathfinding;
+
+/// <summary>Signature for handlers of graph updates</summary>
+public delegate void OnGraphDelegate(NavGraph graph);

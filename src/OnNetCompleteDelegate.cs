@@ -1,0 +1,4 @@
+/// <summary>
+/// Network completion callback; the result arrives as an eNETCODE value.
+/// </summary>
+public delegate void OnNetCompleteDelegate(eNETCODE netCode);

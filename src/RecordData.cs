@@ -1,0 +1,7 @@
+using SimpleJSON;
+
+public class RecordData
+{
+    public RecordData()
+    { }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class StageGameObject : MonoBehaviour {
+
+    public StageGameObject() : base() {
+    }
+}

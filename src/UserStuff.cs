@@ -1,0 +1,153 @@
+/// <summary>
+/// Declaration order fixes each value, and the range aliases below depend on it: a sound inserted
+/// between a start and end member falls inside that range.
+/// </summary>
+public enum SOUNDTYPE
+{
+    MOVE_FOOTSTEP_01,
+    MOVE_FOOTSTEP_02,
+    MOVE_FOOTSTEP_03,
+    MOVE_FOOTSTEP_04,
+    SWORD_01,
+    SWORD_02,
+    SWORD_03,
+    CLERIC_01,
+    CLERIC_02,
+    SHIELD_01,
+    SHIELD_02,
+    SHIELD_03,
+    ARROW_01,
+    ARROW_02,
+    ARROW_03,
+    ARROW_04,
+    GUNS_01,
+    GUNS_02,
+    ROGUE_01,
+    ROGUE_02,
+    MAGE_01,
+    MAGE_02,
+    MAGE_03,
+    CROWD_MALE,
+    DROPSQUAD_MALE,
+    DROPSQUAD_FEMALE,
+    DEATH_01,
+    EXP_UP,
+    LEVEL_UP,
+    OLYMPIC_HIT_01,
+    OLYMPIC_HIT_02,
+    OLYMPIC_HIT_03,
+
+    ACTIVE_HEAL_01,
+    ACTIVE_HEAL_02,
+    ACTIVE_HEAL_03,
+    ACTIVE_HEAL_04,
+    ACTIVE_HEAL_05,
+
+    ACTIVE_HUNTER_01,
+    ACTIVE_HUNTER_02,
+    ACTIVE_HUNTER_03,
+    ACTIVE_HUNTER_04,
+    ACTIVE_HUNTER_05,
+
+    ACTIVE_MAGE_01,
+    ACTIVE_MAGE_02,
+    ACTIVE_MAGE_03,
+    ACTIVE_MAGE_04,
+    ACTIVE_MAGE_05,
+
+    ACTIVE_ROGUE_01,
+    ACTIVE_ROGUE_02,
+    ACTIVE_ROGUE_03,
+    ACTIVE_ROGUE_04,
+    ACTIVE_ROGUE_05,
+
+    ACTIVE_TANK_01,
+    ACTIVE_TANK_02,
+    ACTIVE_TANK_03,
+    ACTIVE_TANK_04,
+    ACTIVE_TANK_05,
+
+    ACTIVE_WARRIOR_01,
+    ACTIVE_WARRIOR_02,
+    ACTIVE_WARRIOR_03,
+    ACTIVE_WARRIOR_04,
+    ACTIVE_WARRIOR_05,
+
+    ACTIVE_HERO_WARRIOR_04_A,
+    ACTIVE_HERO_WARRIOR_04_B,
+    ACTIVE_HERO_WARRIOR_04_C,
+
+    ACTIVE_HERO_HUNTER_05_A,
+    ACTIVE_HERO_HUNTER_05_B,
+    ACTIVE_HERO_HUNTER_05_C,
+
+    ACTIVE_HERO_MAGE_05_A,
+    ACTIVE_HERO_MAGE_05_B,
+    ACTIVE_HERO_MAGE_05_C,
+
+    ACTIVE_HERO_GUARD_A,
+    ACTIVE_HERO_GUARD_B,
+    ACTIVE_HERO_GUARD_C,
+
+    ACTIVE_HERO_CLERIC_A,
+    ACTIVE_HERO_CLERIC_B,
+    ACTIVE_HERO_CLERIC_C,
+
+    ACTIVE_HERO_ROGUE_A,
+    ACTIVE_HERO_ROGUE_B,
+    ACTIVE_HERO_ROGUE_C,
+
+    RESULT_VICTORY,
+    RESULT_DEFEAT,
+    RESULT_STARSTAMP,
+
+    UI_SKILL_CLICK,
+    COMMANDER_LEVEL_UP,
+    BOMBTRAP,
+    BOMBTRAP_CLICK,
+    BUTTON_CLICK,
+
+    COMMAND_SKILL_SMITE,
+    COMMAND_SKILL_RAGE,
+    COMMAND_SKILL_HEAL,
+    COMMAND_SKILL_MIND_CONTROL,
+
+    BACKGROUND_MUSIC_01,
+    BACKGROUND_BOSS,
+    BACKGROUND_TOWER,
+    BACKGROUND_ARRANGE,
+
+    MAX,
+
+    /// <summary>
+    /// Aliases reuse existing values and sit after MAX, so MAX still counts only the distinct
+    /// sounds; music runs from BACKGROUND_MUSIC_01 to BACKGROUND_ARRANGE.
+    /// </summary>
+    BG_START = BACKGROUND_MUSIC_01,
+    BG_END = BACKGROUND_ARRANGE,
+    SFX_START = MOVE_FOOTSTEP_01,
+    SFX_END = COMMAND_SKILL_HEAL,
+}
+
+public enum UISOUND {
+    BATTLE_CAMP,
+    TITLE_WORLDMAP,
+    BUTTON_CLICK,
+    EQUIPIN,
+    GOLD_COLLECT,
+    RANKUP,
+    RANKUP_HERORENEW,
+    BATTLE_START,
+    SLOTOPEN,
+
+    MAX,
+
+    /// <summary>
+    /// Same pattern: the two background tracks come first, then effects from BUTTON_CLICK to
+    /// SLOTOPEN; MAX is 9.
+    /// </summary>
+    MAINBG_START = BATTLE_CAMP,
+    MAINBG_END = TITLE_WORLDMAP,
+    MAINSFX_START = BUTTON_CLICK,
+    MAINSFX_END = SLOTOPEN
+}

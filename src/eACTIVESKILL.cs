@@ -1,0 +1,36 @@
+/// <summary>
+/// Thirty skills in runs of five, so MAX is 30; add new skills above MAX.
+/// </summary>
+public enum eACTIVESKILL {
+    STRIKE,
+    CLEAVE,
+    THRASH,
+    TOMAHAWK,
+    WRATH,
+    CHAIN,
+    COVER,
+    SHIELD_WALL,
+    SHIELD_THROW,
+    CONSECRATE,
+    GOUGE,
+    SMOKE_BOMB,
+    STEALTH,
+    VENOMTIP,
+    SHADOWSTEP,
+    AIM,
+    TRIPLE_STRAFE,
+    SCATTER_SHOT,
+    EXPLOSIVE_BLAST,
+    MAGNUM_BURST,
+    FIREBALL,
+    FROST_LANCE,
+    THUNDERBOLT,
+    VORTEX,
+    METEOR,
+    CURE,
+    REMEDY,
+    LIFE_TOUCH,
+    CHAIN_RECOVERY,
+    HOLYRAY,
+    MAX
+}
