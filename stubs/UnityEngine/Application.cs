@@ -13,7 +13,7 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		static string dataPath;
+		internal static string dataPath;
 
 		public static string loadedLevelName => Engine.loadedLevelName;
 		public static int loadedLevel => Engine.loadedLevel;

@@ -46,6 +46,26 @@ namespace UnityEngine
 		}
 
 		public static void RegisterScene(string name, Action setUp) => scenes.Add((name, setUp));
+
+		/// <summary>Back to the start (for tests that run the game more than once in one process): every object
+		/// destroyed, no scenes, the clock at zero; persistentDataPath and PlayerPrefs are read again.</summary>
+		public static void Reset()
+		{
+			foreach (GameObject go in objects.ToArray())
+				if (!go.destroyed && go.tr.parentTransform == null) DestroyNow(go);
+			objects.Clear(); behaviours.Clear(); ticking.Clear(); coroutines.Clear(); invokes.Clear();
+			toDestroy.Clear(); scenes.Clear(); loads.Clear();
+			quitting = false;
+			loadedLevelName = "";
+			loadedLevel = -1;
+			logCallback = null;
+			Application.dataPath = null;
+			PlayerPrefs.store = null;
+			fixedTime = 0;
+			Time.time = Time.deltaTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = 0;
+			Time.timeScale = 1;
+			Time.frameCount = 0;
+		}
 		internal static int SceneIndex(string name) => scenes.FindIndex(s => s.name == name);
 
 		/// <summary>Loads a registered scene now: destroys the old scene's objects (not DontDestroyOnLoad ones) and runs its set-up.</summary>

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using System.Text.Json;
 
@@ -45,7 +46,7 @@ namespace UnityEngine
 				GameObject prefab = View.Load(path);
 				if (prefab != null) return component ? prefab.GetComponent(type) : prefab;
 			}
-			if (type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null && !component) return null;
+			if (type.IsAbstract || !component && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
 			if (type == typeof(Object)) type = typeof(GameObject);
 			if (placeholders.TryGetValue((path, type), out Object cached)) return cached;
 
@@ -60,7 +61,7 @@ namespace UnityEngine
 			}
 			else
 			{
-				placeholder = (Object)Activator.CreateInstance(type);
+				placeholder = (Object)Activator.CreateInstance(type, true);
 				placeholder.name = name;
 			}
 			placeholders[(path, type)] = placeholder;
@@ -73,14 +74,14 @@ namespace UnityEngine
 	/// <summary>Kept in a JSON file in Application.persistentDataPath, read at first use, written on Save and on quit.</summary>
 	public static class PlayerPrefs
 	{
-		sealed class Store
+		internal sealed class Store
 		{
 			public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
 			public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
 			public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
 		}
 
-		static Store store;
+		internal static Store store;
 
 		static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.json");
 

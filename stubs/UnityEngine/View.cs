@@ -329,16 +329,16 @@ namespace UnityEngine
 		internal static bool IsBuiltin(Type t) => t.Namespace == "UnityEngine";
 
 		static bool Serialized(FieldInfo f) =>
-			!f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField)));
+			!f.IsStatic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField)));
 
 		static bool SerializedClass(Type t) =>
-			t.IsClass && t.IsSerializable && !t.IsAbstract && t != typeof(string) && !typeof(Delegate).IsAssignableFrom(t)
+			t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && t != typeof(string) && !typeof(Delegate).IsAssignableFrom(t)
 			&& !(t.Namespace ?? "").StartsWith("System") && t.GetConstructor(Type.EmptyTypes) != null;
 
 		static bool SerializedType(Type t)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
-			if (t.IsValueType) return IsBuiltin(t) || t.IsSerializable;
+			if (t.IsValueType) return IsBuiltin(t) || t.IsDefined(typeof(SerializableAttribute), false);
 			if (t.IsArray) return t.GetArrayRank() == 1 && SerializedType(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializedType(t.GetGenericArguments()[0]);
 			return SerializedClass(t);
@@ -462,7 +462,7 @@ namespace UnityEngine
 				bool builtin = IsBuiltin(t);
 				foreach (FieldInfo f in t.GetFields(Members))
 				{
-					if (f.IsStatic || f.IsLiteral || f.IsNotSerialized) continue;
+					if (f.IsStatic || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute))) continue;
 					if (!builtin && !(Serialized(f) && SerializedType(f.FieldType))) continue;
 					f.SetValue(to, Copy(f.GetValue(from), map, 0));
 				}
@@ -493,7 +493,7 @@ namespace UnityEngine
 			object copy = memberwiseClone.Invoke(v, null);
 			for (Type b = t; b != null && b != typeof(object); b = b.BaseType)
 				foreach (FieldInfo f in b.GetFields(Members))
-					if (!f.IsStatic && !f.IsNotSerialized) f.SetValue(copy, Copy(f.GetValue(v), map, depth + 1));
+					if (!f.IsStatic && !f.IsDefined(typeof(NonSerializedAttribute))) f.SetValue(copy, Copy(f.GetValue(v), map, depth + 1));
 			return copy;
 		}
 	}
