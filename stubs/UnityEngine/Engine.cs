@@ -234,11 +234,12 @@ namespace UnityEngine
 		}
 
 		/// <summary>Wires the empty Component and GameObject fields of the scripts under a root that the host built,
-		/// as a view's are (see View.cs). Build the root inactive, wire it, then activate it, so Awake sees the fields.</summary>
-		public static void Wire(GameObject root)
+		/// as a view's are (see View.cs), except the fields named in keepEmpty. Build the root inactive, wire it, then
+		/// activate it, so Awake sees the fields.</summary>
+		public static void Wire(GameObject root, params string[] keepEmpty)
 		{
 			suspended++;
-			try { View.WireTree(root); }
+			try { View.WireTree(root, keepEmpty); }
 			finally { suspended--; }
 			if (root.activeInHierarchy) Activate(root);
 		}
@@ -369,6 +370,11 @@ namespace UnityEngine
 		internal static void DestroyNow(Object obj)
 		{
 			if (Object.IsNull(obj)) return;
+			if ((obj as GameObject ?? (obj as Component)?.go)?.isAsset == true)
+			{
+				Report("Destroying assets is not permitted to avoid data loss.", "", LogType.Error);
+				return;
+			}
 			if (obj is GameObject go)
 			{
 				if (go.activeInHierarchy) Deactivate(go);
@@ -377,7 +383,7 @@ namespace UnityEngine
 			}
 			else if (obj is Component c)
 			{
-				if (c is Transform) { DestroyNow(c.go); return; }
+				if (c is Transform) { Report("Can't destroy Transform component of '" + c.name + "'.", "", LogType.Error); return; }
 				if (c is MonoBehaviour mb && mb.awoken && mb.enabled && c.go.activeInHierarchy) Call(mb, "OnDisable", null, false);
 				DestroyComponent(c);
 				c.go.components.Remove(c);

@@ -385,16 +385,16 @@ namespace UnityEngine
 		}
 
 		/// <summary>Wires the empty Component and GameObject fields of every script under root (objects the host builds).</summary>
-		internal static void WireTree(GameObject root)
+		internal static void WireTree(GameObject root, string[] keepEmpty)
 		{
 			foreach (Component c in root.GetComponentsInChildren<Component>(true))
-				if (!IsBuiltin(c.GetType())) WireEmpty(c, root, 0);
+				if (!IsBuiltin(c.GetType())) WireEmpty(c, root, 0, keepEmpty);
 		}
 
-		static void WireEmpty(Component c, GameObject root, int depth)
+		static void WireEmpty(Component c, GameObject root, int depth, string[] keepEmpty)
 		{
 			foreach (FieldInfo f in SerializedFields(c.GetType()))
-				if (Wired(f) && f.GetValue(c) == null) Wire(c, new Wiring { field = f }, root, depth);
+				if (Wired(f) && f.GetValue(c) == null && Array.IndexOf(keepEmpty, f.Name) < 0) Wire(c, new Wiring { field = f }, root, depth);
 		}
 
 		/// <summary>Wires the fields that a template's component left empty, on its clone.</summary>
@@ -435,7 +435,7 @@ namespace UnityEngine
 				child.tr.parentTransform = c.go.tr;
 				c.go.tr.children.Add(child.tr);
 				value = Pick(child, type);
-				if (value is Component added && !IsBuiltin(added.GetType())) WireEmpty(added, root, depth + 1);
+				if (value is Component added && !IsBuiltin(added.GetType())) WireEmpty(added, root, depth + 1, Array.Empty<string>());
 				child.SetActive(true);
 			}
 			if (elements != null) elements[w.index] = value; else w.field.SetValue(c, value);
