@@ -32,6 +32,10 @@ namespace UnityEngine
 
 		sealed class InvokeEntry { public MonoBehaviour owner; public string name; public float at, rate; public bool cancelled; }
 
+		/// <summary>The per-frame messages of a class (null where it has none).</summary>
+		internal sealed class Hooks { public MethodInfo[] start, update, lateUpdate, fixedUpdate; }
+		static readonly Dictionary<Type, Hooks> hooksCache = new Dictionary<Type, Hooks>();
+
 		/// <summary>Set (by Application.Quit or the host) to end the loop; sends OnApplicationQuit and saves PlayerPrefs once.</summary>
 		public static bool quit
 		{
@@ -100,14 +104,14 @@ namespace UnityEngine
 			{
 				fixedTime += Time.fixedDeltaTime;
 				foreach (MonoBehaviour mb in all)
-					if (Runs(mb) && mb.started) Call(mb, "FixedUpdate", null, false);
+					if (mb.hooks.fixedUpdate != null && Runs(mb) && mb.started) Hook(mb, mb.hooks.fixedUpdate);
 			}
 			Time.deltaTime = dt;
 
 			foreach (MonoBehaviour mb in all)
-				if (Runs(mb) && !mb.started) { mb.started = true; Call(mb, "Start", null, false); }
+				if (!mb.started && Runs(mb)) { mb.started = true; Hook(mb, mb.hooks.start); }
 			foreach (MonoBehaviour mb in all)
-				if (Runs(mb) && mb.started) Call(mb, "Update", null, false);
+				if (mb.hooks.update != null && Runs(mb) && mb.started) Hook(mb, mb.hooks.update);
 
 			foreach (InvokeEntry e in invokes.ToArray())
 			{
@@ -130,7 +134,7 @@ namespace UnityEngine
 					Safe(c.EngineTick);
 
 			foreach (MonoBehaviour mb in all)
-				if (Runs(mb) && mb.started) Call(mb, "LateUpdate", null, false);
+				if (mb.hooks.lateUpdate != null && Runs(mb) && mb.started) Hook(mb, mb.hooks.lateUpdate);
 
 			eofPass++;
 			foreach (Coroutine c in coroutines.ToArray())
@@ -204,8 +208,13 @@ namespace UnityEngine
 			c.go = go;
 			go.components.Add(c);
 			if (go.isAsset) return;
-			if (c is MonoBehaviour mb) { behaviours.Add(mb); mb.registered = true; }
 			Type t = c.GetType();
+			if (c is MonoBehaviour mb)
+			{
+				if (!hooksCache.TryGetValue(t, out mb.hooks))
+					hooksCache[t] = mb.hooks = new Hooks { start = Has(t, "Start"), update = Has(t, "Update"), lateUpdate = Has(t, "LateUpdate"), fixedUpdate = Has(t, "FixedUpdate") };
+				behaviours.Add(mb);
+			}
 			if (!tickCache.TryGetValue(t, out bool ticks))
 				tickCache[t] = ticks = t.GetMethod("EngineTick", BindingFlags.Instance | BindingFlags.NonPublic).DeclaringType != typeof(Component);
 			if (ticks) ticking.Add(c);
@@ -477,6 +486,17 @@ namespace UnityEngine
 				}
 			methodCache[(type, name)] = found;
 			return found;
+		}
+
+		static MethodInfo[] Has(Type t, string name)
+		{
+			MethodInfo[] m = FindMethod(t, name);
+			return m[0] != null || m[1] != null ? m : null;
+		}
+
+		static void Hook(MonoBehaviour mb, MethodInfo[] m)
+		{
+			if (m != null) Invoke(mb, m, null, false, out _);
 		}
 
 		/// <summary>Calls a message; false when the class has no such method. Exceptions are reported and swallowed.</summary>

@@ -68,8 +68,6 @@ namespace UnityEngine
 		public Transform transform => tr;
 		public bool activeSelf => activeFlag;
 		public bool activeInHierarchy => !isAsset && !destroyed && ActiveChain;
-		/// <summary>Unity 4's old flag (the object and its parents active).</summary>
-		public bool active { get => activeInHierarchy; set => SetActive(value); }
 		internal bool ActiveChain => activeFlag && (tr.parentTransform == null || tr.parentTransform.go.ActiveChain);
 
 		public void SetActive(bool value)
@@ -181,7 +179,8 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		internal bool awoken, started, registered;
+		internal bool awoken, started;
+		internal Engine.Hooks hooks;
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
 		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
@@ -226,8 +225,6 @@ namespace UnityEngine
 	/// <summary>The coroutine runner keeps waiting on a yielded object of this kind while KeepWaiting is true.</summary>
 	internal interface IEngineWait { bool KeepWaiting { get; } }
 
-	public enum Space { World, Self }
-
 	public class Transform : Component, IEnumerable
 	{
 		internal Transform parentTransform;
@@ -250,14 +247,14 @@ namespace UnityEngine
 			get => parentTransform == null ? localRot : parentTransform.rotation * localRot;
 			set => localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
 		}
-		public Vector3 lossyScale => parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl);
+		internal Vector3 lossyScale => parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl);
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 local = localPos + localRot * Vector3.Scale(localScl, p);
 			return parentTransform == null ? local : parentTransform.TransformPoint(local);
 		}
-		public Vector3 InverseTransformPoint(Vector3 p)
+		internal Vector3 InverseTransformPoint(Vector3 p)
 		{
 			if (parentTransform != null) p = parentTransform.InverseTransformPoint(p);
 			Vector3 v = Quaternion.Inverse(localRot) * (p - localPos);
@@ -266,9 +263,7 @@ namespace UnityEngine
 		static float Div(float a, float b) => b == 0 ? 0 : a / b;
 
 		/// <summary>Moves in the object's own axes.</summary>
-		public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-		public void Translate(Vector3 translation, Space relativeTo) =>
-			position += relativeTo == Space.Self ? rotation * translation : translation;
+		public void Translate(Vector3 translation) => position += rotation * translation;
 
 		/// <summary>Setting the parent keeps the world position, rotation and scale, as in Unity.</summary>
 		public Transform parent
@@ -276,14 +271,14 @@ namespace UnityEngine
 			get => parentTransform;
 			set => Engine.SetParent(this, value, true);
 		}
-		public Transform root { get { Transform t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
+		internal Transform root { get { Transform t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
 		public int childCount => children.Count;
 		public int GetChildCount() => children.Count;
 		public Transform GetChild(int index) => children[index];
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
 		/// <summary>A child by name, or a path "a/b" of children.</summary>
-		public Transform Find(string path)
+		internal Transform Find(string path)
 		{
 			Transform t = this;
 			foreach (string part in path.Split('/'))
