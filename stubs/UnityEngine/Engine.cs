@@ -227,13 +227,15 @@ namespace UnityEngine
 			return c;
 		}
 
-		/// <summary>A component on the object, without Awake; EngineCreated only if created is true.</summary>
+		/// <summary>A component on the object, without Awake. Only if created (AddComponent): with the components
+		/// that its class requires, and EngineCreated (a clone or a view calls that after setting the fields).</summary>
 		internal static Component CreateComponent(GameObject go, Type type, bool created = false)
 		{
 			if (Object.IsNull(go)) return null;
 			if (type == typeof(Transform)) return go.tr;
-			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				if (go.GetComponent(r.type) == null) CreateComponent(go, r.type, created);
+			if (created)
+				foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+					if (go.GetComponent(r.type) == null) CreateComponent(go, r.type, true);
 			Component c;
 			try { c = (Component)Activator.CreateInstance(type, true); }
 			catch (Exception e) { Report(e is TargetInvocationException t && t.InnerException != null ? t.InnerException : e); return null; }
@@ -250,7 +252,7 @@ namespace UnityEngine
 			suspended++;
 			try { View.WireTree(root, keepEmpty); }
 			finally { suspended--; }
-			if (root.activeInHierarchy) Activate(root);
+			if (root.activeInHierarchy) Activate(root, true);
 		}
 
 		/// <summary>A scene root object made from the view at that Resources path, keeping the view's name.</summary>
@@ -327,15 +329,16 @@ namespace UnityEngine
 			if (nowActive) Activate(go); else Deactivate(go);
 		}
 
-		static void Activate(GameObject go)
+		/// <summary>Awake (once) and OnEnable down the active part of the tree; onlyNew: for scripts not awake yet.</summary>
+		static void Activate(GameObject go, bool onlyNew = false)
 		{
 			foreach (Component c in go.components.ToArray())
 			{
 				if (!go.activeInHierarchy) return;
-				if (c is MonoBehaviour mb && !mb.destroyed) Wake(mb);
+				if (c is MonoBehaviour mb && !mb.destroyed && !(onlyNew && mb.awoken)) Wake(mb);
 			}
 			foreach (Transform child in go.tr.children.ToArray())
-				if (child.go.activeSelf && go.activeInHierarchy) Activate(child.go);
+				if (child.go.activeSelf && go.activeInHierarchy) Activate(child.go, onlyNew);
 		}
 
 		static void Deactivate(GameObject go)

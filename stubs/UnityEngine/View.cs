@@ -18,11 +18,14 @@
 //         clip Attack 0.5                events under a clip: event TIME METHOD [PARAMETER], sent to the object
 //           event 0.4 AnimationDone_Attack   by name at that time of the clip.
 //
-// Fields of Component or GameObject type (public or [SerializeField], not [HideInInspector]) that the view leaves
-// empty are wired as an editor would, when the prefab is instantiated: to the object named like the field in the same
-// view (its component of the field's type), else to such a component on the object itself or its parents or on a
-// scene root object, else to a new child named after the field carrying that component. Arrays stay empty unless the
-// view gives a length; elements it does not give are wired to objects named field0, field1, ... in the same way.
+// Components are made as listed (RequireComponent adds nothing here: list them all). Values the view does not give
+// are what the serializer would give: the class's initial value, "" for a string, an empty array or list. Fields of
+// Component or GameObject type (public or [SerializeField], not [HideInInspector]) that the view leaves empty are
+// wired as an editor would, when the prefab is instantiated: to the object named like the field in the same view (its
+// component of the field's type), else to such a component on the object itself or its parents or on a scene root
+// object, else to a new child named after the field carrying that component; "field = null" keeps a field empty.
+// Arrays stay empty unless the view gives a length; elements it does not give are wired to objects named field0,
+// field1, ... in the same way.
 using System;
 using System.Collections;
 using System.Collections.Generic;
