@@ -66,6 +66,9 @@ namespace UnityEngine
 
 		public GameObject gameObject => this;
 		public Transform transform => tr;
+		public Rigidbody2D rigidbody2D => GetComponent<Rigidbody2D>();
+		public Collider2D collider2D => GetComponent<Collider2D>();
+		public Renderer renderer => GetComponent<Renderer>();
 		public bool activeSelf => activeFlag;
 		public bool activeInHierarchy => !isAsset && !destroyed && ActiveChain;
 		internal bool ActiveChain => activeFlag && (tr.parentTransform == null || tr.parentTransform.go.ActiveChain);
@@ -138,6 +141,8 @@ namespace UnityEngine
 
 		public GameObject gameObject => go;
 		public Transform transform => go?.tr;
+		public Rigidbody2D rigidbody2D => go.GetComponent<Rigidbody2D>();
+		public Collider2D collider2D => go.GetComponent<Collider2D>();
 		public override string name { get => go != null ? go.name : base.name; set { if (go != null) go.name = value; else base.name = value; } }
 		public string tag { get => go.tag; set => go.tag = value; }
 
