@@ -1,0 +1,4 @@
+// Stands in for the ArabicSupport namespace, which src imports and never uses.
+namespace ArabicSupport
+{
+}

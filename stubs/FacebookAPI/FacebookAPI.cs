@@ -1,0 +1,4 @@
+// Stands in for the FacebookAPI namespace, which src imports and never uses.
+namespace FacebookAPI
+{
+}
