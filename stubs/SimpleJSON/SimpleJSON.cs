@@ -1,6 +1,7 @@
 // Stands in for the SimpleJSON library (namespace SimpleJSON: JSON, JSONNode, JSONClass, JSONArray) that the
 // game uses for its local save data. Parsing and writing are handed to System.Text.Json.
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Text.Encodings.Web;
@@ -60,7 +61,7 @@ namespace SimpleJSON
 		public int AsInt
 		{
 			get { int v; return int.TryParse(Value, out v) ? v : 0; }
-			set { SetBare(value.ToString()); }
+			set { SetBare(value.ToString(CultureInfo.InvariantCulture)); }
 		}
 
 		public bool AsBool
