@@ -1,0 +1,129 @@
+// The start, part two: the root objects of each scene with their inspector values (what the scene files held), and
+// what the commands read of the game's objects (buttons, inputs, the top layer, the popups, the labels).
+using System.Collections.Generic;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public static partial class Program
+{
+	static partial void Title()
+	{
+		MainCamera();
+		PopupManager popups = Root<PopupManager>("PopupManager");
+		TitleLayer title = Root<TitleLayer>("TitleLayer");
+		GameObject button = Child(title.gameObject, "btn_Title");
+		title.btn_Title = button.AddComponent<UIButton>();
+		Child(button, "Label").AddComponent<UILabel>().text = "Touch to start";
+		Engine.Wire(popups.gameObject, "popupLoading");
+		Engine.Wire(title.gameObject, "btnGooglePlay", "spriteGooglePlay");
+		popups.gameObject.SetActive(true);
+		title.gameObject.SetActive(true);
+	}
+
+	static partial void Menu()
+	{
+		MainCamera();
+		Engine.Spawn("prefab_menu/Layer_GoldRubyRun");
+		Engine.Spawn("scene_menu/DialogManager");
+		Engine.Spawn("scene_menu/TutorialManager");
+		Engine.Spawn("scene_menu/Popup_Toast");
+		PopupManager popups = Root<PopupManager>("PopupManager");
+		popups.popupLoading = LoadingScreen(popups.gameObject);
+		LayerController layers = Root<LayerController>("LayerController");
+		layers.baseLayer = eLAYER.MAIN;
+		MenuController menu = Root<MenuController>("MenuController");
+		PatrolUnit patrol = Root<PatrolUnit>("PatrolUnit");
+		patrol.patrolPosition = new Transform[7];
+		for (int i = 0; i < patrol.patrolPosition.Length; i++)
+		{
+			patrol.patrolPosition[i] = Child(patrol.gameObject, "patrolPosition" + i).transform;
+			patrol.patrolPosition[i].localPosition = new Vector3(i - 3, -1, 0);
+		}
+		MSing sing = Root<MSing>("MSing");
+		Engine.Wire(popups.gameObject);
+		Engine.Wire(layers.gameObject, "hudLayer", "passiveLevelUpLayer", "mainLayer", "worldmapLayer", "towerLayer", "inboxLayer");
+		Engine.Wire(patrol.gameObject);
+		// MSing's other fields are filled at run time: the layers and controllers register themselves.
+		Engine.Wire(sing.gameObject, "menuController", "popupManager", "battleReadyLayer", "mySquadContoller", "myHeroController",
+			"myTowerPrisonerController", "myTowerHeroController", "myManageSquadController", "shopLayer", "stageMapLayer",
+			"squadStoreLayer", "inventoryLayer", "herozoneLayer", "friendsLayer", "pvpLayer", "popup_Toast", "clickSquadItem", "squadObjects");
+		foreach (Component root in new Component[] { popups, layers, menu, patrol, sing }) root.gameObject.SetActive(true);
+	}
+
+	static partial void Loading()
+	{
+		MainCamera();
+		LoadingTemp loading = Root<LoadingTemp>("LoadingTemp");
+		loading.popup_Loading = LoadingScreen(loading.gameObject);
+		loading.gameObject.SetActive(true);
+	}
+
+	/// <summary>The orthographic main camera (the world map moves it).</summary>
+	static void MainCamera()
+	{
+		var go = new GameObject("Main Camera") { tag = "MainCamera" };
+		go.AddComponent<Camera>().orthographic = true;
+	}
+
+	/// <summary>An inactive scene root carrying the component: wire it, then activate it.</summary>
+	static T Root<T>(string name) where T : Component
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		return go.AddComponent<T>();
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	/// <summary>The loading screen held by a scene object, hidden until the game shows it.</summary>
+	static Popup_loading LoadingScreen(GameObject holder)
+	{
+		GameObject screen = Engine.Spawn("prefab_menu/popup_loading");
+		screen.transform.parent = holder.transform;
+		return screen.GetComponent<Popup_loading>();
+	}
+
+	static partial void Refusal(GameObject go, ref string refusal)
+	{
+		UIButton button = go.GetComponent<UIButton>();
+		if (button != null && !button.isEnabled) refusal = go.name + " is disabled";
+	}
+
+	static partial void Type(GameObject go, string text, ref string refusal)
+	{
+		UIInput input = go.GetComponent<UIInput>();
+		if (input == null) { refusal = go.name + " takes no text"; return; }
+		input.value = text;
+		input.Submit();
+	}
+
+	static partial void Show(StringBuilder output)
+	{
+		LayerController layers = Object.FindObjectOfType<LayerController>();
+		if (layers != null && layers.GetTopLayer() != null) output.AppendLine("layer: " + layers.GetTopLayer_eLAYER());
+		PopupManager popups = Object.FindObjectOfType<PopupManager>();
+		var open = popups == null ? null : (List<GameObject>)typeof(PopupManager).GetField("popupList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(popups);
+		if (open != null)
+			foreach (GameObject popup in open) output.AppendLine("popup: " + popup.name);
+		foreach (GameObject root in Engine.Roots()) Labels(root.transform, output);
+	}
+
+	/// <summary>The visible labels under t, in hierarchy order, with the button each one sits on.</summary>
+	static void Labels(Transform t, StringBuilder output)
+	{
+		if (!t.gameObject.activeInHierarchy) return;
+		UILabel label = t.GetComponent<UILabel>();
+		if (label != null && !string.IsNullOrEmpty(label.text))
+		{
+			UIButton button = t.GetComponentInParent<UIButton>();
+			output.AppendLine("  " + t.name + ": " + label.text.Replace("\n", " ") + (button != null ? "  [tap " + button.name + "]" : ""));
+		}
+		for (int i = 0; i < t.childCount; i++) Labels(t.GetChild(i), output);
+	}
+}
