@@ -14,6 +14,8 @@ public static partial class Program
 		TitleLayer title = Root<TitleLayer>("TitleLayer");
 		GameObject button = Child(title.gameObject, "btn_Title");
 		title.btn_Title = button.AddComponent<UIButton>();
+		title.heroObjects = new GameObject[0];
+		title.enemyObjects = new GameObject[0];
 		Child(button, "Label").AddComponent<UILabel>().text = "Touch to start";
 		Engine.Wire(popups.gameObject, "popupLoading");
 		Engine.Wire(title.gameObject, "btnGooglePlay", "spriteGooglePlay");
@@ -28,27 +30,20 @@ public static partial class Program
 		Engine.Spawn("scene_menu/DialogManager");
 		Engine.Spawn("scene_menu/TutorialManager");
 		Engine.Spawn("scene_menu/Popup_Toast");
+		Engine.Spawn("scene_menu/PatrolUnit");
 		PopupManager popups = Root<PopupManager>("PopupManager");
 		popups.popupLoading = LoadingScreen(popups.gameObject);
 		LayerController layers = Root<LayerController>("LayerController");
 		layers.baseLayer = eLAYER.MAIN;
 		MenuController menu = Root<MenuController>("MenuController");
-		PatrolUnit patrol = Root<PatrolUnit>("PatrolUnit");
-		patrol.patrolPosition = new Transform[7];
-		for (int i = 0; i < patrol.patrolPosition.Length; i++)
-		{
-			patrol.patrolPosition[i] = Child(patrol.gameObject, "patrolPosition" + i).transform;
-			patrol.patrolPosition[i].localPosition = new Vector3(i - 3, -1, 0);
-		}
 		MSing sing = Root<MSing>("MSing");
 		Engine.Wire(popups.gameObject);
 		Engine.Wire(layers.gameObject, "hudLayer", "passiveLevelUpLayer", "mainLayer", "worldmapLayer", "towerLayer", "inboxLayer");
-		Engine.Wire(patrol.gameObject);
 		// MSing's other fields are filled at run time: the layers and controllers register themselves.
 		Engine.Wire(sing.gameObject, "menuController", "popupManager", "battleReadyLayer", "mySquadContoller", "myHeroController",
 			"myTowerPrisonerController", "myTowerHeroController", "myManageSquadController", "shopLayer", "stageMapLayer",
 			"squadStoreLayer", "inventoryLayer", "herozoneLayer", "friendsLayer", "pvpLayer", "popup_Toast", "clickSquadItem", "squadObjects");
-		foreach (Component root in new Component[] { popups, layers, menu, patrol, sing }) root.gameObject.SetActive(true);
+		foreach (Component root in new Component[] { popups, layers, menu, sing }) root.gameObject.SetActive(true);
 	}
 
 	static partial void Loading()
