@@ -109,12 +109,14 @@ public static partial class Program
 		foreach (GameObject root in Engine.Roots()) Labels(root.transform, output);
 	}
 
-	/// <summary>The visible labels under t, in hierarchy order, with the button each one sits on.</summary>
+	/// <summary>The visible labels and inputs under t, in hierarchy order, with the button each label sits on.</summary>
 	static void Labels(Transform t, StringBuilder output)
 	{
 		if (!t.gameObject.activeInHierarchy) return;
+		UIInput input = t.GetComponent<UIInput>();
 		UILabel label = t.GetComponent<UILabel>();
-		if (label != null && !string.IsNullOrEmpty(label.text))
+		if (input != null) output.AppendLine("  " + t.name + ": " + input.value + "  [type " + t.name + " TEXT]");
+		else if (label != null && !string.IsNullOrEmpty(label.text))
 		{
 			UIButton button = t.GetComponentInParent<UIButton>();
 			output.AppendLine("  " + t.name + ": " + label.text.Replace("\n", " ") + (button != null ? "  [tap " + button.name + "]" : ""));

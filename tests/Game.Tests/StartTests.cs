@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The start as a player plays it: the host's own scene set-ups and commands, a fresh save folder each.</summary>
+[Collection("Engine")]
+public class StartTests : IDisposable
+{
+	readonly string saveFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+
+	public StartTests()
+	{
+		Directory.CreateDirectory(saveFolder);
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", saveFolder);
+		Engine.Reset();
+		Program.Start();
+	}
+
+	public void Dispose()
+	{
+		Engine.quit = true;
+		Engine.Reset();
+		Directory.Delete(saveFolder, true);
+	}
+
+	[Fact]
+	public void TheTitlesStartButtonOpensTheMenuOnTheMainLayer()
+	{
+		Program.Command("wait 5");
+		Assert.Contains("[tap btn_Title]", Program.Command("show"));
+		Assert.Equal("", Program.Command("tap btn_Title"));
+		Program.Command("wait 5");
+		string shown = Program.Command("show");
+		Assert.Contains("scene: menu", shown);
+		Assert.Contains("layer: MAIN", shown);
+		Assert.Contains("lblGold: 3,000", shown);
+	}
+
+	[Fact]
+	public void TheTutorialsNameEntryRefusesEmptyAndCensoredNamesAndSavesAGoodOne()
+	{
+		Program.Command("wait 5");
+		Program.Command("tap btn_Title");
+		Program.Command("wait 5");
+		for (int i = 0; i < 10 && !Program.Command("show").Contains("[type Input_ID TEXT]"); i++)
+			Program.Command("tap Button_next");
+
+		Program.Command("type Input_ID");
+		Program.Command("tap Button_CheckID");
+		Assert.Contains("toastLabel: " + Localization.Get("NO_SPACE"), Program.Command("show"));
+
+		Program.Command("type Input_ID admin");
+		Program.Command("tap Button_CheckID");
+		Program.Command("tap Button_ID_OK");
+		string shown = Program.Command("show");
+		Assert.Contains("toastLabel: " + Localization.Get("USERNAME_BAD"), shown);
+		Assert.Contains("[type Input_ID TEXT]", shown);
+
+		Program.Command("type Input_ID Tester");
+		Program.Command("tap Button_CheckID");
+		Program.Command("tap Button_ID_OK");
+		Assert.DoesNotContain("[type Input_ID TEXT]", Program.Command("show"));
+		Assert.Equal("Tester", ZCV.m.myUserInfo.GetUsername());
+		Engine.quit = true;
+		Engine.Reset();
+		Assert.Equal("Tester", PlayerPrefs.GetString("username"));
+	}
+}
