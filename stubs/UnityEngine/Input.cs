@@ -101,5 +101,15 @@ namespace UnityEngine
 		{
 			keyFrames[key] = NextFrame;
 		}
+
+		// For Engine.Reset: frame numbers start again, so nothing fed before may count.
+		internal static void Reset()
+		{
+			mouse = acceleration = Vector3.zero;
+			mouseHeld = false;
+			mouseDownFrame = mouseUpFrame = touchFrame = -1;
+			fed = new Touch[0];
+			keyFrames.Clear();
+		}
 	}
 }

@@ -228,16 +228,17 @@ namespace UnityEngine
 			if (previous == Time.frameCount) return;
 			stepFrame = Time.frameCount;
 			var live = new List<Collider2D>(Live(AllLayers));
+			var bodies = live.ConvertAll(c => c.Body);
 			var touching = new Dictionary<(Collider2D, Collider2D), int>();
 			var found = new List<(Collider2D a, Collider2D b, bool trigger, bool stay)>();
 			for (int i = 0; i < live.Count; i++)
 			{
 				Collider2D a = live[i];
-				Rigidbody2D bodyA = a.Body;
+				Rigidbody2D bodyA = bodies[i];
 				for (int j = i + 1; j < live.Count; j++)
 				{
 					Collider2D b = live[j];
-					Rigidbody2D bodyB = b.Body;
+					Rigidbody2D bodyB = bodies[j];
 					if (bodyA == bodyB) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
 					if (!trigger && !Dynamic(bodyA) && !Dynamic(bodyB)) continue;
