@@ -220,8 +220,8 @@ namespace UnityEngine
 			return hits;
 		}
 
-		// Once a frame (from the first collider ticked): finds the touching pairs and sends their messages. A pair
-		// needs a simulated body on one side; a collision (no trigger) needs a dynamic body on one side.
+		// Once a frame (from the first collider ticked): finds the touching pairs and sends their messages. As in
+		// Box2D, a pair (trigger or not) needs a dynamic body on one side; colliders of one body never touch.
 		internal static void Step()
 		{
 			int previous = stepFrame;
@@ -239,10 +239,8 @@ namespace UnityEngine
 				{
 					Collider2D b = live[j];
 					Rigidbody2D bodyB = bodies[j];
-					if (bodyA == bodyB) continue;
+					if (bodyA == bodyB || !Dynamic(bodyA) && !Dynamic(bodyB) || !a.Overlaps(b)) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
-					if (!trigger && !Dynamic(bodyA) && !Dynamic(bodyB)) continue;
-					if (!a.Overlaps(b)) continue;
 					bool stay = contacts.TryGetValue((a, b), out int seen) && seen == previous;
 					touching[(a, b)] = stepFrame;
 					found.Add((a, b, trigger, stay));
