@@ -69,6 +69,7 @@ namespace UnityEngine
 			Time.time = Time.deltaTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = 0;
 			Time.timeScale = 1;
 			Time.frameCount = 0;
+			Input.Reset();
 		}
 		internal static int SceneIndex(string name) => scenes.FindIndex(s => s.name == name);
 
