@@ -76,6 +76,14 @@ public sealed class FBHandler : ConsoleBase {
 		
 	}
 
+	public void CallFBLogin(FacebookDelegate loginCB) {
+		FB.Login("publish_actions", loginCB);
+	}
+
+	public void CallFBLogout() {
+		FB.Logout();
+	}
+
 	private void OnInitComplete() {
 		Debug.Log("FB.Init completed: Is user logged in? " + FB.IsLoggedIn);
 		
