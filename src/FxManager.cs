@@ -67,7 +67,7 @@ public class FxManager : ZObjectManagerBase
     }
 
     // 일반적으로 사용되는 Spawn 과 달리, FxObject 와 관련된 인터페이스. - 2013-07-16
-    public void SpawnDelegate(Vector3 position, FX fxType, DoneDelegate doneDelegate_)
+    public void SpawnDelegate(Vector3 position, FX fxType, OnVoidDelegate doneDelegate_)
     {
         // These types hand a done delegate to the FxObject instead of a loop time.
         switch (fxType)

@@ -36,7 +36,7 @@ public class FxObjManager : ZObjectManager
             }
         }
     }
-    public virtual void Spawn(Vector3 position, DoneDelegate onDelegate_)
+    public virtual void Spawn(Vector3 position, OnVoidDelegate onDelegate_)
     {
         CheckMakeCount(1);
         for (int i = 0; i < _objectList.Count; i++)

@@ -5,7 +5,7 @@ using UnityEngine;
 ///////////////////////////////////////////////////////
 public class FxObject : ZObject
 {
-    public DoneDelegate doneDelegate;
+    public OnVoidDelegate doneDelegate;
     public FxObjManager fxObjectManager;
 
     public FX fxType;
@@ -55,7 +55,7 @@ public class FxObject : ZObject
     }
 
 
-    public virtual void Spawn(Vector3 position, DoneDelegate doneDelegate_)
+    public virtual void Spawn(Vector3 position, OnVoidDelegate doneDelegate_)
     {
         doneDelegate = doneDelegate_;
         base.Spawn(position, eSPAWNTYPE.DEFAULT);
@@ -160,7 +160,7 @@ public class FxObject_Mage01 : FxObject
     Vector3 dest;
 
     #region PUBLIC_FUNCTION
-    public override void Spawn(Vector3 position, DoneDelegate doneDelegate_)
+    public override void Spawn(Vector3 position, OnVoidDelegate doneDelegate_)
     {
         dest = position;
         base.Spawn(position, doneDelegate_);
@@ -218,7 +218,7 @@ public class FxObject_Mage05 : FxObject
     Vector3 startAdder = new Vector3(-3f, 5f, 0f);
 
     #region PUBLIC_FUNCTION
-    public override void Spawn(Vector3 position, DoneDelegate doneDelegate_)
+    public override void Spawn(Vector3 position, OnVoidDelegate doneDelegate_)
     {
         dest = position;
 
