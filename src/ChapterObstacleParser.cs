@@ -295,17 +295,17 @@ public class ChapterObstacleParser : XmlParserExt
                     // stored as position and subPosition. Other obstacles take a single point.
                     if( obstacleInfo.obstacle == eOBSTACLE.TELEPORT )
                     {
-						string[] positionArray = AssemblyCSharp.ZUtil.GetSplitString(GetValueAt(i, j, StaticString.STR_KEY_POSITION, string.Empty), @"\|");
+						string[] positionArray = ZUtil.GetSplitString(GetValueAt(i, j, StaticString.STR_KEY_POSITION, string.Empty), @"\|");
                         ZDebug.Assert( positionArray.Length == 2, "TELE point is not 2" );
-                        obstacleInfo.position = AssemblyCSharp.ZUtil.GetVector2WithBracket(positionArray[0]);
-                        obstacleInfo.subPosition = AssemblyCSharp.ZUtil.GetVector2WithBracket(positionArray[1]);
+                        obstacleInfo.position = ZUtil.GetVector2WithBracket(positionArray[0]);
+                        obstacleInfo.subPosition = ZUtil.GetVector2WithBracket(positionArray[1]);
                     }
                     else
                     {
-                        obstacleInfo.position  = AssemblyCSharp.ZUtil.GetVector2WithBracket(GetValueAt(i, j, StaticString.STR_KEY_POSITION, string.Empty));
+                        obstacleInfo.position  = ZUtil.GetVector2WithBracket(GetValueAt(i, j, StaticString.STR_KEY_POSITION, string.Empty));
                     }
 
-                    obstacleInfo.scale = AssemblyCSharp.ZUtil.GetVector2WithBracket(GetValueAt(i, j, StaticString.STR_KEY_SCALE, string.Empty));
+                    obstacleInfo.scale = ZUtil.GetVector2WithBracket(GetValueAt(i, j, StaticString.STR_KEY_SCALE, string.Empty));
                     stageObstacle.obstacleList.Add(obstacleInfo);
                 }
 
@@ -328,11 +328,11 @@ public class ChapterObstacleParser : XmlParserExt
 
                     // The position may list several points separated by '|'. Each one becomes a
                     // candidate in randPosition, and at least one is required.
-                    string[] positionArray = AssemblyCSharp.ZUtil.GetSplitString(GetValueAt(i, j, StaticString.STR_KEY_POSITION, string.Empty), @"\|");
+                    string[] positionArray = ZUtil.GetSplitString(GetValueAt(i, j, StaticString.STR_KEY_POSITION, string.Empty), @"\|");
                     ZDebug.Assert(positionArray.Length > 0);
                     for (int k = 0; k < positionArray.Length; k++)
                     {
-                        var boss_pos = AssemblyCSharp.ZUtil.GetVector2WithBracket(positionArray[k]);
+                        var boss_pos = ZUtil.GetVector2WithBracket(positionArray[k]);
                         bossInfo.randPosition.Add(boss_pos);
                     }
                     
@@ -356,11 +356,11 @@ public class ChapterObstacleParser : XmlParserExt
                     levelUnit.squad     = levelData.squad;
                     levelUnit.level     = GetIntValueAt(i, j, StaticString.STR_KEY_LEVEL, 0);
 
-                    string[] positionArray = AssemblyCSharp.ZUtil.GetSplitString(GetValueAt(i, j, StaticString.STR_KEY_POSITION, string.Empty), @"\|");
+                    string[] positionArray = ZUtil.GetSplitString(GetValueAt(i, j, StaticString.STR_KEY_POSITION, string.Empty), @"\|");
                     ZDebug.Assert(positionArray.Length > 0);
                     for (int k = 0; k < positionArray.Length; k++)
                     {
-                        var level_pos = AssemblyCSharp.ZUtil.GetVector2WithBracket(positionArray[k]);
+                        var level_pos = ZUtil.GetVector2WithBracket(positionArray[k]);
                         levelUnit.randPosition.Add(level_pos);
                     }
 

@@ -792,17 +792,17 @@ public class GameData : ZDataManagerBase
 		
 		//Set stage.
 		gameDataInfo.stage[(int)eWORLD.NORMAL] = 0;
-		gameDataInfo.stage[(int)eWORLD.NIGHTMARE] = 0;
+		gameDataInfo.stage[(int)eWORLD.MASTER] = 0;
 		gameDataInfo.stage[(int)eWORLD.HELLKEEPER] = 0;
 		
 		//Set tower stage.
 		gameDataInfo.towerStage[(int)eWORLD.NORMAL] = 0;
-		gameDataInfo.towerStage[(int)eWORLD.NIGHTMARE] = 0;
+		gameDataInfo.towerStage[(int)eWORLD.MASTER] = 0;
 		gameDataInfo.towerStage[(int)eWORLD.HELLKEEPER] = 0;
 		
 		//Set best tower stage.
 		gameDataInfo.towerStage_Best[(int)eWORLD.NORMAL] = gameDataInfo.towerStage[(int)eWORLD.NORMAL];
-		gameDataInfo.towerStage_Best[(int)eWORLD.NIGHTMARE] = gameDataInfo.towerStage[(int)eWORLD.NIGHTMARE];
+		gameDataInfo.towerStage_Best[(int)eWORLD.MASTER] = gameDataInfo.towerStage[(int)eWORLD.MASTER];
 		gameDataInfo.towerStage_Best[(int)eWORLD.HELLKEEPER] = gameDataInfo.towerStage[(int)eWORLD.HELLKEEPER];
 		
 		SaveData();
@@ -927,15 +927,15 @@ public class GameData : ZDataManagerBase
 			gameDataInfo.world = ZUtil.ParseEnum<eWORLD>(jItem[9]);
 			
 			gameDataInfo.stage[(int)eWORLD.NORMAL] = jItem[10].AsInt;
-			gameDataInfo.stage[(int)eWORLD.NIGHTMARE] = jItem[11].AsInt;
+			gameDataInfo.stage[(int)eWORLD.MASTER] = jItem[11].AsInt;
 			gameDataInfo.stage[(int)eWORLD.HELLKEEPER] = jItem[12].AsInt;
 			
 			gameDataInfo.towerStage[(int)eWORLD.NORMAL] = jItem[13].AsInt;
-			gameDataInfo.towerStage[(int)eWORLD.NIGHTMARE] = jItem[14].AsInt;
+			gameDataInfo.towerStage[(int)eWORLD.MASTER] = jItem[14].AsInt;
 			gameDataInfo.towerStage[(int)eWORLD.HELLKEEPER] = jItem[15].AsInt;
 			
 			gameDataInfo.towerStage_Best[(int)eWORLD.NORMAL] = jItem[16].AsInt;
-			gameDataInfo.towerStage_Best[(int)eWORLD.NIGHTMARE] = jItem[17].AsInt;
+			gameDataInfo.towerStage_Best[(int)eWORLD.MASTER] = jItem[17].AsInt;
 			gameDataInfo.towerStage_Best[(int)eWORLD.HELLKEEPER] = jItem[18].AsInt;
 			
 			gameDataInfo.highTier[(int)eSQUADTYPE.KNIGHT] = jItem[19].AsInt;

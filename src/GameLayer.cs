@@ -65,7 +65,7 @@ public class GameLayer : ZLayer
 		topGlow.gameObject.SetActive(false);
 		// Glow hint shows only in town stages with 0 < stageIndex < 10 (index 0 excluded), outside
 		// PVP, and only until the player has saved either toggle once.
-		if(ZCV.m.gameData.GetSelectWorld() == eWORLD_TYPE.TOWN && ZCV.m.stageType == eSTAGETYPE.stage && !ZCV.m.isPVPStage)
+		if(ZCV.m.gameData.GetSelectWorld() == eWORLD.NORMAL && ZCV.m.stageType == eSTAGETYPE.stage && !ZCV.m.isPVPStage)
 		{
 			// 스테이지가 1~10 까지인지 판단해서
 			if(0<ZCV.m.stageIndex && ZCV.m.stageIndex<10 )

@@ -1057,27 +1057,27 @@ public class GameManager : ZObjectManagerBase
             {
                 if (squad == eSQUAD.H4_MUSKETEER || squad == eSQUAD.H5_SNIPER)
                 {
-                    longRangeCount[(int)eLONGSHOTMANGER.ARCHERFIRE] += 10;
+                    longRangeCount[(int)eLONGSHOTMANGER.BULLET] += 10;
                 }else
                 {
-                    longRangeCount[(int)eLONGSHOTMANGER.BOWFIRE] += 10;
+                    longRangeCount[(int)eLONGSHOTMANGER.ARROW] += 10;
                 }
             }
             else if (squadType == eSQUADTYPE.MAGE)
             {
-                longRangeCount[(int)eLONGSHOTMANGER.MAGEFIRE] += 10;
+                longRangeCount[(int)eLONGSHOTMANGER.FIREBALL] += 10;
             }
             else if (squadType == eSQUADTYPE.CLERIC)
             {
                 healFXCount++;
-                longRangeCount[(int)eLONGSHOTMANGER.HEALFIRE] += 10;
+                longRangeCount[(int)eLONGSHOTMANGER.HEALERFIREBALL] += 10;
                 // The bishop's chain-recovery pool is set to 3, not added to, so a battle has 3
                 // however many bishops are present. It is used for ally bishops and for PvP
                 // opponent bishops.
                 if ((unitType == eUNIT.ALLY && squad == eSQUAD.C4_BISHOP) 
                     || (unitType == eUNIT.ENEMY && ZCV.m.isPVPStage && squad == eSQUAD.C4_BISHOP))
                 {
-                    longRangeCount[(int)eLONGSHOTMANGER.CHAIN_RECOVERY_FX] = 3;
+                    longRangeCount[(int)eLONGSHOTMANGER.CHAINRECOVERY] = 3;
                 }
             }
         }
@@ -1090,10 +1090,10 @@ public class GameManager : ZObjectManagerBase
                 // because it is a player hero and not a stage boss.
                 if (unitType == eUNIT.HERO || (unitType == eUNIT.BOSS && ZCV.m.isPVPStage))
                 {
-                    longRangeCount[(int)eLONGSHOTMANGER.HERO_MAGEFIRE] +=2;
+                    longRangeCount[(int)eLONGSHOTMANGER.FIREBALL_HERO] +=2;
                 }else
                 {
-                    longRangeCount[(int)eLONGSHOTMANGER.BOSS_MAGEFIRE] +=2;
+                    longRangeCount[(int)eLONGSHOTMANGER.FIREBALL_BOSS] +=2;
                 }
             }
             else if (squadType == eSQUADTYPE.HUNTER)
@@ -1104,19 +1104,19 @@ public class GameManager : ZObjectManagerBase
                         // pool with normal hunters.
                         if (heroStar > eHEROSTAR.TWO)
                         {                            
-                            longRangeCount[(int)eLONGSHOTMANGER.HERO_BULLETFIRE] +=2;
+                            longRangeCount[(int)eLONGSHOTMANGER.BULLET_HERO] +=2;
                         }else
                         {
-                            longRangeCount[(int)eLONGSHOTMANGER.BOWFIRE] += 2;
+                            longRangeCount[(int)eLONGSHOTMANGER.ARROW] += 2;
                         }
                 }else
                 {
-                    longRangeCount[(int)eLONGSHOTMANGER.BOSS_BOMB] += 2;
+                    longRangeCount[(int)eLONGSHOTMANGER.BOMB_BOSS] += 2;
                 }
             }
             else if (squadType == eSQUADTYPE.CLERIC)
             {
-                longRangeCount[(int)eLONGSHOTMANGER.HEALFIRE] += 2;
+                longRangeCount[(int)eLONGSHOTMANGER.HEALERFIREBALL] += 2;
             }
         }
     }

@@ -49,7 +49,7 @@ public class HealFXManager : ZObjectManager
         int useCount = 0;
         for (int i = 0; i < _objectList.Count; i++)
         {
-            if (_objectList[i].state == ZObjectBase.eSTATE.READY)
+            if (_objectList[i].state == ZObjectBase.eSTATE.DEAD)
             {
                 _objectList[i].Spawn(targetPos, eSPAWNTYPE.DEFAULT, gameObject);
 

@@ -19,7 +19,7 @@ public class HeroActive_PENANCE : ActiveSkill
 		base.Awake();
 		
 		// set info
-		skillIndex = SkillManager.SKILLINDEX.PENANCE;
+		skillIndex = (int)eHEROACTIVESKILL.PENANCE;
 	}
 
 	// [Override] update ActiveSkillEnemy

@@ -269,22 +269,22 @@ public class LayerController : ZBase
 	void Start()
 	{
 		// Inspector-assigned instance, so AddCoLayer reactivates it and never loads a prefab.
-		layerref[ (int) eLAYER.GoldRubyRun ] = goldRubyRunLayer;
+		layerref[ (int) eLAYER.GOLD_RUBY_RUN ] = goldRubyRunLayer;
 	}
 	
 	public void Initialize(eLAYER startLayer)
 	{
-		// MAX means no start layer: show baseLayer if it lies strictly between NULL and MAX.
+		// MAX means no start layer: show baseLayer if it lies strictly between NONE and MAX.
 		if( startLayer == eLAYER.MAX )
 		{
-			if( baseLayer > eLAYER.NULL && (int)baseLayer < (int)eLAYER.MAX )
+			if( baseLayer > eLAYER.NONE && (int)baseLayer < (int)eLAYER.MAX )
 			{
 				PushLayer( baseLayer, null );
 			}
 		}
 		else
 		{
-			if( baseLayer > eLAYER.NULL && (int)baseLayer < (int)eLAYER.MAX )
+			if( baseLayer > eLAYER.NONE && (int)baseLayer < (int)eLAYER.MAX )
 			{
 				// Stacked first so Back from the start layer returns to the base layer.
 				layerStack.Push(baseLayer);

@@ -70,7 +70,7 @@ public class MSing : ZBase {
 
 	public bool						refreshMatchData = false;
 
-	public eWORLD					tempWorld = eWORLD.NONE;
+	public eWORLD					tempWorld = eWORLD.MAX;
 
 	public bool						isPVPMode = false;
 	public bool						isPVPStart = false;

@@ -48,7 +48,7 @@ public class MyDataController< T >: ZDataManagerBase {
 
 	public MyDataController() : base(){}
 
-	public override void Initialize( ZNet.ZNetData newNetData ) {
+	public override void Initialize( ZNetData newNetData ) {
 		base.Initialize( newNetData );
 		LoadData(null);
 	}                            

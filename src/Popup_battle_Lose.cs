@@ -13,7 +13,7 @@ public class Popup_battle_Lose : MonoBehaviour
     void ResetPopup()
     {
         // Revive is offered only on normal stages outside PVP; every other stage type hides it.
-        if(ZCV.m.stageType == E_STAGE_TYPE.NORMAL_STAGE && !ZCV.m.isPVPStage)
+        if(ZCV.m.stageType == eSTAGETYPE.stage && !ZCV.m.isPVPStage)
         {
             btn_Rebirth.gameObject.SetActive(true);
         }

@@ -261,7 +261,7 @@ public class Popup_battle_Win : MonoBehaviour {
 		
 		// Normal stages get resultButton[1]. Pirate stages get btnPirate_Win only on STAR_1, and
 		// all other stages get resultButton[2] shown as "Btn_Next".
-		if (ZCV.m.stageType != eSTAGETYPE.trans && !ZCV.m.isPVPStage && !ZCV.m.isTutorial && ZCV.m.stageType == eSTAGETYPE.normal)
+		if (ZCV.m.stageType != eSTAGETYPE.trans && !ZCV.m.isPVPStage && !ZCV.m.isTutorial && ZCV.m.stageType == eSTAGETYPE.stage)
 		{
 			GS.m.popup_battleResult.resultButton[1].SetActive(true);
 		}

@@ -1055,7 +1055,7 @@ public class Squad : ZObject
         {
             for (int i = 0; i < unitList.Length; i++)
             {
-                if (unitList[i].state != ZObjectBase.eSTATE.NONE)
+                if (unitList[i].state != ZObjectBase.eSTATE.DEAD)
                 {
                     unitList[i].FrameUpdate();
                 }

@@ -388,7 +388,7 @@ public class Unit : ZObject
 		yield return new WaitForSeconds(attackStartGap);
 		anim.enabled = true;
 		animationWaitTime = 0f;
-		if (state == Unit.eSTATE.IDLE || state == Unit.eSTATE.NONE)
+		if (state == Unit.eSTATE.IDLE || state == Unit.eSTATE.DEAD)
 		{
 			AnimationPlay(eSTATE.IDLE);
 		}
