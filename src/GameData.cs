@@ -938,12 +938,12 @@ public class GameData : ZDataManagerBase
 			gameDataInfo.towerStage_Best[(int)eWORLD.MASTER] = jItem[17].AsInt;
 			gameDataInfo.towerStage_Best[(int)eWORLD.HELLKEEPER] = jItem[18].AsInt;
 			
-			gameDataInfo.highTier[(int)eSQUADTYPE.KNIGHT] = jItem[19].AsInt;
-			gameDataInfo.highTier[(int)eSQUADTYPE.WARRIOR] = jItem[20].AsInt;
-			gameDataInfo.highTier[(int)eSQUADTYPE.ARCHER] = jItem[21].AsInt;
-			gameDataInfo.highTier[(int)eSQUADTYPE.WARLOCK] = jItem[22].AsInt;
-			gameDataInfo.highTier[(int)eSQUADTYPE.CLERIC] = jItem[23].AsInt;
-			gameDataInfo.highTier[(int)eSQUADTYPE.ASSASSIN] = jItem[24].AsInt;
+			gameDataInfo.highTier[(int)eSQUADTYPE.WARRIOR] = jItem[19].AsInt;
+			gameDataInfo.highTier[(int)eSQUADTYPE.GUARD] = jItem[20].AsInt;
+			gameDataInfo.highTier[(int)eSQUADTYPE.ROGUE] = jItem[21].AsInt;
+			gameDataInfo.highTier[(int)eSQUADTYPE.HUNTER] = jItem[22].AsInt;
+			gameDataInfo.highTier[(int)eSQUADTYPE.MAGE] = jItem[23].AsInt;
+			gameDataInfo.highTier[(int)eSQUADTYPE.CLERIC] = jItem[24].AsInt;
 			
 			gameDataInfo.tutorialStatus = jItem[25].AsInt;
 			gameDataInfo.premiumPackBuy = jItem[26].AsInt;

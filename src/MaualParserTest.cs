@@ -36,16 +36,16 @@ public class MaualParserTest : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-		// The printDone flag makes the dump run once, on the first frame the leader parser is
+		// The printDone flag makes the dump run once, on the first frame the warrior parser is
 		// ready.
-		if ( manualParser[(int)eSQUADTYPE.LEADER].IsReady() && !printDone)
+		if ( manualParser[(int)eSQUADTYPE.WARRIOR].IsReady() && !printDone)
 		{
 			string text = string.Empty;
 			// Levels 1 to 19 are printed; each line starts over with its level number.
 			for ( int i = 1; i < 20; ++i )
 			{
 				text = i + ": ";
-				List<ReqItemInfo> reqInfo = manualParser[(int)eSQUADTYPE.LEADER].GetReqMaterial(i);
+				List<ReqItemInfo> reqInfo = manualParser[(int)eSQUADTYPE.WARRIOR].GetReqMaterial(i);
 				for ( int j = 0; j < reqInfo.Count; ++j )
 				{
 					text += ((eMATERIAL)reqInfo[j].itemIndex).ToString();

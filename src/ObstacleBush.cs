@@ -73,7 +73,7 @@ public class ObstacleBush : Obstacle {
         // activatedSquad is never cleared, so a leader that has used this bush is ignored here
         // afterwards.
         if (unit != null && unit.isLeader && !activatedSquad.Contains(unit)) {
-            if (unit.squadType == eSQUADTYPE.VALIANT || unit.squadType == eSQUADTYPE.GUARD || unit.squadType == eSQUADTYPE.ROGUE) {
+            if (unit.squadType == eSQUADTYPE.WARRIOR || unit.squadType == eSQUADTYPE.GUARD || unit.squadType == eSQUADTYPE.ROGUE) {
                 isOccupied = true;
 
                 currentActivateTarget = unit;

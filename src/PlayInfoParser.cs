@@ -118,8 +118,8 @@ public class PlayInfoParser : XmlParser
     public Vector2 GetInitPosition(eSQUADTYPE whatSquad)
     {
         Vector2 initPos = Vector2.zero;
-        if(whatSquad >= eSQUADTYPE.WOODDEFEND &&
-           whatSquad <= eSQUADTYPE.ICEDEFEND)
+        if(whatSquad >= eSQUADTYPE.WARRIOR &&
+           whatSquad <= eSQUADTYPE.CLERIC)
         {
             initPos.x = GetInitPositionX(whatSquad);
             initPos.y = GetInitPositionY(whatSquad);
@@ -129,8 +129,8 @@ public class PlayInfoParser : XmlParser
 
     public int GetInitPositionX(eSQUADTYPE whatSquad)
     {
-        if (whatSquad >= eSQUADTYPE.WOODDEFEND &&
-           whatSquad <= eSQUADTYPE.ICEDEFEND)
+        if (whatSquad >= eSQUADTYPE.WARRIOR &&
+           whatSquad <= eSQUADTYPE.CLERIC)
         {
             return playInfo.initPosition[(int)whatSquad].xPos;
         }
@@ -139,8 +139,8 @@ public class PlayInfoParser : XmlParser
 
     public int GetInitPositionY(eSQUADTYPE whatSquad)
     {
-        if (whatSquad >= eSQUADTYPE.WOODDEFEND &&
-           whatSquad <= eSQUADTYPE.ICEDEFEND)
+        if (whatSquad >= eSQUADTYPE.WARRIOR &&
+           whatSquad <= eSQUADTYPE.CLERIC)
         {
             return playInfo.initPosition[(int)whatSquad].yPos;
         }

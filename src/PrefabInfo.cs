@@ -220,7 +220,7 @@ public static class PrefabInfo
     {
         eSQUADTYPE returns = eSQUADTYPE.WARRIOR;
         string squadStr = strEnum.Substring(0, 1);
-        for (int i = 0; i < (int) eSQUADTYPE._END; ++i) {
+        for (int i = 0; i < (int) eSQUADTYPE.MAX; ++i) {
             if (squadStr.CompareTo(PrefabInfo.STR_SQUADTYPE_CHAR[i]) == 0) {
                 returns = (eSQUADTYPE) i;
                 break;

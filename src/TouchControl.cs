@@ -131,7 +131,7 @@ public class TouchControl : MonoBehaviour
 			if(-5.2f <= myPosition.x && myPosition.x <= -4.5f)
 				isReady = true;
         }
-        else if( squadType == eSQUADTYPE.INFANTRY)
+        else if( squadType == eSQUADTYPE.WARRIOR)
         {
             // Infantry uses a different band depending on whether the hero is being placed.
             if (this.heroSelect)
