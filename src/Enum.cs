@@ -111,7 +111,11 @@ public enum eITEM
 	VALOR,
 	HERO,
 
-	MAX
+	MAX,
+
+	// shop and IAP only, never in the inventory
+	PREMIUM,
+	OTHER,
 }
 
 public enum eMATERIAL
@@ -135,7 +139,13 @@ public enum eMATERIAL
 
 	DIVINE_ROSARY,				// 중형묵주 대형묵주 
 
-	MAX
+	MAX,
+
+	// shop only, never in the inventory
+	STIMED_S,
+	STIMED_M,
+	STIMED_L,
+	PROMOTE,
 }
 
 public enum eHEROSTAR
@@ -529,7 +539,14 @@ public enum eLICENSE
 	EXPRESS_04,
 	EXPRESS_05,
 
-	MAX
+	MAX,
+
+	// shop only, never in the inventory
+	COMMANDER_FREE,
+	MEMBERSHIP_FREE,
+	MEMBERSHIP,
+	PREMIUM_FREE,
+	PREMIUM,
 }
 
 /// <summary>

@@ -37,8 +37,8 @@ public class Popup_Shop_Confirm : MonoBehaviour
 		{
 			sb.AppendFormat(Localization.Get("IAP_BUY_BANNER"), ZUtil.GetValue(priceInfo.count), ZUtil.GetValue(priceInfo.price));
 		}
-		else if((itemData.itemType == eITEM.OTHER && myItemData.subType == (int)eOTHER.PREMIUM_NORMAL) ||
-			(itemData.itemType == eITEM.OTHER && myItemData.subType == (int)eOTHER.PREMIUM_MAGIC))
+		else if((itemData.itemType == eITEM.OTHER && myItemData.subType == (int)eGENERAL.USER_HOOK_30) ||
+			(itemData.itemType == eITEM.OTHER && myItemData.subType == (int)eGENERAL.USER_HOOK_FIRST))
 		{
 			myIAPData = myItemData as IAPItemData;
 			sb.AppendFormat(Localization.Get("IAP_BUY_PREMIUM"), ZUtil.GetValue(priceInfo.count), InventoryData.GetItemName(itemData.itemType, itemData.subType), ZUtil.GetValueF(myIAPData.price));
@@ -88,12 +88,12 @@ public class Popup_Shop_Confirm : MonoBehaviour
 
 		if (senderObject.name == "Button_OK")
 		{
-			if (myItemData.itemType == eITEM.RUBY || (myItemData.itemType == eITEM.OTHER && myItemData.subType == (int)eOTHER.PREMIUM_NORMAL) ||
-			    (myItemData.itemType == eITEM.OTHER && myItemData.subType == (int)eOTHER.PREMIUM_MAGIC))
+			if (myItemData.itemType == eITEM.RUBY || (myItemData.itemType == eITEM.OTHER && myItemData.subType == (int)eGENERAL.USER_HOOK_30) ||
+			    (myItemData.itemType == eITEM.OTHER && myItemData.subType == (int)eGENERAL.USER_HOOK_FIRST))
 			{
 				// PREMIUM_NORMAL can be bought only while Reup_USER_HOOK_30 allows it. Otherwise
 				// the method returns and the popup stays open.
-				if (myItemData.itemType == eITEM.OTHER && myItemData.subType == (int)eOTHER.PREMIUM_NORMAL && !ZCV.m.shopItemManager.Reup_USER_HOOK_30())
+				if (myItemData.itemType == eITEM.OTHER && myItemData.subType == (int)eGENERAL.USER_HOOK_30 && !ZCV.m.shopItemManager.Reup_USER_HOOK_30())
 				{
 					if (Application.loadedLevelName.Contains("menu"))
 					{
@@ -139,9 +139,9 @@ public class Popup_Shop_Confirm : MonoBehaviour
 						ZCV.m.gameData.AddRun(ZUtil.GetValue(myItemData.priceInfo.count));
 						break;
 					case eITEM.GENERAL:
-						if(myItemData.subType == (int)eGENERAL.DOUBLEGOLD_10 ||
-						   myItemData.subType == (int)eGENERAL.DOUBLEGOLD_25 ||
-						   myItemData.subType == (int)eGENERAL.DOUBLEGOLD_50)
+						if(myItemData.subType == (int)eGENERAL.GOLD_2X_01 ||
+						   myItemData.subType == (int)eGENERAL.GOLD_2X_02 ||
+						   myItemData.subType == (int)eGENERAL.GOLD_2X_07)
 						{
 						   ZCV.m.shopItemManager.Set_2X_GOLD((eGENERAL)myItemData.subType);
 							Debug.LogError("Set_2X_GOLD");

@@ -60,8 +60,8 @@ public class ShopLayer : ZLayer
 			label_ItemTitle.text = Localization.Get( InventoryData.GetItemKey(itemData.itemType, itemData.subType ) );
 			label_ItemDesc.text = string.Format( Localization.Get( ((eRUBY)itemData.subType).ToString() + "_DESC" ), ZUtil.GetValue( dt.priceInfo.count ) );
 		}
-		else if( itemData.itemType == eITEM.PREMIUM && itemData.subType == (int)eSHOPTYPE.MEMBERSHIP_FREE
-		   || itemData.itemType == eITEM.PREMIUM && itemData.subType == (int)eSHOPTYPE.PREMIUM_FREE)
+		else if( itemData.itemType == eITEM.PREMIUM && itemData.subType == (int)eGENERAL.USER_HOOK_30
+		   || itemData.itemType == eITEM.PREMIUM && itemData.subType == (int)eGENERAL.USER_HOOK_FIRST)
 		{	
 			// 프리미엄서비스와 멤버쉽는 IAP 아이템으로 취급됨. 
 			IAPItemData dt = itemData as IAPItemData;
@@ -74,7 +74,7 @@ public class ShopLayer : ZLayer
             label_ItemDesc_Sub.text = ZUtil.GetValue( dt.priceInfo.count ).ToString();
 
 			label_ItemTitle.text = Localization.Get( InventoryData.GetItemKey(itemData.itemType, itemData.subType ) );
-			if( itemData.subType == (int)eSHOPTYPE.MEMBERSHIP_FREE )
+			if( itemData.subType == (int)eGENERAL.USER_HOOK_30 )
 				 label_ItemDesc.text = string.Format( Localization.Get(InventoryData.GetItemDesc(itemData.itemType, itemData.subType)),
 													    ZCV.m.xmlManager.GetPlayInfoParser().GetMembershipRuby() );
 			else label_ItemDesc.text = string.Format( Localization.Get(InventoryData.GetItemDesc(itemData.itemType, itemData.subType)),
