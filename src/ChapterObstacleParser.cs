@@ -289,7 +289,7 @@ public class ChapterObstacleParser : XmlParserExt
 
                     // obstacle 타입
                     obstacleInfo.obstacle = ZUtil.ParseEnum<eOBSTACLE>(GetValueAt(i, j, StaticString.STR_KEY_OBSTACLE, string.Empty));
-                    ZDebug.Assert((int)obstacleInfo.obstacle >= (int)eOBSTACLE.NORMAL && (int)obstacleInfo.obstacle < (int)eOBSTACLE.MAX);                    
+                    ZDebug.Assert((int)obstacleInfo.obstacle >= (int)eOBSTACLE.LAKE && (int)obstacleInfo.obstacle < (int)eOBSTACLE.MAX);                    
 
                     // A teleport takes exactly two points in its position, separated by '|',
                     // stored as position and subPosition. Other obstacles take a single point.

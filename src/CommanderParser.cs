@@ -91,7 +91,7 @@ public class CommanderParser : XmlParser
 
 	/// <summary>
 	/// Returns the first level row whose "skill" column names this skill; an unlisted skill other
-	/// than NONE returns 0 and logs an error.
+	/// than MAX returns 0 and logs an error.
 	/// </summary>
 	public int GetSkillMinLevel(eCOMMANDER_SKILL skill)
 	{
@@ -100,7 +100,7 @@ public class CommanderParser : XmlParser
 		{
 			cmdSkill.TryGetValue(skill, out returnValue);
 		}
-		if ((skill != eCOMMANDER_SKILL.NONE) && (returnValue == 0))
+		if ((skill != eCOMMANDER_SKILL.MAX) && (returnValue == 0))
 			Debug.LogError("CMD SKILL ERROR");
 		
 		return returnValue;

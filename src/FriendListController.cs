@@ -491,7 +491,7 @@ public class FriendListController : MyDataController<UserInfo>
 			string[] arrInfo = ZUtil.GetSplitString(jsonRecordList[i], ",");
 			
 			FightRecord data = new FightRecord();
-			data.fid = arrInfo[(int)eNET_FIGHTRECORD.FID];
+			data.fid = arrInfo[(int)eNET_FIGHTRECORD.ID];
 			
 			try
 			{
@@ -517,7 +517,7 @@ public class FriendListController : MyDataController<UserInfo>
 					
 					try
 					{
-						int.TryParse(arrInfo[(int)eNET_FIGHTRECORD.USER_HERO], out data.fightsec);
+						int.TryParse(arrInfo[(int)eNET_FIGHTRECORD.MYHERO], out data.fightsec);
 					}
 					catch
 					{
@@ -547,10 +547,10 @@ public class FriendListController : MyDataController<UserInfo>
 					// Cause all people do not have 3-match-record, try-catch all elements
 					data.username = arrInfo[(int)eNET_FIGHTRECORD.USERNAME];
 					
-					data.myHero = (eHEROPREFAB)ZUtil.ParseEnum<eHEROPREFAB>(arrInfo[(int)eNET_FIGHTRECORD.USER_HERO]);
-					if(arrInfo.Length > (int)eNET_FIGHTRECORD.USER_HERO)
+					data.myHero = (eHEROPREFAB)ZUtil.ParseEnum<eHEROPREFAB>(arrInfo[(int)eNET_FIGHTRECORD.MYHERO]);
+					if(arrInfo.Length > (int)eNET_FIGHTRECORD.MYHERO)
 					{
-						data.myHero = (eHEROPREFAB)ZUtil.ParseEnum<eHEROPREFAB>(arrInfo[(int)eNET_FIGHTRECORD.USER_HERO]);
+						data.myHero = (eHEROPREFAB)ZUtil.ParseEnum<eHEROPREFAB>(arrInfo[(int)eNET_FIGHTRECORD.MYHERO]);
 					}
 					
 					// Each length check lets a short record keep the default value for every field
@@ -577,9 +577,9 @@ public class FriendListController : MyDataController<UserInfo>
 						UnityEngine.Debug.LogWarning("eNET_FIGHTRECORD.FIGHTDATE error: ");
 					}
 					
-					if(arrInfo.Length > (int)eNET_FIGHTRECORD.GOT_PRIZE)
+					if(arrInfo.Length > (int)eNET_FIGHTRECORD.PRIZE)
 					{
-						bool.TryParse(arrInfo[(int)eNET_FIGHTRECORD.GOT_PRIZE], out data.gotPrize);
+						bool.TryParse(arrInfo[(int)eNET_FIGHTRECORD.PRIZE], out data.gotPrize);
 					}
 				}
 				

@@ -80,7 +80,7 @@ public class InBoxItem : ZItem {
 		}
 		
 		
-		if (inboxData.inboxType == eINBOX.TEXT ) {
+		if (inboxData.inboxType == eINBOX.NOITCE ) {
 			btn_inboxType.normalSprite = "InBox_ViewBtn";
 			btn_inboxType.GetComponent<UISprite>().spriteName = "InBox_ViewBtn";
 			sprite_UserImage.sprite2D = sprite_System[1];

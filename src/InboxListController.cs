@@ -239,7 +239,7 @@ public class InboxListController : MonoBehaviour
 				}
 			}
 			//webViewData
-			else if (inboxData.inboxType == eINBOX.TEXT)
+			else if (inboxData.inboxType == eINBOX.NOITCE)
 			{
 				string retMessage = Localization.Get(inboxData.strMessageLong);
 				

@@ -6,31 +6,31 @@ public class ObstacleParser : XmlParser
     {
         // The enum value is used directly as the table row index. The range check is only an
         // assert, so an out-of-range value still reaches the lookup.
-        ZDebug.Assert(obstacle >= eOBSTACLE.SPIKE1 && obstacle < eOBSTACLE.COUNT);
+        ZDebug.Assert(obstacle >= eOBSTACLE.LAKE && obstacle < eOBSTACLE.MAX);
         return _infoParser.GetFloatValueAt((int)obstacle, StaticString.STR_KEY_CHECK, 0);
     }
 
     public float GetSpeed(eOBSTACLE obstacle)
     {
-        ZDebug.Assert(obstacle >= eOBSTACLE.SPIKE1 && obstacle < eOBSTACLE.COUNT);
+        ZDebug.Assert(obstacle >= eOBSTACLE.LAKE && obstacle < eOBSTACLE.MAX);
         return _infoParser.GetFloatValueAt((int)obstacle, StaticString.STR_KEY_SPEED, 0);
     }
 
     public float GetDamage(eOBSTACLE obstacle)
     {
-        ZDebug.Assert(obstacle >= eOBSTACLE.SPIKE1 && obstacle < eOBSTACLE.COUNT);
+        ZDebug.Assert(obstacle >= eOBSTACLE.LAKE && obstacle < eOBSTACLE.MAX);
         return _infoParser.GetFloatValueAt((int)obstacle, StaticString.STR_KEY_DAMAGE, 0);
     }
 
     public float GetSec(eOBSTACLE obstacle)
     {
-        ZDebug.Assert(obstacle >= eOBSTACLE.SPIKE1 && obstacle < eOBSTACLE.COUNT);
+        ZDebug.Assert(obstacle >= eOBSTACLE.LAKE && obstacle < eOBSTACLE.MAX);
         return _infoParser.GetFloatValueAt((int)obstacle, StaticString.STR_KEY_SEC, 0);
     }
 
     public float GetRange(eOBSTACLE obstacle)
     {
-        ZDebug.Assert(obstacle >= eOBSTACLE.SPIKE1 && obstacle < eOBSTACLE.COUNT);
+        ZDebug.Assert(obstacle >= eOBSTACLE.LAKE && obstacle < eOBSTACLE.MAX);
         return _infoParser.GetFloatValueAt((int)obstacle, StaticString.STR_KEY_RANGE, 0);
     }
 
@@ -46,6 +46,6 @@ public class ObstacleParser : XmlParser
     {
         // There must be exactly one row per eOBSTACLE value, or the index-by-enum getters read the
         // wrong rows or run past the end.
-        ZDebug.Assert(parser.GetCount() == (int)eOBSTACLE.COUNT);
+        ZDebug.Assert(parser.GetCount() == (int)eOBSTACLE.MAX);
     }
 }

@@ -30,7 +30,7 @@ public class PVPLayer : ZLayer {
 		base.Initialize ();
 		MSing.m.pvpLayer = this;
 
-		if( UISoundSing.m.uiSoundManager.GetBG() != UISOUND.MAIN )
+		if( UISoundSing.m.uiSoundManager.GetBG() != UISOUND.BATTLE_CAMP )
 		{
 			UISoundSing.m.uiSoundManager.SetBG(UISOUND.BATTLE_CAMP, false);
 		}

@@ -104,7 +104,7 @@ public class StageClearData : MyDataController<StageCleared>
 				// Stops before maxIndex, so the tenth stage of each chapter is not checked.
 				for(int k = minIndex; k < maxIndex; ++k)
 				{
-					if(myDataList[k].pirateStatus == (int)ePIRATESTAGE_STATUS.CLEARED)
+					if(myDataList[k].pirateStatus == (int)ePIRATESTAGE_STATUS.PIRATE_CLEAR)
 					{
 						chapterClear = true;
 					}
@@ -220,7 +220,7 @@ public class StageClearData : MyDataController<StageCleared>
 			StageCleared sc = new StageCleared();
 			sc.star = 3;
 			sc.clearTime = 0;
-			sc.pirateStatus = (int)ePIRATESTAGE_STATUS.NOT_EXIST;
+			sc.pirateStatus = (int)ePIRATESTAGE_STATUS.PIRATE_CLOSE;
 			
 			myDataList.Add(sc);
 		}

@@ -20,6 +20,7 @@ public class StaticString
 	/// time of day.
 	/// </summary>
 	public static readonly string STR_DATE_FORMAT_YYYYMMDD = "yyyyMMdd";
+	public static readonly string STR_SPLIT_COMMA = ",";
 
 	/// <summary>
 	/// keys.

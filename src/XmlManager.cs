@@ -139,7 +139,7 @@ public class XmlManager : MonoBehaviour
 		{
 			case eADDONTYPE.WEAPON:
 				return xmlDataList[(int)eXMLDATA.ADDON_WEAPON] as AddonParser;
-			case eADDONTYPE.GEAR:
+			case eADDONTYPE.GEAR_01:
 				return xmlDataList[(int)eXMLDATA.ADDON_GEAR] as AddonParser;
 			default:
 				break;

@@ -32,5 +32,8 @@ public enum eACTIVESKILL {
     LIFE_TOUCH,
     CHAIN_RECOVERY,
     HOLYRAY,
-    MAX
+    MAX,
+    // hero skill bar buttons (Skill_HeroSkill), no squad skill
+    HERO_BASE_SKILL,
+    HERO_SKILL02,
 }
