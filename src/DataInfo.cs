@@ -65,6 +65,17 @@ public static class DataInfo
 	};
 
 	/// <summary>
+	/// Inner index of SQUAD_TYPE_INFO that names the type: its tier-1 squad.
+	/// </summary>
+	public enum eDATA { NAME }
+
+	/// <summary>
+	/// Spawn counts: one squad per call for either side; SQUAD + 1 fills the rogue hero's two
+	/// phantasm slots.
+	/// </summary>
+	public enum ePLAYER_LAYER { SQUAD = 1, ENEMY = 1 }
+
+	/// <summary>
 	/// Positive effects; IsCondition reports membership in this list.
 	/// </summary>
 	static public eCONDITION[] CLEANSE_CONDITIONS = new eCONDITION[]
