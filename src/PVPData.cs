@@ -6,7 +6,7 @@ using UnityEngine;
 /// defense unclamped.
 /// </summary>
 [System.Serializable]
-public class PvpData
+public partial class PvpData
 {
 	#region MENBER_VARIABLE
 	public int attack;		// 상대방 공격시 승리하면 늘어나는 수치.
@@ -20,12 +20,6 @@ public class PvpData
 	
 	#endregion MEMBER_VARIABLE
 
-	#region CONSTURCTOR
-	public PvpData()
-	{
-	}
-	#endregion CONSTURCTOR
-	
 	#region GETTER_FUNCTION
 	public int GetAttack()
 	{

@@ -1,13 +1,9 @@
-public class PvpData : ZDataBase
+public partial class PvpData : ZDataBase
 {
-	public int grade;
 	public int rank;
 
 	public int point;
 	public int totalPoint;
-
-	public int win;
-	public int lost;
 
 	public bool lastWin;
 	public ePVPRESULT lastResult;
