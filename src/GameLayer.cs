@@ -60,7 +60,7 @@ public class GameLayer : ZLayer
 		popup_GameStart.gameObject.SetActive(false);
 		popup_GameOver.gameObject.SetActive(false);
 
-		activeSkillGlow.Initialize();
+		activeSkillGlow.Initialize(null, null);
 		
 		topGlow.gameObject.SetActive(false);
 		// Glow hint shows only in town stages with 0 < stageIndex < 10 (index 0 excluded), outside

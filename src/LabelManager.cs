@@ -69,7 +69,7 @@ public class LabelManager : ZObjectManager
 		
 		int count = 0;
 		for(int i=0; i<_objectList.Count; ++i) {
-			if(_objectList[i].state == eSTATE.IDLE) {
+			if(_objectList[i].state == ZObjectBase.eSTATE.DEAD) {
 				_objectList[i].Spawn(Vector3.zero, eSPAWNTYPE.DEFAULT, gameObject);
 				_liveObjectCount++;
 				count++;
@@ -89,7 +89,7 @@ public class LabelManager : ZObjectManager
 		
 		int count = 0;
 		for(int i=0; i<_objectList.Count; ++i) {
-			if(_objectList[i].state == eSTATE.IDLE) {
+			if(_objectList[i].state == ZObjectBase.eSTATE.DEAD) {
 				// EXP labels get their scale reset because other uses of the pooled object may
 				// have changed it.
 				if(eFONTCOLOR == LabelManager.eFONTCOLOR.EXP) {

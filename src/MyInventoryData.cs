@@ -349,6 +349,7 @@ public class MyInventoryData : MyDataController<InventoryData> {
 		}
 		List<InventoryData> invenList = myItemDataDict[itemType];
 		InventoryData newData = new InventoryData(itemType, subType, count);
+		List<InventoryData> existDataList;
 
 
 		/////////////////////////////////////////////////
@@ -356,7 +357,7 @@ public class MyInventoryData : MyDataController<InventoryData> {
 		/////////////////////////////////////////////////
 		if(ITEM_MAX_COUNT[(int)itemType] == 0) {
 			// 데이타 중 중복되는 데이터가 있는지 찾는다.
-			List<InventoryData> existDataList = GetItemSubList(itemType, subType);
+			existDataList = GetItemSubList(itemType, subType);
 			// 기존에 보유중인 주계가 없다.
 			if(existDataList.Count == 0) {
 				invenList.Add(newData);
@@ -388,7 +389,7 @@ public class MyInventoryData : MyDataController<InventoryData> {
 		/////////////////////////////////////////////////
 		// 기존에 아이템 슬롯이 있다.
 		/////////////////////////////////////////////////
-		List<InventoryData> existDataList = GetItemSubList(itemType, subType);
+		existDataList = GetItemSubList(itemType, subType);
 		// 아이템의 보유량 체크
 		int ownCount = GetItemOwnCount(itemType, subType);
 

@@ -132,7 +132,7 @@ public class MyLinkInfo : MyDataController<LinkInfo> {
 					// The server linked this device to a different uid, so the game restarts to
 					// load that account.
 					if(!string.IsNullOrEmpty(newLinkInfo.linked_uid) && myNetData.GetUDID().CompareTo(newLinkInfo.linked_uid) != 0) {
-						ZCV.PopupCloseDelegate_RestartGame(null);
+						ZCV.PopupCloseDelegate_RestartGame(null, 0);
 					}
 					myOneData = newLinkInfo;
 				}

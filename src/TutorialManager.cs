@@ -1793,7 +1793,7 @@ public class TutorialManager : ZItem {
                         // tutorial then stops without saving, so it is offered again the next time
                         // this step is checked.
                         if (MSing.m.myManageSquadController.GetTutorialItem(false) != null) {
-                            StartMove(MSing.m.myManageSquadController.GetTutorialItem(isBenched: false).transform.position);
+                            StartMove(MSing.m.myManageSquadController.GetTutorialItem(isPassive: false).transform.position);
                         } else {
                             isReady = true;
                         }
@@ -2010,7 +2010,7 @@ public class TutorialManager : ZItem {
                         // If there is no benched item, no pointer is shown and the step stays
                         // unsaved.
                         if (MSing.m.myManageSquadController.GetTutorialItem(true) != null) {
-                            StartMove(MSing.m.myManageSquadController.GetTutorialItem(isBenched: true).transform.position);
+                            StartMove(MSing.m.myManageSquadController.GetTutorialItem(isPassive: true).transform.position);
                         }
                     }
                     break;
@@ -2486,9 +2486,9 @@ public class TutorialManager : ZItem {
             case eTUTORIAL_STATE.SQUADMANAGE_SQUADSELECT:
                 // The popup is opened with the tutorial squad's first unit. The squad and item are
                 // also stored as the current selection, which the later upgrade steps rely on.
-                MSing.m.myManageSquadController.Popup_Unit_Info(MSing.m.myManageSquadController.GetTutorialItem(isBenched:false).mySquadInfo, MSing.m.myManageSquadController.GetTutorialItem(isBenched: false).mySquadItemUnit[0]);
-                MSing.m.clickSquadInfo = MSing.m.myManageSquadController.GetTutorialItem(isBenched: false).mySquadInfo;
-                MSing.m.clickSquadItem = MSing.m.myManageSquadController.GetTutorialItem(isBenched: false);
+                MSing.m.myManageSquadController.Popup_Unit_Info(MSing.m.myManageSquadController.GetTutorialItem(isPassive: false).mySquadInfo, MSing.m.myManageSquadController.GetTutorialItem(isPassive: false).mySquadItemUnit[0]);
+                MSing.m.clickSquadInfo = MSing.m.myManageSquadController.GetTutorialItem(isPassive: false).mySquadInfo;
+                MSing.m.clickSquadItem = MSing.m.myManageSquadController.GetTutorialItem(isPassive: false);
                 StateReady();
                 break;
             case eTUTORIAL_STATE.SQUADMANAGE_OPEN_DETAIL:
@@ -2525,7 +2525,7 @@ public class TutorialManager : ZItem {
                 StateReady();
                 break;
             case eTUTORIAL_STATE.PASSIVEUPGRADE_SELECT_SQUAD:
-                MSing.m.myManageSquadController.OnButtonClick_Item(MSing.m.myManageSquadController.GetTutorialItem(isBenched: true).gameObject);
+                MSing.m.myManageSquadController.OnButtonClick_Item(MSing.m.myManageSquadController.GetTutorialItem(isPassive: true).gameObject);
                 StateReady();
                 break;
             case eTUTORIAL_STATE.PASSIVEUPGRADE_SQUAD_LEVELUP:
