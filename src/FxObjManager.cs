@@ -26,7 +26,7 @@ public class FxObjManager : ZObjectManager
         CheckMakeCount(1);
         for (int i = 0; i < _objectList.Count; i++)
         {
-            if (_objectList[i].state == eOBJECTSTATE.READY)
+            if (_objectList[i].state == ZObjectBase.eSTATE.DEAD)
             {
                 FxObject tempObject = _objectList[i] as FxObject;
                 tempObject.SpawnWithFollowObject(position, fxType, looptime, followObject);
@@ -41,7 +41,7 @@ public class FxObjManager : ZObjectManager
         CheckMakeCount(1);
         for (int i = 0; i < _objectList.Count; i++)
         {
-            if (_objectList[i].state == eOBJECTSTATE.READY)
+            if (_objectList[i].state == ZObjectBase.eSTATE.DEAD)
             {
                 FxObject tempObject = _objectList[i] as FxObject;
                 tempObject.Spawn(position, onDelegate_);
