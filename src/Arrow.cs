@@ -1,5 +1,4 @@
 using UnityEngine;
-using Define;
 using HutongGames.PlayMaker;
 
 public class Arrow : ZObject {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Define;
 using HutongGames.PlayMaker;
 using System.Collections;
 using System.Text;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
 
-using Zombie3D;
 
 public class ChapterParser_Deprecated : XmlParserExt
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Pathfinding.Serialization.JsonFx;
 using SimpleJson;
 using SimpleJSON;
-using ZNet;
 
 public class InboxData : ZDataBase {
 	public string		mailNo;

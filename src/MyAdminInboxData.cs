@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Pathfinding.Serialization.JsonFx;
 using SimpleJson;
 using SimpleJSON;
-using ZNet;
 
 /// <summary>
 /// Record of one admin notice or gift already delivered, kept until it expires.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Pathfinding.Serialization.JsonFx;
 using UnityEngine;
 using System;
-using ZNet;
 
 /// <summary>
 /// Generic base for per-player data stored on the server under strPrefKey; ToString() is what gets

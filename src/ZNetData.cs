@@ -1,4 +1,3 @@
-using TMNetwork;
 using UnityEngine;
 using System;
 using System.Text;

@@ -1,4 +1,3 @@
-using TMNetwork;
 
 using System;
 using System.Text;
