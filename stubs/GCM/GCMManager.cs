@@ -1,12 +1,12 @@
-// Stands in for the push plug-in's GCMManager (Google Cloud Messaging). There is no push service:
-// Initialize registers nothing and only makes it ready.
+// Stands in for the push manager over Google Cloud Messaging (GCMManager). There is no push service:
+// Initialize, given the game's net data (a ZNetData), registers nothing and only makes it ready.
 using UnityEngine;
 
 public class GCMManager : MonoBehaviour
 {
 	public bool isReady = false;
 
-	public void Initialize(ZNetData netData)
+	public void Initialize(MonoBehaviour netData)
 	{
 		UnityEngine.Debug.Log("GCMManager: no push service, nothing registered");
 		isReady = true;

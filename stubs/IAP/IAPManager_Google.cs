@@ -22,25 +22,33 @@ public class IAPManager_Google : IAPManager
 		isReady = true;
 	}
 
-	protected override void StorePurchase(string productId, OnPurchaseSuccess onSuccess, OnPurchaseError onError)
+	public override void Purchase(string productId, OnPurchaseSuccess onSuccess, OnPurchaseError onError)
 	{
-		onError("billing is unavailable: " + productId + " was not paid", BILLING_UNAVAILABLE);
+		if (onError != null) {
+			onError("billing is unavailable: " + productId + " was not paid", BILLING_UNAVAILABLE);
+		}
 	}
 
-	protected override void StoreConsume(string productId, OnConsumeSuccess onSuccess, OnConsumeError onError)
+	public override void Consume(string productId, OnConsumeSuccess onSuccess, OnConsumeError onError)
 	{
 		Purchase purchase = ownedList.Find(owned => owned.productId == productId);
 		if (purchase == null) {
-			onError(productId + " is not owned");
+			if (onError != null) {
+				onError(productId + " is not owned");
+			}
 			return;
 		}
 		ownedList.Remove(purchase);
-		onSuccess(purchase);
+		if (onSuccess != null) {
+			onSuccess(purchase);
+		}
 	}
 
-	protected override void StoreQueryInventory(string[] skus, OnQueryInventorySuccess onSuccess, OnQueryInventoryError onError)
+	public override void QueryInventory(string[] skus, OnQueryInventorySuccess onSuccess, OnQueryInventoryError onError)
 	{
 		List<string> skuList = new List<string>(skus ?? new string[0]);
-		onSuccess(ownedList.FindAll(owned => skuList.Contains(owned.productId)), skuList);
+		if (onSuccess != null) {
+			onSuccess(ownedList.FindAll(owned => skuList.Contains(owned.productId)), skuList);
+		}
 	}
 }
