@@ -1,8 +1,8 @@
 // Stands in for the community AssetBundleManager script (bundles kept by URL and version), with the
-// ASSETBUNDLE keys the game names them by. A bundle is held only after DownloadAssetBundle loaded it
-// through WWW; until then GetAssetBundle answers null and the data come from Resources/.
+// ASSETBUNDLE keys the game names them by. A bundle is fetched through WWW, but this program opens no
+// bundle format: no bundle is ever held, GetAssetBundle answers null and the data come from
+// Resources/.
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
 public enum ASSETBUNDLE
@@ -12,46 +12,31 @@ public enum ASSETBUNDLE
 
 public static class AssetBundleManager
 {
-	private static Dictionary<string, AssetBundle> bundles = new Dictionary<string, AssetBundle>();
-	private static Dictionary<ASSETBUNDLE, string> urls = new Dictionary<ASSETBUNDLE, string>();
-
-	private static string Key(string url, int version)
-	{
-		return url + "@" + version;
-	}
-
 	public static AssetBundle GetAssetBundle(string url, int version)
 	{
-		AssetBundle bundle;
-		bundles.TryGetValue(Key(url, version), out bundle);
-		return bundle;
+		return null;
 	}
 
 	public static AssetBundle GetAssetBundle(ASSETBUNDLE name, int version)
 	{
-		string url;
-		return urls.TryGetValue(name, out url) ? GetAssetBundle(url, version) : null;
+		return null;
 	}
 
+	// Only a bundle that was held could be named; none is.
 	public static void SetAssetUrl(ASSETBUNDLE name, string url, int version)
 	{
-		urls[name] = url;
 	}
 
 	public static IEnumerator DownloadAssetBundle(string url, int version)
 	{
-		if (GetAssetBundle(url, version) != null) {
-			yield break;
-		}
-
 		WWW www = new WWW(url);
 		yield return www;
 
-		if (string.IsNullOrEmpty(www.error) && www.assetBundle != null) {
-			bundles[Key(url, version)] = www.assetBundle;
+		if (!string.IsNullOrEmpty(www.error)) {
+			UnityEngine.Debug.LogError("AssetBundleManager: " + url + " was not fetched: " + www.error);
 		}
 		else {
-			UnityEngine.Debug.LogError("AssetBundleManager: " + url + " was not loaded: " + www.error);
+			UnityEngine.Debug.LogError("AssetBundleManager: " + url + " is not a bundle this program can open");
 		}
 		www.Dispose();
 	}
