@@ -60,7 +60,7 @@ namespace Holoville.HOTween
 				if (elapsed >= duration) { Write(start); return false; }
 				float t = elapsed / duration;
 				// The throw decays towards the start while swinging once per period.
-				float k = Mathf.Lerp(1f, amplitude, Mathf.Min(1f, t / period)) * (1f - t) * Mathf.Cos(2f * Mathf.PI * t / period);
+				float k = Mathf.Lerp(1f, amplitude, Mathf.Min(1f, t / period)) * (1f - t) * System.MathF.Cos(2f * Mathf.PI * t / period);
 				if (start is float) Write((float)start + ((float)from - (float)start) * k);
 				else if (start is Vector3) Write((Vector3)start + ((Vector3)from - (Vector3)start) * k);
 				return true;

@@ -82,20 +82,14 @@ public class BetterList<T> : IEnumerable<T>
 
 public class UIButtonColor : MonoBehaviour
 {
-	/// <summary>The object whose widget takes the colour; the button's own object when empty.</summary>
-	public GameObject tweenTarget;
 	public float duration = 0.2f;
 
 	protected bool mColorKnown;
 	protected Color mDefaultColor = Color.white;
 
-	protected UIWidget TargetWidget()
-	{
-		GameObject go = tweenTarget != null ? tweenTarget : gameObject;
-		return go.GetComponent<UIWidget>();
-	}
+	protected UIWidget TargetWidget() { return GetComponent<UIWidget>(); }
 
-	/// <summary>The colour of the widget at rest; setting it recolours the widget.</summary>
+	/// <summary>The colour of the button's widget at rest; setting it recolours the widget.</summary>
 	public Color defaultColor
 	{
 		get
@@ -151,7 +145,7 @@ public class UIButton : UIButtonColor
 
 	protected void ShowStateSprite()
 	{
-		UISprite sprite = (tweenTarget != null ? tweenTarget : gameObject).GetComponent<UISprite>();
+		UISprite sprite = GetComponent<UISprite>();
 		if (sprite == null) return;
 		string name = mNormalSprite;
 		if (!isEnabled) { if (!string.IsNullOrEmpty(disabledSprite)) name = disabledSprite; }

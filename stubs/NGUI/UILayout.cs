@@ -167,7 +167,7 @@ public class UIWrapContent : MonoBehaviour
 			float shift = distance < -extents ? extents * 2f : distance > extents ? -extents * 2f : 0f;
 			if (shift == 0f) continue;
 			if (mHorizontal) pos.x += shift; else pos.y += shift;
-			int realIndex = Mathf.RoundToInt((mHorizontal ? pos.x : pos.y) / itemSize);
+			int realIndex = (int)System.Math.Round((mHorizontal ? pos.x : pos.y) / itemSize);
 			if (minIndex == maxIndex || (minIndex <= realIndex && realIndex <= maxIndex))
 			{
 				t.localPosition = pos;
@@ -180,24 +180,24 @@ public class UIWrapContent : MonoBehaviour
 	{
 		if (onInitializeItem == null) return;
 		Vector3 pos = item.localPosition;
-		int realIndex = Mathf.RoundToInt((mHorizontal ? pos.x : pos.y) / itemSize);
+		int realIndex = (int)System.Math.Round((mHorizontal ? pos.x : pos.y) / itemSize);
 		onInitializeItem(item.gameObject, index, realIndex);
 	}
 }
 
 public class UIFollowTarget : MonoBehaviour
 {
-	/// <summary>The world object to stay over; the UI object is placed over it on screen every frame.</summary>
-	public Transform target;
-	public Camera gameCamera;
-	public Camera uiCamera;
+	/// <summary>The world object to stay over (set by code); every frame the UI object is placed where the main camera
+	/// sees it, through the UI camera above it in the hierarchy (NGUI's UI root holds that camera).</summary>
+	[HideInInspector] public Transform target;
 
 	internal override void EngineTick()
 	{
 		if (target == null) return;
-		Camera game = gameCamera != null ? gameCamera : Camera.main;
-		if (game == null || uiCamera == null) return;
-		Vector3 pos = uiCamera.ViewportToWorldPoint(game.WorldToViewportPoint(target.position));
+		Camera game = Camera.main;
+		Camera ui = NGUITools.FindInParents<Camera>(gameObject);
+		if (game == null || ui == null) return;
+		Vector3 pos = ui.ViewportToWorldPoint(game.WorldToViewportPoint(target.position));
 		pos.z = 0f;
 		transform.position = pos;
 	}

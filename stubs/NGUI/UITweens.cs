@@ -56,8 +56,8 @@ public abstract class UITweener : MonoBehaviour
 		mFactor += (duration > 0f ? delta / duration : 1f) * mDirection;
 		if (style == Style.Loop)
 		{
-			if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor);
-			else if (mFactor < 0f) mFactor += Mathf.Ceil(-mFactor);
+			if (mFactor > 1f) mFactor -= System.MathF.Floor(mFactor);
+			else if (mFactor < 0f) mFactor += System.MathF.Ceiling(-mFactor);
 		}
 		else if (style == Style.PingPong)
 		{
@@ -81,9 +81,9 @@ public abstract class UITweener : MonoBehaviour
 	public void Sample(float factor, bool isFinished)
 	{
 		float val = Mathf.Clamp01(factor);
-		if (method == Method.EaseIn) val = 1f - Mathf.Sin(0.5f * Mathf.PI * (1f - val));
-		else if (method == Method.EaseOut) val = Mathf.Sin(0.5f * Mathf.PI * val);
-		else if (method == Method.EaseInOut) val = val - Mathf.Sin(val * 2f * Mathf.PI) / (2f * Mathf.PI);
+		if (method == Method.EaseIn) val = 1f - System.MathF.Sin(0.5f * Mathf.PI * (1f - val));
+		else if (method == Method.EaseOut) val = System.MathF.Sin(0.5f * Mathf.PI * val);
+		else if (method == Method.EaseInOut) val = val - System.MathF.Sin(val * 2f * Mathf.PI) / (2f * Mathf.PI);
 		OnUpdate(val, isFinished);
 	}
 

@@ -25,8 +25,8 @@ public class UIWidget : UIRect
 	public Color color { get { return mColor; } set { mColor = value; } }
 	public override float alpha { get { return mColor.a; } set { mColor.a = value; } }
 	public Pivot pivot { get { return mPivot; } set { mPivot = value; } }
-	public int width { get { return mWidth; } set { mWidth = Mathf.Max(2, value); } }
-	public int height { get { return mHeight; } set { mHeight = Mathf.Max(2, value); } }
+	public int width { get { return mWidth; } set { mWidth = System.Math.Max(2, value); } }
+	public int height { get { return mHeight; } set { mHeight = System.Math.Max(2, value); } }
 	public int depth { get { return mDepth; } set { mDepth = value; } }
 
 	public void SetDimensions(int w, int h)
@@ -70,6 +70,7 @@ public class UI2DSprite : UIBasicSprite
 }
 
 /// <summary>One named sprite of an atlas.</summary>
+[System.Serializable]
 public class UISpriteData
 {
 	public string name = "";

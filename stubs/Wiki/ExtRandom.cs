@@ -12,14 +12,14 @@ public static class ExtRandom<T>
 
 	public static T WeightedChoice(List<T> items, int[] weights)
 	{
-		int count = Mathf.Min(items.Count, weights.Length);
+		int count = System.Math.Min(items.Count, weights.Length);
 		int total = 0;
-		for (int i = 0; i < count; ++i) total += Mathf.Max(0, weights[i]);
+		for (int i = 0; i < count; ++i) total += System.Math.Max(0, weights[i]);
 		if (total <= 0) return items[Random.Range(0, items.Count)];
 		int pick = Random.Range(0, total);
 		for (int i = 0; i < count; ++i)
 		{
-			pick -= Mathf.Max(0, weights[i]);
+			pick -= System.Math.Max(0, weights[i]);
 			if (pick < 0) return items[i];
 		}
 		return items[count - 1];
