@@ -329,16 +329,16 @@ namespace UnityEngine
 		internal static bool IsBuiltin(Type t) => t.Namespace == "UnityEngine";
 
 		static bool Serialized(FieldInfo f) =>
-			!f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField)));
+			!f.IsStatic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField)));
 
 		static bool SerializedClass(Type t) =>
-			t.IsClass && t.IsSerializable && !t.IsAbstract && t != typeof(string) && !typeof(Delegate).IsAssignableFrom(t)
+			t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && t != typeof(string) && !typeof(Delegate).IsAssignableFrom(t)
 			&& !(t.Namespace ?? "").StartsWith("System") && t.GetConstructor(Type.EmptyTypes) != null;
 
 		static bool SerializedType(Type t)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
-			if (t.IsValueType) return IsBuiltin(t) || t.IsSerializable;
+			if (t.IsValueType) return IsBuiltin(t) || t.IsDefined(typeof(SerializableAttribute), false);
 			if (t.IsArray) return t.GetArrayRank() == 1 && SerializedType(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializedType(t.GetGenericArguments()[0]);
 			return SerializedClass(t);
@@ -385,16 +385,16 @@ namespace UnityEngine
 		}
 
 		/// <summary>Wires the empty Component and GameObject fields of every script under root (objects the host builds).</summary>
-		internal static void WireTree(GameObject root)
+		internal static void WireTree(GameObject root, string[] keepEmpty)
 		{
 			foreach (Component c in root.GetComponentsInChildren<Component>(true))
-				if (!IsBuiltin(c.GetType())) WireEmpty(c, root, 0);
+				if (!IsBuiltin(c.GetType())) WireEmpty(c, root, 0, keepEmpty);
 		}
 
-		static void WireEmpty(Component c, GameObject root, int depth)
+		static void WireEmpty(Component c, GameObject root, int depth, string[] keepEmpty)
 		{
 			foreach (FieldInfo f in SerializedFields(c.GetType()))
-				if (Wired(f) && f.GetValue(c) == null) Wire(c, new Wiring { field = f }, root, depth);
+				if (Wired(f) && f.GetValue(c) == null && Array.IndexOf(keepEmpty, f.Name) < 0) Wire(c, new Wiring { field = f }, root, depth);
 		}
 
 		/// <summary>Wires the fields that a template's component left empty, on its clone.</summary>
@@ -435,7 +435,7 @@ namespace UnityEngine
 				child.tr.parentTransform = c.go.tr;
 				c.go.tr.children.Add(child.tr);
 				value = Pick(child, type);
-				if (value is Component added && !IsBuiltin(added.GetType())) WireEmpty(added, root, depth + 1);
+				if (value is Component added && !IsBuiltin(added.GetType())) WireEmpty(added, root, depth + 1, Array.Empty<string>());
 				child.SetActive(true);
 			}
 			if (elements != null) elements[w.index] = value; else w.field.SetValue(c, value);
@@ -462,7 +462,7 @@ namespace UnityEngine
 				bool builtin = IsBuiltin(t);
 				foreach (FieldInfo f in t.GetFields(Members))
 				{
-					if (f.IsStatic || f.IsLiteral || f.IsNotSerialized) continue;
+					if (f.IsStatic || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute))) continue;
 					if (!builtin && !(Serialized(f) && SerializedType(f.FieldType))) continue;
 					f.SetValue(to, Copy(f.GetValue(from), map, 0));
 				}
@@ -493,7 +493,7 @@ namespace UnityEngine
 			object copy = memberwiseClone.Invoke(v, null);
 			for (Type b = t; b != null && b != typeof(object); b = b.BaseType)
 				foreach (FieldInfo f in b.GetFields(Members))
-					if (!f.IsStatic && !f.IsNotSerialized) f.SetValue(copy, Copy(f.GetValue(v), map, depth + 1));
+					if (!f.IsStatic && !f.IsDefined(typeof(NonSerializedAttribute))) f.SetValue(copy, Copy(f.GetValue(v), map, depth + 1));
 			return copy;
 		}
 	}
