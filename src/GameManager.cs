@@ -1354,7 +1354,7 @@ public class GameManager : ZObjectManagerBase
             if (spawnUnitIdx < phantasmUnit.Count)
             {
                 phantasmUnit[spawnUnitIdx].SetHP(setHP);
-                phantasmUnit[spawnUnitIdx].Spawn(heroPos);
+                phantasmUnit[spawnUnitIdx].Spawn(heroPos, eSPAWNTYPE.DEFAULT);
                 spawnLeader = phantasmUnit[spawnUnitIdx].GetComponentInChildren<Unit>();
             }
         }
@@ -1363,7 +1363,7 @@ public class GameManager : ZObjectManagerBase
             if (spawnUnitIdx < phantasmUnit_PVP.Count)
             {
                 phantasmUnit_PVP[spawnUnitIdx].SetHP(setHP);
-                phantasmUnit_PVP[spawnUnitIdx].Spawn(heroPos);
+                phantasmUnit_PVP[spawnUnitIdx].Spawn(heroPos, eSPAWNTYPE.DEFAULT);
                 spawnLeader = phantasmUnit_PVP[spawnUnitIdx].GetComponentInChildren<Unit>();
             }
         }
@@ -3116,7 +3116,7 @@ public class GameManager : ZObjectManagerBase
         else if (senderObject.name == "Button_spawnEnemy")
         {
             Vector3 position = new Vector3(UnityEngine.Random.Range(-0.1f, 0.1f), UnityEngine.Random.Range(-0.1f, 0.1f), 0);
-            enemyManagerList[0].Spawn(position, (int)DataInfo.ePLAYER_LAYER.ENEMY);
+            enemyManagerList[0].Spawn(position, (int)DataInfo.ePLAYER_LAYER.ENEMY, eSPAWNTYPE.DEFAULT, null);
         }
         else if (senderObject.name == "Button_matrix")
         {
@@ -3199,7 +3199,7 @@ public class GameManager : ZObjectManagerBase
         {
             for (int x = 0; x < maxX; x++)
             {
-                allyManagerList[3].Spawn((Vector3)GetPositionFromMatrix(x, y), (int)DataInfo.ePLAYER_LAYER.SQUAD, eSPAWNTYPE.DEFAULT);
+                allyManagerList[3].Spawn((Vector3)GetPositionFromMatrix(x, y), (int)DataInfo.ePLAYER_LAYER.SQUAD, eSPAWNTYPE.DEFAULT, null);
                 yield return new WaitForEndOfFrame();
             }
         }
@@ -3224,7 +3224,7 @@ public class GameManager : ZObjectManagerBase
         for (int i = 0; i < spawnCount; i++)
         {
             Vector3 position = new Vector3(UnityEngine.Random.Range(-0.1f, 0.1f), UnityEngine.Random.Range(-0.1f, 0.1f), 0);
-            allyManagerList[0].Spawn(position,(int)DataInfo.ePLAYER_LAYER.SQUAD, eSPAWNTYPE.DEFAULT);
+            allyManagerList[0].Spawn(position,(int)DataInfo.ePLAYER_LAYER.SQUAD, eSPAWNTYPE.DEFAULT, null);
             yield return new WaitForEndOfFrame();
         }
     }

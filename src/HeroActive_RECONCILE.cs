@@ -39,7 +39,7 @@ public class HeroActive_RECONCILE : ActiveSkill
 		yield return StartCoroutine(PauseWait(GameManager.SKILLFX_PAUSE_TIME));
 
 		PlayActiveAnimation();
-		GS.m.gameLayer.activeSkillGlow.Spawn(mySquad.GetLeaderPosition());
+		GS.m.gameLayer.activeSkillGlow.Spawn(mySquad.GetLeaderPosition(), eSPAWNTYPE.DEFAULT);
 		GS.m.soundManager.PlayEffectByType(SOUNDTYPE.ACTIVE_HERO_CLERIC_A);
 		GS.m.fxManager.Spawn(myUnit.GetLeaderPosition(), FX.HERO_HEAL_01, 0, mySquad.GetLeader().IsLeft());
 

@@ -69,7 +69,7 @@ public class HeroActive_Ricochet : ActiveSkill
 		yield return StartCoroutine(PauseWait(GameManager.SKILLFX_PAUSE_TIME));
 
 		PlayActiveAnimation();
-		GS.m.gameLayer.activeSkillGlow.Spawn(mySquad.GetLeaderPosition());
+		GS.m.gameLayer.activeSkillGlow.Spawn(mySquad.GetLeaderPosition(), eSPAWNTYPE.DEFAULT);
 		GS.m.soundManager.PlayEffectByType(SOUNDTYPE.ACTIVE_HERO_HUNTER_05_B);
 
 		if (activeTargets.Count > 0)

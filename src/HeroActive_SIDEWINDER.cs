@@ -30,7 +30,7 @@ public class HeroActive_SIDEWINDER : ActiveSkill
 	{
 		yield return StartCoroutine(PauseWait(GameManager.SKILLFX_PAUSE_TIME));
 		PlayActiveAnimation();
-		GS.m.gameLayer.activeSkillGlow.Spawn(mySquad.GetLeaderPosition());
+		GS.m.gameLayer.activeSkillGlow.Spawn(mySquad.GetLeaderPosition(), eSPAWNTYPE.DEFAULT);
 		GS.m.soundManager.PlayEffectByType(SOUNDTYPE.ACTIVE_HERO_WARRIOR_04_A);
 
 		if (activeTargets.Count > 0)

@@ -43,7 +43,7 @@ public class LongShot : ZObject
 		destPosition = myTarget.GetPosition();
         damage = damage_;
 
-        base.Spawn( mySource.GetPosition() );
+        base.Spawn( mySource.GetPosition(), eSPAWNTYPE.DEFAULT );
     }
 
 	protected void FinailzeAttack()

@@ -217,10 +217,10 @@ public class MyHeroLayer : ZLayer
 			for( int i = 0 ; i < 3 ; ++i )
 			{
 				if( ZCV.m.heroData.GetSelect(heroRealIndex, i) )
-					ZCV.m.heroData.SetSelect(0, i);
+					ZCV.m.heroData.SetSelect(0, i, true);
 				
 				if(ZCV.m.heroData.GetPvPSelect(heroRealIndex, i))
-					ZCV.m.heroData.SetPVPSelect(0, i);
+					ZCV.m.heroData.SetPVPSelect(0, i, true);
 			}
 			
 			// Hero is removed and saved before the gold is added; heroParser still holds the sold
