@@ -151,8 +151,8 @@ public class UIWrapContent : MonoBehaviour
 		}
 	}
 
-	/// <summary>Moves the rows that left the panel's view to the other end, within minIndex..maxIndex, and
-	/// initialises each moved row with its new real index.</summary>
+	/// <summary>Moves the rows that left the panel's view to the other end (as often as needed), within
+	/// minIndex..maxIndex, and initialises each moved row with its new real index.</summary>
 	public void WrapContent()
 	{
 		if (mPanel == null || mChildren.Count == 0) return;
@@ -163,12 +163,20 @@ public class UIWrapContent : MonoBehaviour
 			Transform t = mChildren[i];
 			if (t == null) continue;
 			Vector3 pos = t.localPosition;
-			float distance = (mHorizontal ? pos.x - center.x : pos.y - center.y);
-			float shift = distance < -extents ? extents * 2f : distance > extents ? -extents * 2f : 0f;
-			if (shift == 0f) continue;
-			if (mHorizontal) pos.x += shift; else pos.y += shift;
-			int realIndex = (int)System.Math.Round((mHorizontal ? pos.x : pos.y) / itemSize);
-			if (minIndex == maxIndex || (minIndex <= realIndex && realIndex <= maxIndex))
+			bool moved = false;
+			while (true)
+			{
+				float distance = mHorizontal ? pos.x - center.x : pos.y - center.y;
+				float shift = distance < -extents ? extents * 2f : distance > extents ? -extents * 2f : 0f;
+				if (shift == 0f) break;
+				Vector3 next = pos;
+				if (mHorizontal) next.x += shift; else next.y += shift;
+				int realIndex = (int)System.Math.Round((mHorizontal ? next.x : next.y) / itemSize);
+				if (minIndex != maxIndex && (realIndex < minIndex || realIndex > maxIndex)) break;
+				pos = next;
+				moved = true;
+			}
+			if (moved)
 			{
 				t.localPosition = pos;
 				UpdateItem(t, i);

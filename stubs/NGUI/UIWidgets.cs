@@ -1,7 +1,8 @@
 // Stand-in for NGUI's widgets (UIRect, UIWidget, UILabel, UIBasicSprite, UISprite, UI2DSprite, UIAtlas, UIPanel,
 // UIProgressBar, UISlider): they keep what the game sets and reads back; nothing is drawn.
-// UIAtlas: an atlas knows the sprites in its spriteList (a view may list them by name); a placeholder atlas that
-// Resources.Load gives for an art path knows none, so GetSprite answers null and callers fall back to their dummy icon.
+// UIAtlas: an atlas knows the sprites in its spriteList, which a view may give by name ("spriteList = [5]",
+// "spriteList[0].name = Star_1", ...); a placeholder atlas that Resources.Load gives for an art path knows none, so
+// GetSprite answers null (callers then show their dummy icon) and GetListOfSprites is empty.
 using System.Collections.Generic;
 using UnityEngine;
 
