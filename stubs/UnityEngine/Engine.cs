@@ -32,6 +32,10 @@ namespace UnityEngine
 
 		sealed class InvokeEntry { public MonoBehaviour owner; public string name; public float at, rate; public bool cancelled; }
 
+		/// <summary>The per-frame messages of a class (null where it has none).</summary>
+		internal sealed class Hooks { public MethodInfo[] start, update, lateUpdate, fixedUpdate; }
+		static readonly Dictionary<Type, Hooks> hooksCache = new Dictionary<Type, Hooks>();
+
 		/// <summary>Set (by Application.Quit or the host) to end the loop; sends OnApplicationQuit and saves PlayerPrefs once.</summary>
 		public static bool quit
 		{
@@ -100,14 +104,14 @@ namespace UnityEngine
 			{
 				fixedTime += Time.fixedDeltaTime;
 				foreach (MonoBehaviour mb in all)
-					if (Runs(mb) && mb.started) Call(mb, "FixedUpdate", null, false);
+					if (mb.hooks.fixedUpdate != null && Runs(mb) && mb.started) Hook(mb, mb.hooks.fixedUpdate);
 			}
 			Time.deltaTime = dt;
 
 			foreach (MonoBehaviour mb in all)
-				if (Runs(mb) && !mb.started) { mb.started = true; Call(mb, "Start", null, false); }
+				if (!mb.started && Runs(mb)) { mb.started = true; Hook(mb, mb.hooks.start); }
 			foreach (MonoBehaviour mb in all)
-				if (Runs(mb) && mb.started) Call(mb, "Update", null, false);
+				if (mb.hooks.update != null && Runs(mb) && mb.started) Hook(mb, mb.hooks.update);
 
 			foreach (InvokeEntry e in invokes.ToArray())
 			{
@@ -130,7 +134,7 @@ namespace UnityEngine
 					Safe(c.EngineTick);
 
 			foreach (MonoBehaviour mb in all)
-				if (Runs(mb) && mb.started) Call(mb, "LateUpdate", null, false);
+				if (mb.hooks.lateUpdate != null && Runs(mb) && mb.started) Hook(mb, mb.hooks.lateUpdate);
 
 			eofPass++;
 			foreach (Coroutine c in coroutines.ToArray())
@@ -204,8 +208,13 @@ namespace UnityEngine
 			c.go = go;
 			go.components.Add(c);
 			if (go.isAsset) return;
-			if (c is MonoBehaviour mb) { behaviours.Add(mb); mb.registered = true; }
 			Type t = c.GetType();
+			if (c is MonoBehaviour mb)
+			{
+				if (!hooksCache.TryGetValue(t, out mb.hooks))
+					hooksCache[t] = mb.hooks = new Hooks { start = Has(t, "Start"), update = Has(t, "Update"), lateUpdate = Has(t, "LateUpdate"), fixedUpdate = Has(t, "FixedUpdate") };
+				behaviours.Add(mb);
+			}
 			if (!tickCache.TryGetValue(t, out bool ticks))
 				tickCache[t] = ticks = t.GetMethod("EngineTick", BindingFlags.Instance | BindingFlags.NonPublic).DeclaringType != typeof(Component);
 			if (ticks) ticking.Add(c);
@@ -218,13 +227,15 @@ namespace UnityEngine
 			return c;
 		}
 
-		/// <summary>A component on the object, without Awake; EngineCreated only if created is true.</summary>
+		/// <summary>A component on the object, without Awake. Only if created (AddComponent): with the components
+		/// that its class requires, and EngineCreated (a clone or a view calls that after setting the fields).</summary>
 		internal static Component CreateComponent(GameObject go, Type type, bool created = false)
 		{
 			if (Object.IsNull(go)) return null;
 			if (type == typeof(Transform)) return go.tr;
-			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				if (go.GetComponent(r.type) == null) CreateComponent(go, r.type, created);
+			if (created)
+				foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+					if (go.GetComponent(r.type) == null) CreateComponent(go, r.type, true);
 			Component c;
 			try { c = (Component)Activator.CreateInstance(type, true); }
 			catch (Exception e) { Report(e is TargetInvocationException t && t.InnerException != null ? t.InnerException : e); return null; }
@@ -241,7 +252,7 @@ namespace UnityEngine
 			suspended++;
 			try { View.WireTree(root, keepEmpty); }
 			finally { suspended--; }
-			if (root.activeInHierarchy) Activate(root);
+			if (root.activeInHierarchy) Activate(root, true);
 		}
 
 		/// <summary>A scene root object made from the view at that Resources path, keeping the view's name.</summary>
@@ -318,15 +329,16 @@ namespace UnityEngine
 			if (nowActive) Activate(go); else Deactivate(go);
 		}
 
-		static void Activate(GameObject go)
+		/// <summary>Awake (once) and OnEnable down the active part of the tree; onlyNew: for scripts not awake yet.</summary>
+		static void Activate(GameObject go, bool onlyNew = false)
 		{
 			foreach (Component c in go.components.ToArray())
 			{
 				if (!go.activeInHierarchy) return;
-				if (c is MonoBehaviour mb && !mb.destroyed) Wake(mb);
+				if (c is MonoBehaviour mb && !mb.destroyed && !(onlyNew && mb.awoken)) Wake(mb);
 			}
 			foreach (Transform child in go.tr.children.ToArray())
-				if (child.go.activeSelf && go.activeInHierarchy) Activate(child.go);
+				if (child.go.activeSelf && go.activeInHierarchy) Activate(child.go, onlyNew);
 		}
 
 		static void Deactivate(GameObject go)
@@ -477,6 +489,17 @@ namespace UnityEngine
 				}
 			methodCache[(type, name)] = found;
 			return found;
+		}
+
+		static MethodInfo[] Has(Type t, string name)
+		{
+			MethodInfo[] m = FindMethod(t, name);
+			return m[0] != null || m[1] != null ? m : null;
+		}
+
+		static void Hook(MonoBehaviour mb, MethodInfo[] m)
+		{
+			if (m != null) Invoke(mb, m, null, false, out _);
 		}
 
 		/// <summary>Calls a message; false when the class has no such method. Exceptions are reported and swallowed.</summary>
