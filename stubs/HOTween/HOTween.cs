@@ -1,6 +1,7 @@
 // Stand-in for HOTween's Shake: the named property (a float or Vector3 field or property, found by reflection) is
 // thrown to the given value and springs back to where it was with a damped shake over the duration on the engine's
-// simulated clock, then is put back exactly. A hidden runner object advances the shakes every frame.
+// simulated clock, then is put back exactly. A new shake of a property that is still shaking replaces the old one and
+// springs back to the same resting value. A hidden runner object advances the shakes every frame.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -14,7 +15,7 @@ namespace Holoville.HOTween
 		public static void Shake(object target, float duration, string propName, object fromVal, float amplitude = 0.1f, float period = 0f)
 		{
 			if (target == null) return;
-			ShakeRunner.Get().Add(new ShakeRunner.Shake(target, duration, propName, fromVal, amplitude, period));
+			ShakeRunner.Get().Add(target, duration, propName, fromVal, amplitude, period);
 		}
 	}
 
@@ -22,16 +23,19 @@ namespace Holoville.HOTween
 	{
 		internal class Shake
 		{
-			readonly object target;
+			internal readonly object target;
+			internal readonly string name;
+			internal object start;
 			readonly PropertyInfo property;
 			readonly FieldInfo field;
-			readonly object start, from;
+			readonly object from;
 			readonly float duration, amplitude, period;
 			float elapsed;
 
 			public Shake(object target, float duration, string name, object from, float amplitude, float period)
 			{
 				this.target = target;
+				this.name = name;
 				const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 				property = target.GetType().GetProperty(name, flags);
 				if (property == null) field = target.GetType().GetField(name, flags);
@@ -81,7 +85,15 @@ namespace Holoville.HOTween
 			return instance;
 		}
 
-		internal void Add(Shake shake) { shakes.Add(shake); }
+		internal void Add(object target, float duration, string name, object from, float amplitude, float period)
+		{
+			object rest = null;
+			for (int i = shakes.Count - 1; i >= 0; --i)
+				if (shakes[i].target == target && shakes[i].name == name) { rest = shakes[i].start; shakes.RemoveAt(i); }
+			Shake shake = new Shake(target, duration, name, from, amplitude, period);
+			if (rest != null) shake.start = rest;
+			shakes.Add(shake);
+		}
 
 		internal override void EngineTick()
 		{
