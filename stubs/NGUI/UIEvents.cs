@@ -10,7 +10,6 @@ public class EventDelegate
 	public delegate void Callback();
 
 	public Callback callback;
-	public bool oneShot;
 
 	public EventDelegate(Callback call) { callback = call; }
 
@@ -20,15 +19,12 @@ public class EventDelegate
 	}
 
 	/// <summary>Adds the callback unless the list already holds it.</summary>
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
+	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
 	{
 		if (list == null || callback == null) return null;
 		foreach (EventDelegate d in list)
 			if (d != null && d.callback == callback) return d;
 		EventDelegate del = new EventDelegate(callback);
-		del.oneShot = oneShot;
 		list.Add(del);
 		return del;
 	}
@@ -40,22 +36,18 @@ public class EventDelegate
 		Add(list, callback);
 	}
 
-	/// <summary>Runs every delegate of the list in order; one-shot delegates are removed after they run.</summary>
+	/// <summary>Runs every delegate of the list in order (those a delegate adds run from the next time on).</summary>
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) return;
 		foreach (EventDelegate d in list.ToArray())
-		{
-			if (d == null) continue;
-			if (d.oneShot) list.Remove(d);
-			d.Execute();
-		}
+			if (d != null) d.Execute();
 	}
 }
 
 public class BetterList<T> : IEnumerable<T>
 {
-	public T[] buffer = new T[0];
+	T[] buffer = new T[0];
 	public int size = 0;
 
 	public T this[int i]
@@ -114,8 +106,6 @@ public class UIButtonColor : MonoBehaviour
 
 public class UIButton : UIButtonColor
 {
-	public static UIButton current;
-
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
 	[SerializeField] protected string mNormalSprite = "";
@@ -162,11 +152,7 @@ public class UIButton : UIButtonColor
 
 	protected virtual void OnClick()
 	{
-		if (!isEnabled) return;
-		UIButton previous = current;
-		current = this;
-		try { EventDelegate.Execute(onClick); }
-		finally { current = previous; }
+		if (isEnabled) EventDelegate.Execute(onClick);
 	}
 }
 
@@ -204,8 +190,6 @@ public class UIEventListener : MonoBehaviour
 
 public class UIInput : MonoBehaviour
 {
-	public static UIInput current;
-
 	public UILabel label;
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 
@@ -222,14 +206,8 @@ public class UIInput : MonoBehaviour
 		}
 	}
 
-	/// <summary>Ends the typing: runs onSubmit with UIInput.current set to this input.</summary>
-	public void Submit()
-	{
-		UIInput previous = current;
-		current = this;
-		try { EventDelegate.Execute(onSubmit); }
-		finally { current = previous; }
-	}
+	/// <summary>Ends the typing (the host calls it after setting value): runs onSubmit.</summary>
+	public void Submit() { EventDelegate.Execute(onSubmit); }
 }
 
 public static class NGUITools

@@ -14,7 +14,7 @@ public class UIScrollView : MonoBehaviour
 	Vector3 mStartPosition;
 	Vector2 mStartClipOffset;
 
-	public UIPanel panel { get { return GetComponent<UIPanel>(); } }
+	UIPanel panel { get { return GetComponent<UIPanel>(); } }
 
 	void KeepStart()
 	{

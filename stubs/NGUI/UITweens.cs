@@ -9,9 +9,6 @@ public abstract class UITweener : MonoBehaviour
 	public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
 	public enum Style { Once, Loop, PingPong }
 
-	/// <summary>The tween whose onFinished is running.</summary>
-	public static UITweener current;
-
 	public Method method = Method.Linear;
 	public Style style = Style.Once;
 	public float delay = 0f;
@@ -23,13 +20,10 @@ public abstract class UITweener : MonoBehaviour
 	protected float mFactor;
 	protected float mDirection = 1f;
 
-	public float tweenFactor { get { return mFactor; } }
-
 	public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
 	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
 
 	public void PlayForward() { Play(true); }
-	public void PlayReverse() { Play(false); }
 
 	/// <summary>Runs the tween towards "to" (forward) or "from", from where it stands; enables it.</summary>
 	public void Play(bool forward = true)
@@ -70,10 +64,7 @@ public abstract class UITweener : MonoBehaviour
 			mFactor = Mathf.Clamp01(mFactor);
 			Sample(mFactor, true);
 			enabled = false;
-			UITweener previous = current;
-			current = this;
-			try { EventDelegate.Execute(onFinished); }
-			finally { current = previous; }
+			EventDelegate.Execute(onFinished);
 		}
 		else Sample(mFactor, false);
 	}
@@ -132,8 +123,6 @@ public class TweenAlpha : UITweener
 /// <summary>Reveals the text of the UILabel on its object a character at a time; starts when enabled or reset.</summary>
 public class TypewriterEffect : MonoBehaviour
 {
-	public static TypewriterEffect current;
-
 	public int charsPerSecond = 20;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
@@ -171,15 +160,7 @@ public class TypewriterEffect : MonoBehaviour
 			mOffset = mFullText.Length;
 			if (mLabel != null) mLabel.text = mFullText;
 		}
-		Finished();
-	}
-
-	void Finished()
-	{
-		TypewriterEffect previous = current;
-		current = this;
-		try { EventDelegate.Execute(onFinished); }
-		finally { current = previous; }
+		EventDelegate.Execute(onFinished);
 	}
 
 	internal override void EngineTick()
@@ -203,7 +184,7 @@ public class TypewriterEffect : MonoBehaviour
 		if (mOffset >= mFullText.Length)
 		{
 			mActive = false;
-			Finished();
+			EventDelegate.Execute(onFinished);
 		}
 	}
 }
@@ -218,8 +199,6 @@ public class UISpriteAnimation : MonoBehaviour
 	bool mActive = true;
 	int mIndex;
 	float mDelta;
-
-	public bool isPlaying { get { return mActive; } }
 
 	public void Play() { mActive = true; }
 	public void Pause() { mActive = false; }

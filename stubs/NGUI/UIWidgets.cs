@@ -9,7 +9,6 @@ using UnityEngine;
 public abstract class UIRect : MonoBehaviour
 {
 	public GameObject cachedGameObject { get { return gameObject; } }
-	public Transform cachedTransform { get { return transform; } }
 	public abstract float alpha { get; set; }
 }
 
