@@ -2,7 +2,8 @@
 // UIProgressBar, UISlider): they keep what the game sets and reads back; nothing is drawn.
 // UIAtlas: an atlas knows the sprites in its spriteList, which a view may give by name ("spriteList = [5]",
 // "spriteList[0].name = Star_1", ...); a placeholder atlas that Resources.Load gives for an art path knows none, so
-// GetSprite answers null (callers then show their dummy icon) and GetListOfSprites is empty.
+// GetSprite answers null (callers then show their dummy icon) and GetListOfSprites is empty. A UISprite whose view
+// names no atlas uses such a placeholder.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -56,10 +57,19 @@ public class UIBasicSprite : UIWidget
 
 public class UISprite : UIBasicSprite
 {
-	[SerializeField] protected UIAtlas mAtlas;
+	[SerializeField, HideInInspector] protected UIAtlas mAtlas;
 	[SerializeField] protected string mSpriteName = "";
 
-	public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
+	/// <summary>The atlas a view or the code gave, else the blank placeholder atlas that stands for the prefab's art.</summary>
+	public UIAtlas atlas
+	{
+		get
+		{
+			if (mAtlas == null) mAtlas = Resources.Load("atlas", typeof(UIAtlas)) as UIAtlas;
+			return mAtlas;
+		}
+		set { mAtlas = value; }
+	}
 	public string spriteName { get { return mSpriteName; } set { mSpriteName = value; } }
 }
 
