@@ -1,6 +1,8 @@
 // Stand-in for NGUI's animated pieces: UITweener with TweenPosition, TweenScale and TweenAlpha, TypewriterEffect,
-// UISpriteAnimation and Spin. They advance every frame by the engine's simulated clock (Time.deltaTime) while enabled
-// on an active object.
+// UISpriteAnimation and Spin. They advance every frame by the engine's simulated clock while enabled on an active
+// object: tweens (unless ignoreTimeScale is off), the typewriter and sprite animations by the unscaled frame time, so
+// they run on while the game is paused (Time.timeScale 0, as the tutorial and the settings popup do); Spin by
+// Time.deltaTime.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,6 +15,7 @@ public abstract class UITweener : MonoBehaviour
 	public Style style = Style.Once;
 	public float delay = 0f;
 	public float duration = 1f;
+	public bool ignoreTimeScale = true;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	protected bool mStarted;
@@ -43,7 +46,7 @@ public abstract class UITweener : MonoBehaviour
 
 	internal override void EngineTick()
 	{
-		float delta = Time.deltaTime;
+		float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
 		if (!mStarted) { mStarted = true; mWaited = 0f; }
 		if (mWaited < delay) { mWaited += delta; return; }
 
@@ -174,7 +177,7 @@ public class TypewriterEffect : MonoBehaviour
 			mLabel = GetComponent<UILabel>();
 			mFullText = mLabel != null ? mLabel.text : "";
 		}
-		mNextChar -= Time.deltaTime;
+		mNextChar -= Time.unscaledDeltaTime;
 		while (mOffset < mFullText.Length && mNextChar <= 0f)
 		{
 			++mOffset;
@@ -230,7 +233,7 @@ public class UISpriteAnimation : MonoBehaviour
 	internal override void EngineTick()
 	{
 		if (!mActive || framesPerSecond <= 0) return;
-		mDelta += Time.deltaTime;
+		mDelta += Time.unscaledDeltaTime;
 		float rate = 1f / framesPerSecond;
 		if (mDelta < rate) return;
 		mDelta -= rate;
