@@ -190,10 +190,23 @@ public class UIEventListener : MonoBehaviour
 
 public class UIInput : MonoBehaviour
 {
-	public UILabel label;
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 
+	[SerializeField, HideInInspector] protected UILabel mLabel;
 	[SerializeField] protected string mValue = "";
+
+	/// <summary>The label that shows the text: the one the view names, else the first under the input, else one
+	/// added to the input's own object.</summary>
+	public UILabel label
+	{
+		get
+		{
+			if (mLabel == null) mLabel = GetComponentInChildren<UILabel>();
+			if (mLabel == null) mLabel = gameObject.AddComponent<UILabel>();
+			return mLabel;
+		}
+		set { mLabel = value; }
+	}
 
 	/// <summary>The typed text; the label shows it.</summary>
 	public string value
@@ -202,7 +215,7 @@ public class UIInput : MonoBehaviour
 		set
 		{
 			mValue = value ?? "";
-			if (label != null) label.text = mValue;
+			label.text = mValue;
 		}
 	}
 
