@@ -220,28 +220,27 @@ namespace UnityEngine
 			return hits;
 		}
 
-		// Once a frame (from the first collider ticked): finds the touching pairs and sends their messages. A pair
-		// needs a simulated body on one side; a collision (no trigger) needs a dynamic body on one side.
+		// Once a frame (from the first collider ticked): finds the touching pairs and sends their messages. As in
+		// Box2D, a pair (trigger or not) needs a dynamic body on one side; colliders of one body never touch.
 		internal static void Step()
 		{
 			int previous = stepFrame;
 			if (previous == Time.frameCount) return;
 			stepFrame = Time.frameCount;
 			var live = new List<Collider2D>(Live(AllLayers));
+			var bodies = live.ConvertAll(c => c.Body);
 			var touching = new Dictionary<(Collider2D, Collider2D), int>();
 			var found = new List<(Collider2D a, Collider2D b, bool trigger, bool stay)>();
 			for (int i = 0; i < live.Count; i++)
 			{
 				Collider2D a = live[i];
-				Rigidbody2D bodyA = a.Body;
+				Rigidbody2D bodyA = bodies[i];
 				for (int j = i + 1; j < live.Count; j++)
 				{
 					Collider2D b = live[j];
-					Rigidbody2D bodyB = b.Body;
-					if (bodyA == bodyB) continue;
+					Rigidbody2D bodyB = bodies[j];
+					if (bodyA == bodyB || !Dynamic(bodyA) && !Dynamic(bodyB) || !a.Overlaps(b)) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
-					if (!trigger && !Dynamic(bodyA) && !Dynamic(bodyB)) continue;
-					if (!a.Overlaps(b)) continue;
 					bool stay = contacts.TryGetValue((a, b), out int seen) && seen == previous;
 					touching[(a, b)] = stepFrame;
 					found.Add((a, b, trigger, stay));
