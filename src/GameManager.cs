@@ -1354,7 +1354,7 @@ public class GameManager : ZObjectManagerBase
             if (spawnUnitIdx < phantasmUnit.Count)
             {
                 phantasmUnit[spawnUnitIdx].SetHP(setHP);
-                phantasmUnit[spawnUnitIdx].Spawn(heroPos, eSPAWNTYPE.DEFAULT);
+                phantasmUnit[spawnUnitIdx].Spawn(heroPos, eSPAWNTYPE.DEFAULT, null);
                 spawnLeader = phantasmUnit[spawnUnitIdx].GetComponentInChildren<Unit>();
             }
         }
@@ -1363,7 +1363,7 @@ public class GameManager : ZObjectManagerBase
             if (spawnUnitIdx < phantasmUnit_PVP.Count)
             {
                 phantasmUnit_PVP[spawnUnitIdx].SetHP(setHP);
-                phantasmUnit_PVP[spawnUnitIdx].Spawn(heroPos, eSPAWNTYPE.DEFAULT);
+                phantasmUnit_PVP[spawnUnitIdx].Spawn(heroPos, eSPAWNTYPE.DEFAULT, null);
                 spawnLeader = phantasmUnit_PVP[spawnUnitIdx].GetComponentInChildren<Unit>();
             }
         }
