@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Pathfinding.Serialization.JsonFx;
 using UnityEngine;
 using System;
-using ZNet;
 
 /// <summary>
 /// Generic base for per-player data stored on the server under strPrefKey; ToString() is what gets
@@ -48,7 +47,7 @@ public class MyDataController< T >: ZDataManagerBase {
 
 	public MyDataController() : base(){}
 
-	public override void Initialize( ZNet.ZNetData newNetData ) {
+	public override void Initialize( ZNetData newNetData ) {
 		base.Initialize( newNetData );
 		LoadData(null);
 	}                            
