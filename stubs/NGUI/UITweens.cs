@@ -1,6 +1,8 @@
 // Stand-in for NGUI's animated pieces: UITweener with TweenPosition, TweenScale and TweenAlpha, TypewriterEffect,
-// UISpriteAnimation and Spin. They advance every frame by the engine's simulated clock (Time.deltaTime) while enabled
-// on an active object.
+// UISpriteAnimation and Spin. They advance every frame by the engine's simulated clock while enabled on an active
+// object: tweens (unless ignoreTimeScale is off), the typewriter and sprite animations by the unscaled frame time, so
+// they run on while the game is paused (Time.timeScale 0, as the tutorial and the settings popup do); Spin by
+// Time.deltaTime.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,13 +11,11 @@ public abstract class UITweener : MonoBehaviour
 	public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
 	public enum Style { Once, Loop, PingPong }
 
-	/// <summary>The tween whose onFinished is running.</summary>
-	public static UITweener current;
-
 	public Method method = Method.Linear;
 	public Style style = Style.Once;
 	public float delay = 0f;
 	public float duration = 1f;
+	public bool ignoreTimeScale = true;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	protected bool mStarted;
@@ -23,13 +23,10 @@ public abstract class UITweener : MonoBehaviour
 	protected float mFactor;
 	protected float mDirection = 1f;
 
-	public float tweenFactor { get { return mFactor; } }
-
 	public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
 	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
 
 	public void PlayForward() { Play(true); }
-	public void PlayReverse() { Play(false); }
 
 	/// <summary>Runs the tween towards "to" (forward) or "from", from where it stands; enables it.</summary>
 	public void Play(bool forward = true)
@@ -49,7 +46,7 @@ public abstract class UITweener : MonoBehaviour
 
 	internal override void EngineTick()
 	{
-		float delta = Time.deltaTime;
+		float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
 		if (!mStarted) { mStarted = true; mWaited = 0f; }
 		if (mWaited < delay) { mWaited += delta; return; }
 
@@ -65,15 +62,12 @@ public abstract class UITweener : MonoBehaviour
 			else if (mFactor < 0f) { mFactor = -mFactor; mDirection = 1f; }
 		}
 
-		if (style == Style.Once && (mFactor >= 1f || mFactor <= 0f))
+		if (style == Style.Once && (mDirection > 0f ? mFactor >= 1f : mFactor <= 0f))
 		{
 			mFactor = Mathf.Clamp01(mFactor);
 			Sample(mFactor, true);
 			enabled = false;
-			UITweener previous = current;
-			current = this;
-			try { EventDelegate.Execute(onFinished); }
-			finally { current = previous; }
+			EventDelegate.Execute(onFinished);
 		}
 		else Sample(mFactor, false);
 	}
@@ -132,8 +126,6 @@ public class TweenAlpha : UITweener
 /// <summary>Reveals the text of the UILabel on its object a character at a time; starts when enabled or reset.</summary>
 public class TypewriterEffect : MonoBehaviour
 {
-	public static TypewriterEffect current;
-
 	public int charsPerSecond = 20;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
@@ -171,15 +163,7 @@ public class TypewriterEffect : MonoBehaviour
 			mOffset = mFullText.Length;
 			if (mLabel != null) mLabel.text = mFullText;
 		}
-		Finished();
-	}
-
-	void Finished()
-	{
-		TypewriterEffect previous = current;
-		current = this;
-		try { EventDelegate.Execute(onFinished); }
-		finally { current = previous; }
+		EventDelegate.Execute(onFinished);
 	}
 
 	internal override void EngineTick()
@@ -193,7 +177,7 @@ public class TypewriterEffect : MonoBehaviour
 			mLabel = GetComponent<UILabel>();
 			mFullText = mLabel != null ? mLabel.text : "";
 		}
-		mNextChar -= Time.deltaTime;
+		mNextChar -= Time.unscaledDeltaTime;
 		while (mOffset < mFullText.Length && mNextChar <= 0f)
 		{
 			++mOffset;
@@ -203,7 +187,7 @@ public class TypewriterEffect : MonoBehaviour
 		if (mOffset >= mFullText.Length)
 		{
 			mActive = false;
-			Finished();
+			EventDelegate.Execute(onFinished);
 		}
 	}
 }
@@ -218,8 +202,6 @@ public class UISpriteAnimation : MonoBehaviour
 	bool mActive = true;
 	int mIndex;
 	float mDelta;
-
-	public bool isPlaying { get { return mActive; } }
 
 	public void Play() { mActive = true; }
 	public void Pause() { mActive = false; }
@@ -251,7 +233,7 @@ public class UISpriteAnimation : MonoBehaviour
 	internal override void EngineTick()
 	{
 		if (!mActive || framesPerSecond <= 0) return;
-		mDelta += Time.deltaTime;
+		mDelta += Time.unscaledDeltaTime;
 		float rate = 1f / framesPerSecond;
 		if (mDelta < rate) return;
 		mDelta -= rate;
