@@ -12,11 +12,9 @@ public static partial class Program
 		MainCamera();
 		PopupManager popups = Root<PopupManager>("PopupManager");
 		TitleLayer title = Root<TitleLayer>("TitleLayer");
-		GameObject button = Child(title.gameObject, "btn_Title");
-		title.btn_Title = button.AddComponent<UIButton>();
+		title.btn_Title = Child(title.gameObject, "btn_Title").AddComponent<UIButton>();
 		title.heroObjects = new GameObject[0];
 		title.enemyObjects = new GameObject[0];
-		Child(button, "Label").AddComponent<UILabel>().text = "Touch to start";
 		Engine.Wire(popups.gameObject, "popupLoading");
 		Engine.Wire(title.gameObject, "btnGooglePlay", "spriteGooglePlay");
 		popups.gameObject.SetActive(true);
@@ -109,18 +107,24 @@ public static partial class Program
 		foreach (GameObject root in Engine.Roots()) Labels(root.transform, output);
 	}
 
-	/// <summary>The visible labels and inputs under t, in hierarchy order, with the button each label sits on.</summary>
+	/// <summary>The visible labels and inputs under t, in hierarchy order, with the button each label sits on, and
+	/// the buttons that have no label.</summary>
 	static void Labels(Transform t, StringBuilder output)
 	{
 		if (!t.gameObject.activeInHierarchy) return;
+		int before = output.Length;
 		UIInput input = t.GetComponent<UIInput>();
 		UILabel label = t.GetComponent<UILabel>();
 		if (input != null) output.AppendLine("  " + t.name + ": " + input.value + "  [type " + t.name + " TEXT]");
 		else if (label != null && !string.IsNullOrEmpty(label.text))
 		{
 			UIButton button = t.GetComponentInParent<UIButton>();
-			output.AppendLine("  " + t.name + ": " + label.text.Replace("\n", " ") + (button != null ? "  [tap " + button.name + "]" : ""));
+			output.AppendLine("  " + t.name + ": " + label.text.Replace("\n", " ") + (button != null ? "  " + Tap(button) : ""));
 		}
 		for (int i = 0; i < t.childCount; i++) Labels(t.GetChild(i), output);
+		UIButton own = t.GetComponent<UIButton>();
+		if (own != null && output.Length == before) output.AppendLine("  " + Tap(own));
 	}
+
+	static string Tap(UIButton button) => "[tap " + button.name + (button.isEnabled ? "]" : ", disabled]");
 }
