@@ -1,6 +1,6 @@
 // The start: does Unity's part for the game's scripts. It registers the scenes in the build order of ZCV.eSCENE,
 // loads the title, runs the frames on the engine's clock and takes a player's commands from standard input, one a
-// line (see Command). The scene set-ups and what reads the game's objects are in Scenes.cs.
+// line (see Command). The scene set-ups and what the commands read of the game's objects are in Scenes.cs.
 using System;
 using System.Globalization;
 using System.Text;
@@ -53,8 +53,7 @@ public static partial class Program
 			case "tap":
 			{
 				GameObject go = GameObject.Find(rest);
-				string refusal = go == null ? "no active object named " + rest : null;
-				if (go != null) Refusal(go, ref refusal);
+				string refusal = go == null ? "no active object named " + rest : Refusal(go);
 				if (refusal != null) output.AppendLine(refusal);
 				else go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 				break;
@@ -63,8 +62,7 @@ public static partial class Program
 			{
 				string[] nameText = rest.Split(' ', 2);
 				GameObject go = GameObject.Find(nameText[0]);
-				string refusal = go == null ? "no active object named " + nameText[0] : null;
-				if (go != null) Type(go, nameText.Length > 1 ? nameText[1] : "", ref refusal);
+				string refusal = go == null ? "no active object named " + nameText[0] : Type(go, nameText.Length > 1 ? nameText[1] : "");
 				if (refusal != null) output.AppendLine(refusal);
 				break;
 			}
@@ -111,14 +109,4 @@ public static partial class Program
 			if (!float.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[i])) return null;
 		return numbers;
 	}
-
-	static partial void Title();
-	static partial void Menu();
-	static partial void Loading();
-	/// <summary>Why a tap on this object does nothing (a disabled button), or leaves refusal null.</summary>
-	static partial void Refusal(GameObject go, ref string refusal);
-	/// <summary>Types into the object's UIInput and submits, or says why not.</summary>
-	static partial void Type(GameObject go, string text, ref string refusal);
-	/// <summary>The top layer, the open popups and the visible labels.</summary>
-	static partial void Show(StringBuilder output);
 }

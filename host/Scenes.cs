@@ -7,7 +7,7 @@ using UnityEngine;
 
 public static partial class Program
 {
-	static partial void Title()
+	static void Title()
 	{
 		MainCamera();
 		PopupManager popups = Root<PopupManager>("PopupManager");
@@ -21,7 +21,7 @@ public static partial class Program
 		title.gameObject.SetActive(true);
 	}
 
-	static partial void Menu()
+	static void Menu()
 	{
 		MainCamera();
 		Engine.Spawn("prefab_menu/Layer_GoldRubyRun");
@@ -44,7 +44,7 @@ public static partial class Program
 		foreach (Component root in new Component[] { popups, layers, menu, sing }) root.gameObject.SetActive(true);
 	}
 
-	static partial void Loading()
+	static void Loading()
 	{
 		MainCamera();
 		LoadingTemp loading = Root<LoadingTemp>("LoadingTemp");
@@ -82,21 +82,25 @@ public static partial class Program
 		return screen.GetComponent<Popup_loading>();
 	}
 
-	static partial void Refusal(GameObject go, ref string refusal)
+	/// <summary>Why a tap on the object does nothing (its button is disabled), else null.</summary>
+	static string Refusal(GameObject go)
 	{
 		UIButton button = go.GetComponent<UIButton>();
-		if (button != null && !button.isEnabled) refusal = go.name + " is disabled";
+		return button != null && !button.isEnabled ? go.name + " is disabled" : null;
 	}
 
-	static partial void Type(GameObject go, string text, ref string refusal)
+	/// <summary>Types into the object's input field and submits it; says why not if it has none.</summary>
+	static string Type(GameObject go, string text)
 	{
 		UIInput input = go.GetComponent<UIInput>();
-		if (input == null) { refusal = go.name + " takes no text"; return; }
+		if (input == null) return go.name + " takes no text";
 		input.value = text;
 		input.Submit();
+		return null;
 	}
 
-	static partial void Show(StringBuilder output)
+	/// <summary>The top layer, the open popups, the visible labels, inputs and buttons.</summary>
+	static void Show(StringBuilder output)
 	{
 		LayerController layers = Object.FindObjectOfType<LayerController>();
 		if (layers != null && layers.GetTopLayer() != null) output.AppendLine("layer: " + layers.GetTopLayer_eLAYER());
