@@ -109,6 +109,24 @@ public static partial class Program
 		if (open != null)
 			foreach (GameObject popup in open) output.AppendLine("popup: " + popup.name);
 		foreach (GameObject root in Engine.Roots()) Labels(root.transform, output);
+		TutorialManager tutorial = Object.FindObjectOfType<TutorialManager>();
+		if (tutorial != null && tutorial.btn_ClickObject != null && tutorial.btn_ClickObject.activeInHierarchy)
+			output.AppendLine("pointer: " + PointedAt(tutorial.btn_ClickObject.transform) + "  " + Tap(tutorial.btn_Click));
+	}
+
+	/// <summary>The first active object outside the pointer's tree that lies under the tutorial's pointer: at its place,
+	/// or 0.25 above it (where it points at a battle start button). Objects left at the origin are not told apart.</summary>
+	static string PointedAt(Transform pointer)
+	{
+		Vector2 at = pointer.position;
+		foreach (GameObject root in Engine.Roots())
+			foreach (Transform t in root.GetComponentsInChildren<Transform>())
+			{
+				Vector2 p = t.position;
+				if (t.root != pointer.root && p != Vector2.zero && ((p - at).magnitude < 0.01f || (p - at - new Vector2(0, 0.25f)).magnitude < 0.01f))
+					return t.name;
+			}
+		return "nothing at " + at;
 	}
 
 	/// <summary>The visible labels and inputs under t, in hierarchy order, with the button each label sits on, and
