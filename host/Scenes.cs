@@ -37,6 +37,7 @@ public static partial class Program
 		layers.baseLayer = eLAYER.MAIN;
 		MenuController menu = Root<MenuController>("MenuController");
 		MSing sing = Root<MSing>("MSing");
+		Engine.Spawn("scene_menu/MSingScenery").transform.parent = sing.transform;
 		Engine.Wire(popups.gameObject);
 		Engine.Wire(layers.gameObject, "hudLayer", "passiveLevelUpLayer", "mainLayer", "worldmapLayer", "towerLayer", "inboxLayer");
 		// MSing's other fields are filled at run time: the layers and controllers register themselves.

@@ -96,7 +96,7 @@ namespace UnityEngine
 					else if (top.comp != null && line.StartsWith("clip "))
 					{
 						List<string> p = Tokens(line);
-						var clip = new AnimationClip { name = p[1], length = Num(p[2]), wrapMode = p.Contains("loop") ? WrapMode.Loop : WrapMode.Default };
+						var clip = new AnimationClip { name = Unquote(p[1]), length = Num(p[2]), wrapMode = p.Contains("loop") ? WrapMode.Loop : WrapMode.Default };
 						if (top.comp is Animator animator) animator.clips.Add(clip);
 						else if (top.comp is Animation animation) { animation.clips.Add(clip); if (animation.clip == null) animation.clip = clip; }
 						else throw new FormatException("clips belong to an Animator or Animation");
