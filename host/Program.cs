@@ -29,7 +29,7 @@ public static partial class Program
 		Engine.RegisterScene("game", () => { });
 		Engine.RegisterScene("loading", () => Loading());
 		Engine.RegisterScene("heroOlympics", () => { });
-		Engine.RegisterScene("BattleReady", () => { });
+		Engine.RegisterScene("BattleReady", BattleReadyScene.SetUp);
 	}
 
 	/// <summary>The scenes, then the first one, as the player opens it.</summary>
