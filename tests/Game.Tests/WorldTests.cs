@@ -28,7 +28,8 @@ public class WorldTests
 		string shown = Shown();
 		Assert.Contains("layer: WORLDMAP", shown);
 		Assert.Contains("stageLevelText: Chapter 2", shown);
-		Assert.Contains("[tap Button_stage_10]", shown);
+		Assert.Contains("[tap Button_stage_04]", shown);
+		Assert.Contains("[tap Button_stage_05, disabled]", shown);
 		Assert.Equal(10, MSing.m.stageMapLayer.btnStages[0].stageIndex);
 	}
 
