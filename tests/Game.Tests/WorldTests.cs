@@ -117,6 +117,12 @@ public class WorldTests
 		int squad = GameObject.Find("MySquadItem(Clone)").GetComponent<MySquadItem>().index;
 		Menu.Do("tap MySquadItem(Clone)");
 		Assert.Contains("lblAp: 2/7", Shown());
+		// The hero tab shows the heroes instead of the squads; the battle set's one hero is the saved hero.
+		Menu.Do("tap Button_hero");
+		string heroes = Shown();
+		Assert.Contains("[tap MyHeroItem(Clone)]", heroes);
+		Assert.DoesNotContain("[tap MySquadItem(Clone)]", heroes);
+		Assert.True(ZCV.m.heroData.GetSelect(0));
 		Menu.Do("tap Button_back");
 		Assert.Contains("layer: WORLDMAP", Shown());
 
