@@ -52,6 +52,8 @@ public class WorldTests
 		Assert.False(stages[3].clearStar.gameObject.activeSelf);
 		Assert.Equal("4", stages[3].stageIndexSprite.spriteName);
 		for (int i = 4; i < 10; i++) Assert.False(stages[i].btnStage.isEnabled);
+		// The story of a stage the save has reached counts as read (the skip button shows).
+		Assert.Equal(13, PlayerPrefs.GetInt("DIALOG_READ_NUM"));
 		Assert.Contains("Button_stage_05 is disabled", Program.Command("tap Button_stage_05"));
 		// Ten cleared stages open one chapter: chapter 3 is locked as well.
 		Menu.Do("tap Button_Right");
