@@ -1,6 +1,5 @@
-// Stands in for MiniJSON as the Facebook SDK carries it (Facebook.MiniJSON.Json). Parsing is handed to
-// System.Text.Json.
-using System.Collections.Generic;
+// Stands in for MiniJSON as the Facebook SDK carries it (Facebook.MiniJSON.Json). Parsing is handed to the
+// SimpleJson stand-in, whose JsonObject and JsonArray are a Dictionary<string, object> and a List<object>.
 using System.Text.Json;
 
 namespace Facebook.MiniJSON
@@ -16,40 +15,10 @@ namespace Facebook.MiniJSON
 			if (json == null) return null;
 			try
 			{
-				using (JsonDocument doc = JsonDocument.Parse(json))
-				{
-					return From(doc.RootElement);
-				}
+				return SimpleJson.SimpleJson.DeserializeObject(json);
 			}
 			catch (JsonException)
 			{
-				return null;
-			}
-		}
-
-		static object From(JsonElement e)
-		{
-			switch (e.ValueKind)
-			{
-			case JsonValueKind.Object:
-				Dictionary<string, object> obj = new Dictionary<string, object>();
-				foreach (JsonProperty p in e.EnumerateObject()) obj[p.Name] = From(p.Value);
-				return obj;
-			case JsonValueKind.Array:
-				List<object> list = new List<object>();
-				foreach (JsonElement item in e.EnumerateArray()) list.Add(From(item));
-				return list;
-			case JsonValueKind.String:
-				return e.GetString();
-			case JsonValueKind.Number:
-				long l;
-				if (e.TryGetInt64(out l)) return l;
-				return e.GetDouble();
-			case JsonValueKind.True:
-				return true;
-			case JsonValueKind.False:
-				return false;
-			default:
 				return null;
 			}
 		}
