@@ -7,23 +7,21 @@ using UnityEngine;
 
 public static partial class Program
 {
-	static partial void Title()
+	static void Title()
 	{
 		MainCamera();
 		PopupManager popups = Root<PopupManager>("PopupManager");
 		TitleLayer title = Root<TitleLayer>("TitleLayer");
-		GameObject button = Child(title.gameObject, "btn_Title");
-		title.btn_Title = button.AddComponent<UIButton>();
+		title.btn_Title = Child(title.gameObject, "btn_Title").AddComponent<UIButton>();
 		title.heroObjects = new GameObject[0];
 		title.enemyObjects = new GameObject[0];
-		Child(button, "Label").AddComponent<UILabel>().text = "Touch to start";
 		Engine.Wire(popups.gameObject, "popupLoading");
 		Engine.Wire(title.gameObject, "btnGooglePlay", "spriteGooglePlay");
 		popups.gameObject.SetActive(true);
 		title.gameObject.SetActive(true);
 	}
 
-	static partial void Menu()
+	static void Menu()
 	{
 		MainCamera();
 		Engine.Spawn("prefab_menu/Layer_GoldRubyRun");
@@ -47,7 +45,7 @@ public static partial class Program
 		foreach (Component root in new Component[] { popups, layers, menu, sing }) root.gameObject.SetActive(true);
 	}
 
-	static partial void Loading()
+	static void Loading()
 	{
 		MainCamera();
 		LoadingTemp loading = Root<LoadingTemp>("LoadingTemp");
@@ -85,21 +83,25 @@ public static partial class Program
 		return screen.GetComponent<Popup_loading>();
 	}
 
-	static partial void Refusal(GameObject go, ref string refusal)
+	/// <summary>Why a tap on the object does nothing (its button is disabled), else null.</summary>
+	static string Refusal(GameObject go)
 	{
 		UIButton button = go.GetComponent<UIButton>();
-		if (button != null && !button.isEnabled) refusal = go.name + " is disabled";
+		return button != null && !button.isEnabled ? go.name + " is disabled" : null;
 	}
 
-	static partial void Type(GameObject go, string text, ref string refusal)
+	/// <summary>Types into the object's input field and submits it; says why not if it has none.</summary>
+	static string Type(GameObject go, string text)
 	{
 		UIInput input = go.GetComponent<UIInput>();
-		if (input == null) { refusal = go.name + " takes no text"; return; }
+		if (input == null) return go.name + " takes no text";
 		input.value = text;
 		input.Submit();
+		return null;
 	}
 
-	static partial void Show(StringBuilder output)
+	/// <summary>The top layer, the open popups, the visible labels, inputs and buttons.</summary>
+	static void Show(StringBuilder output)
 	{
 		LayerController layers = Object.FindObjectOfType<LayerController>();
 		if (layers != null && layers.GetTopLayer() != null) output.AppendLine("layer: " + layers.GetTopLayer_eLAYER());
@@ -110,16 +112,24 @@ public static partial class Program
 		foreach (GameObject root in Engine.Roots()) Labels(root.transform, output);
 	}
 
-	/// <summary>The visible labels under t, in hierarchy order, with the button each one sits on.</summary>
+	/// <summary>The visible labels and inputs under t, in hierarchy order, with the button each label sits on, and
+	/// the buttons that have no label.</summary>
 	static void Labels(Transform t, StringBuilder output)
 	{
 		if (!t.gameObject.activeInHierarchy) return;
+		int before = output.Length;
+		UIInput input = t.GetComponent<UIInput>();
 		UILabel label = t.GetComponent<UILabel>();
-		if (label != null && !string.IsNullOrEmpty(label.text))
+		if (input != null) output.AppendLine("  " + t.name + ": " + input.value + "  [type " + t.name + " TEXT]");
+		else if (label != null && !string.IsNullOrEmpty(label.text))
 		{
 			UIButton button = t.GetComponentInParent<UIButton>();
-			output.AppendLine("  " + t.name + ": " + label.text.Replace("\n", " ") + (button != null ? "  [tap " + button.name + "]" : ""));
+			output.AppendLine("  " + t.name + ": " + label.text.Replace("\n", " ") + (button != null ? "  " + Tap(button) : ""));
 		}
 		for (int i = 0; i < t.childCount; i++) Labels(t.GetChild(i), output);
+		UIButton own = t.GetComponent<UIButton>();
+		if (own != null && output.Length == before) output.AppendLine("  " + Tap(own));
 	}
+
+	static string Tap(UIButton button) => "[tap " + button.name + (button.isEnabled ? "]" : ", disabled]");
 }
