@@ -9,16 +9,39 @@ public class ManageTests
 	readonly ITestOutputHelper log;
 	public ManageTests(ITestOutputHelper log) { this.log = log; }
 
+	/// <summary>The menu with a save past the tutorial that holds what the management screens work on.</summary>
+	static void OpenWithSave()
+	{
+		Menu.Open();
+		for (int stage = 0; stage < 20; stage++) ZCV.m.gameData.GoNextStage(stage);
+		SquadParser guards = ZCV.m.xmlManager.GetSquadParser(eSQUADTYPE.GUARD);
+		ZCV.m.squadData.GetSquadInfo(0).exp = guards.GetExp(11);
+		ZCV.m.squadData.Add(guards.GetSquadInfo(12));
+		ZCV.m.squadData.SetSlotCountAt(3, 2);
+		ZCV.m.myInventoryData.AddItem(eITEM.MANUAL, (int)eMANUAL.MANUAL_ALL, 1);
+		ZCV.m.myInventoryData.AddItem(eITEM.MATERIAL, (int)eMATERIAL.METAL, 10);
+		ZCV.m.myInventoryData.AddItem(eITEM.ADDON, (int)eADDON.W_DULL_1, 1);
+		foreach (eENEMY enemy in new[] { eENEMY.WolfWarrior, eENEMY.RatGuard })
+		{
+			var prisoner = new PrisonerInfo(eWORLD.NORMAL, enemy, 3);
+			prisoner.squad = ZCV.m.xmlManager.GetEnemyParser(eWORLD.NORMAL, EnemyInfo.GetSquadType(enemy)).GetSquadInfo(3);
+			ZCV.m.myPrisonerDataController.Add(prisoner);
+		}
+		ZCV.m.gameData.SaveData();
+		ZCV.m.squadData.SaveData();
+		ZCV.m.myInventoryData.SaveData();
+		ZCV.m.myPrisonerDataController.SaveData();
+		Menu.Restart();
+	}
+
 	[Fact]
 	public void Explore()
 	{
-		Menu.Open();
-		log.WriteLine("exp " + ZCV.m.squadData.GetSquadInfo(0).GetExpRatio() + " gold " + ZCV.m.gameData.GetGold());
-		foreach (string c in new[] { "tap Button_squad", "wait 3", "tap MyManageSquadItem(Clone)", "tap Button_NextClass", "show", "tap 0000_InventoryItem", "show", "tap Button_Upgrade", "wait 2", "show", "wait 5", "show", "tap Button_OK", "tap Button_List_Side_Material", "tap InventoryItem(Clone)", "show", "tap Button_SellProcess", "tap Button_Add", "show", "tap Button_Sell", "show" })
+		OpenWithSave();
+		foreach (string c in new[] { "wait 10", "show", "tap Button_prison", "wait 3", "show", "tap Button_Select", "show", "tap Button_Sell", "show", "tap btn0", "wait 2", "show", "tap Button_back", "tap Button_start", "wait 2", "tap Button_Tower", "wait 3", "show", "tap Button_Invade", "wait 3", "show" })
 		{
 			log.WriteLine("> " + c);
 			log.WriteLine(Program.Command(c));
 		}
-		log.WriteLine("squad " + ZCV.m.squadData.GetSquadInfo(0).squad + " " + ZCV.m.squadData.GetLevel(0) + " gold " + ZCV.m.gameData.GetGold());
 	}
 }

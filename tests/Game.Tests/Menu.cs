@@ -6,23 +6,38 @@ using Xunit;
 /// <summary>The program started as a player starts it, up to the main menu with a save past the tutorial.</summary>
 public static class Menu
 {
+	/// <summary>A new player: the first start makes the save, which is then set past the tutorial.</summary>
 	public static void Open()
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
+		Engine.Reset();
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+		Start();
+		ZCV.m.gameData.SetTutorialState(555);
+		ZCV.m.gameData.SaveData();
+		MSing.m.patrolUnit.StopPatrolTouch();
+		MSing.DestroySingleton();
+		ZCV.m.LoadScene(ZCV.eSCENE.MAIN);
+		Do("wait 5");
+		Assert.Equal(eLAYER.MAIN, MSing.m.layerController.GetTopLayer_eLAYER());
+	}
+
+	/// <summary>The player quits (the prefs are written) and starts the program again on the same save.</summary>
+	public static void Restart()
+	{
+		Do("quit");
+		Start();
+	}
+
+	static void Start()
+	{
 		Engine.Reset();
 		Program.Start();
 		Do("wait 3");
 		Do("tap btn_Title");
 		for (int i = 0; i < 3000 && !(ZCV.isReady && Application.loadedLevelName == "menu"); i++) Engine.Step();
-		Assert.Equal("menu", Application.loadedLevelName);
-		// The first start made the save; the player is past the tutorial from now on.
-		ZCV.m.gameData.SetTutorialState(555);
-		ZCV.m.gameData.SaveData();
-		MSing.DestroySingleton();
-		ZCV.m.LoadScene(ZCV.eSCENE.MAIN);
-		Do("wait 5");
+		Do("wait 2");
 		Assert.Equal("menu", Application.loadedLevelName);
 	}
 
@@ -31,6 +46,7 @@ public static class Menu
 	{
 		string output = Program.Command(command);
 		Assert.DoesNotContain("no active object", output);
+		Assert.DoesNotContain("is disabled", output);
 		return output;
 	}
 }
