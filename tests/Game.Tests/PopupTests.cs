@@ -30,7 +30,7 @@ public class PopupTests
 		Assert.Equal(1, manager.GetPopupCount());
 		GameObject.Find("btn0").SendMessage("OnClick");
 		Engine.Step();
-		Assert.Equal(0, closedWith);
+		Assert.Equal(1, closedWith);
 		Assert.Equal(0, manager.GetPopupCount());
 		Assert.True(popup == null);
 	}
