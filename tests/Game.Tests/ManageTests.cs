@@ -154,24 +154,30 @@ public class ManageTests
 	}
 
 	[Fact]
-	public void TheTowerShowsTheFloorAWonBattleReachedAndInvadesIt()
+	public void AWonTowerBattleRaisesTheFloorTheTowerShowsOnReturn()
 	{
 		OpenWithSave();
-		// What a won tower battle records (GameManager.DoGameoverProcess): the next floor.
-		ZCV.m.stageIndex = 0;
-		ZCV.m.gameData.SetTowerStage(ZCV.m.gameData.GetSelectWorld(), ZCV.m.stageIndex + 1);
 		Menu.Do("tap Button_start");
 		Menu.Do("tap Button_Tower");
 		Menu.Do("wait 2");
+		Assert.Contains("lbl_Floor: 1", Menu.Do("show"));
+		Menu.Do("tap Button_Invade");
+		Assert.Equal(eSTAGETYPE.tower, ZCV.m.stageType);
+		Assert.Equal(0, ZCV.m.stageIndex);
+		Assert.True(ZCV.m.isTowerStage);
+
+		// What the battle's result records for a won tower battle (GameManager.DoGameoverProcess), then the way back
+		// its Button_map takes: the world map, which sends a tower player on to the tower.
+		ZCV.m.gameData.SetTowerStage(ZCV.m.gameData.GetSelectWorld(), ZCV.m.stageIndex + 1);
+		ZCV.m.gameData.SaveData();
+		MSing.DestroySingleton();
+		ZCV.startMenuLayer = eLAYER.WORLDMAP;
+		ZCV.m.LoadScene(ZCV.eSCENE.MAIN);
+		Menu.Do("wait 5");
 		string shown = Menu.Do("show");
 		Assert.Contains("layer: TOWER", shown);
 		Assert.Contains("lbl_Floor: 2", shown);
 		Assert.Contains("lbl_Exp: 25", shown);
-		Menu.Do("tap Button_Invade");
-		Menu.Do("wait 1");
-		Assert.Equal(eSTAGETYPE.tower, ZCV.m.stageType);
-		Assert.Equal(1, ZCV.m.stageIndex);
-		Assert.True(ZCV.m.isTowerStage);
 	}
 
 	[Fact]
