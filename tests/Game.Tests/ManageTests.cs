@@ -57,6 +57,24 @@ public class ManageTests
 	static int Own(eITEM type, int subType) => ZCV.m.myInventoryData.GetItemOwnCount(type, subType);
 
 	[Fact]
+	public void TheInventoryTabsFilterTheItems()
+	{
+		OpenWithSave();
+		Menu.Do("tap Button_squad");
+		Menu.Do("wait 2");
+		Assert.Contains("lbl_UnitCount: 4 / 50", Menu.Do("show"));
+		foreach (var (tab, count, name) in new[] { ("Side_ClassUpgrade", "1", "Novice License"), ("Side_SkillUpgrade", "1", "Manual"),
+			("Side_Material", "2", "Adamantine Shell"), ("Side_Armor", "1", null), ("Top_Weapon", "1", null), ("Top_Armor", "0", null) })
+		{
+			Menu.Do("tap Button_List_" + tab);
+			string shown = Menu.Do("show");
+			Assert.Contains("lbl_ItemCount: " + count, shown);
+			if (name != null) Assert.Contains("lbl_Name: " + name, shown);
+			Assert.Equal(name == "Novice License", shown.Contains("lbl_Name: Novice License"));
+		}
+	}
+
+	[Fact]
 	public void AClassUpgradeWithALicenceRaisesTheSquadsClassAndTakesGoldAndMaterials()
 	{
 		OpenWithSave();
