@@ -115,20 +115,24 @@ public static partial class Program
 			output.AppendLine("pointer: " + PointedAt(tutorial.btn_ClickObject.transform) + "  " + Tap(tutorial.btn_Click));
 	}
 
-	/// <summary>The first object outside the pointer's tree that lies under the tutorial's pointer (an active one
-	/// before a hidden one): at its place, or 0.25 above it (where it points at a battle start button). Objects left at
-	/// the origin are not told apart.</summary>
+	/// <summary>The object outside the pointer's tree that lies under the tutorial's pointer, at its place or 0.25 above
+	/// it (where it points at a battle start button): the last such button, else the first such object; an active one
+	/// before a hidden one. Objects left at the origin are not told apart.</summary>
 	static string PointedAt(Transform pointer)
 	{
 		Vector2 at = pointer.position;
 		foreach (bool hidden in new[] { false, true })
+		{
+			Transform found = null;
 			foreach (GameObject root in Engine.Roots())
 				foreach (Transform t in root.GetComponentsInChildren<Transform>(hidden))
 				{
 					Vector2 p = t.position;
-					if (t.root != pointer.root && p != Vector2.zero && ((p - at).magnitude < 0.01f || (p - at - new Vector2(0, 0.25f)).magnitude < 0.01f))
-						return t.name + (t.gameObject.activeInHierarchy ? "" : " (hidden)");
+					if (t.root != pointer.root && p != Vector2.zero && ((p - at).magnitude < 0.01f || (p - at - new Vector2(0, 0.25f)).magnitude < 0.01f)
+						&& (found == null || t.GetComponent<UIButton>() != null)) found = t;
 				}
+			if (found != null) return found.name + (found.gameObject.activeInHierarchy ? "" : " (hidden)");
+		}
 		return "nothing at " + at;
 	}
 
