@@ -272,6 +272,8 @@ public class ZNetData : ZNetHandler
 			msgDict["key"] = json.ToString();
 		}
 
+		if (zNetwork.isStandAlone)
+			SetValueLocal(null, msgDict);
 		RequestData(strRoute, callback, msgDict);
 	}
 
