@@ -28,7 +28,7 @@ public static partial class Program
 		Engine.RegisterScene("menu", () => Menu());
 		Engine.RegisterScene("game", () => { });
 		Engine.RegisterScene("loading", () => Loading());
-		Engine.RegisterScene("heroOlympics", () => { });
+		Engine.RegisterScene("heroOlympics", OlympicScene.SetUp);
 		Engine.RegisterScene("BattleReady", () => { });
 	}
 
