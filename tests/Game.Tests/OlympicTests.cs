@@ -8,13 +8,11 @@ public class OlympicTests
 	[Fact]
 	public void ARunPaysItsCostCountsKillsSavesTheRewardsAndTheHeroCoolsDown()
 	{
-		var err = new System.IO.StringWriter(); System.Console.SetError(err);
 		using var player = new Player();
 		player.ToMenuPastTutorial();
 		player.Do("tap Button_olympic");
 		player.Do("wait 1");
 		string shown = player.Do("show");
-		System.IO.File.WriteAllText("/tmp/social_dbg.txt", shown);
 		Assert.Contains("layer: OLYMPIC", shown);
 		Assert.Contains("lbl_runCount: -5", shown);
 		int run = ZCV.m.gameData.GetRun(), gold = ZCV.m.gameData.GetGold();
@@ -27,11 +25,9 @@ public class OlympicTests
 		player.Do("wait 4");
 		for (int i = 0; i < 30; i++) player.Do("tap touchBox");
 		shown = player.Do("show");
-		System.IO.File.AppendAllText("/tmp/social_dbg.txt", shown + err);
 		Assert.Contains("lbl_deadCount: 2", shown);
 		player.Do("wait 30");
 		shown = player.Do("show");
-		System.IO.File.AppendAllText("/tmp/social_dbg.txt", shown + err);
 		Assert.Contains("lbl_GOLD: 200", shown);
 		Assert.Equal(gold + 200, ZCV.m.gameData.GetGold());
 
