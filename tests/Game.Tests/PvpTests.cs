@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The PvP layer as a player opens it from the world map: its report tab, the server-side tabs with no server,
+/// and the defence set chosen through the battle-ready screen.</summary>
+[Collection("Engine")]
+public class PvpTests
+{
+	internal static void Defences(ZCV zcv)
+	{
+		List<FightRecord> records = zcv.pvpDataManager.GetDefenseRecord();
+		records.Add(new FightRecord { fid = "b", username = "Brute", isWin = false, fightDate = System.DateTime.UtcNow });
+		records.Add(new FightRecord { fid = "a", username = "Raider", isWin = true, fightDate = System.DateTime.UtcNow });
+		zcv.pvpDataManager.SaveData_DefenseRecord();
+	}
+
+	[Fact]
+	public void TheReportPaysAPrizeOnceAndTheServerTabsAnswerAsStandalone()
+	{
+		using var player = new Player();
+		player.ToMenuPastTutorial(Defences);
+		player.Do("tap Button_start");
+		player.Do("tap Button_GoPVP");
+		string shown = player.Do("show");
+		Assert.Contains("layer: PVP", shown);
+		Assert.Contains("lbl_ReportUserID: Raider", shown);
+		Assert.Contains("lbl_ReportUserID: Brute", shown);
+
+		int valor = ZCV.m.gameData.GetValor();
+		player.Do("tap Button_Collect");
+		Assert.Equal(valor + 10, ZCV.m.gameData.GetValor());
+		Assert.Contains("is disabled", player.Do("tap Button_Collect"));
+		Assert.Equal(valor + 10, ZCV.m.gameData.GetValor());
+
+		player.Do("tap Button_FindMatch");
+		Assert.Contains("toastLabel: " + Localization.Get("PVP_COUNT_NOT_FIND_A_MATCH"), player.Do("show"));
+		player.Do("tap Button_Leaderboard");
+		Assert.DoesNotContain("lbl_UserID:", player.Do("show"));
+	}
+
+	[Fact]
+	public void TheDefenceSetIsChosenOnTheBattleReadyScreenAndSaved()
+	{
+		using var player = new Player();
+		player.ToMenuPastTutorial();
+		player.Do("tap Button_start");
+		player.Do("tap Button_GoPVP");
+		player.Do("tap Button_SetDefense");
+		player.Do("wait 2");
+		string shown = player.Do("show");
+		Assert.Contains("layer: BATTLE_READY", shown);
+		player.Do("tap Button_set_B");
+		player.Do("tap Button_SetDefense");
+		Assert.Equal(1, ZCV.m.squadData.GetPvPDefenseSet());
+		player.Do("tap Button_back");
+		player.Do("wait 2");
+		Assert.Contains("layer: PVP", player.Do("show"));
+
+		player.Restart();
+		player.ToMenu();
+		Assert.Equal(1, ZCV.m.squadData.GetPvPDefenseSet());
+	}
+}
