@@ -17,34 +17,32 @@ public class InboxTests
 	[Fact]
 	public void SavedMailIsListedCollectedOnceAndDeleted()
 	{
-		using var player = new Player();
-		player.ToMenuPastTutorial(zcv =>
-		{
-			Mail(zcv, "1", eITEM.GOLD, 500);
-			Mail(zcv, "2", eITEM.RUBY, 5);
-			zcv.inboxManager.SaveData();
-		});
-		player.Do("tap Button_inbox");
-		string shown = player.Do("show");
+		Menu.Open();
+		ZCV zcv = ZCV.m;
+		Mail(zcv, "1", eITEM.GOLD, 500);
+		Mail(zcv, "2", eITEM.RUBY, 5);
+		zcv.inboxManager.SaveData();
+		Menu.Restart();
+		Menu.Do("tap Button_inbox");
+		string shown = Menu.Do("show");
 		Assert.Contains("layer: INBOX", shown);
 		Assert.Contains("lbl_itemCount: 500", shown);
 		Assert.Contains("lbl_itemCount: 5\n", shown);
 
 		int gold = ZCV.m.gameData.GetGold();
-		player.Do("tap Button_Collect");
+		Menu.Do("tap Button_Collect");
 		Assert.Equal(gold + 500, ZCV.m.gameData.GetGold());
-		Assert.DoesNotContain("lbl_itemCount: 500", player.Do("show"));
+		Assert.DoesNotContain("lbl_itemCount: 500", Menu.Do("show"));
 		Assert.Equal(1, ZCV.m.inboxManager.GetCount());
 
 		int ruby = ZCV.m.gameData.GetRuby();
-		player.Do("tap Button_Delete");
-		player.Do("tap btn1");
+		Menu.Do("tap Button_Delete");
+		Menu.Do("tap btn1");
 		Assert.Equal(ruby, ZCV.m.gameData.GetRuby());
 		Assert.Equal(0, ZCV.m.inboxManager.GetCount());
-		Assert.Contains("no active object", player.Do("tap Button_Collect"));
+		Assert.Contains("no active object", Program.Command("tap Button_Collect"));
 
-		player.Restart();
-		player.ToMenu();
+		Menu.Restart();
 		Assert.Equal(0, ZCV.m.inboxManager.GetCount());
 		Assert.Equal(gold + 500, ZCV.m.gameData.GetGold());
 	}

@@ -18,47 +18,46 @@ public class PvpTests
 	[Fact]
 	public void TheReportPaysAPrizeOnceAndTheServerTabsAnswerAsStandalone()
 	{
-		using var player = new Player();
-		player.ToMenuPastTutorial(Defences);
-		player.Do("tap Button_start");
-		player.Do("tap Button_GoPVP");
-		string shown = player.Do("show");
+		Menu.Open();
+		Defences(ZCV.m);
+		Menu.Restart();
+		Menu.Do("tap Button_start");
+		Menu.Do("tap Button_GoPVP");
+		string shown = Menu.Do("show");
 		Assert.Contains("layer: PVP", shown);
 		Assert.Contains("lbl_ReportUserID: Raider", shown);
 		Assert.Contains("lbl_ReportUserID: Brute", shown);
 
 		int valor = ZCV.m.gameData.GetValor();
-		player.Do("tap Button_Collect");
+		Menu.Do("tap Button_Collect");
 		Assert.Equal(valor + 10, ZCV.m.gameData.GetValor());
-		Assert.Contains("is disabled", player.Do("tap Button_Collect"));
+		Assert.Contains("is disabled", Program.Command("tap Button_Collect"));
 		Assert.Equal(valor + 10, ZCV.m.gameData.GetValor());
 
-		player.Do("tap Button_FindMatch");
-		Assert.Contains("toastLabel: " + Localization.Get("PVP_COUNT_NOT_FIND_A_MATCH"), player.Do("show"));
-		player.Do("tap Button_Leaderboard");
-		Assert.DoesNotContain("lbl_UserID:", player.Do("show"));
+		Menu.Do("tap Button_FindMatch");
+		Assert.Contains("toastLabel: " + Localization.Get("PVP_COUNT_NOT_FIND_A_MATCH"), Menu.Do("show"));
+		Menu.Do("tap Button_Leaderboard");
+		Assert.DoesNotContain("lbl_UserID:", Menu.Do("show"));
 	}
 
 	[Fact]
 	public void TheDefenceSetIsChosenOnTheBattleReadyScreenAndSaved()
 	{
-		using var player = new Player();
-		player.ToMenuPastTutorial();
-		player.Do("tap Button_start");
-		player.Do("tap Button_GoPVP");
-		player.Do("tap Button_SetDefense");
-		player.Do("wait 2");
-		string shown = player.Do("show");
+		Menu.Open();
+		Menu.Do("tap Button_start");
+		Menu.Do("tap Button_GoPVP");
+		Menu.Do("tap Button_SetDefense");
+		Menu.Do("wait 2");
+		string shown = Menu.Do("show");
 		Assert.Contains("layer: BATTLE_READY", shown);
-		player.Do("tap Button_set_B");
-		player.Do("tap Button_SetDefense");
+		Menu.Do("tap Button_set_B");
+		Menu.Do("tap Button_SetDefense");
 		Assert.Equal(1, ZCV.m.squadData.GetPvPDefenseSet());
-		player.Do("tap Button_back");
-		player.Do("wait 2");
-		Assert.Contains("layer: PVP", player.Do("show"));
+		Menu.Do("tap Button_back");
+		Menu.Do("wait 2");
+		Assert.Contains("layer: PVP", Menu.Do("show"));
 
-		player.Restart();
-		player.ToMenu();
+		Menu.Restart();
 		Assert.Equal(1, ZCV.m.squadData.GetPvPDefenseSet());
 	}
 }

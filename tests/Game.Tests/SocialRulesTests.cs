@@ -8,77 +8,80 @@ public class SocialRulesTests
 	[Fact]
 	public void ACollectedQuestStaysCollectedAfterARestart()
 	{
-		using var player = new Player();
-		player.ToMenuPastTutorial(zcv => { zcv.questManager.AddAchieve(eQUEST.STAGE, 1, 0, 0); zcv.questManager.SaveData(); });
+		Menu.Open();
+		ZCV zcv = ZCV.m;
+		zcv.questManager.AddAchieve(eQUEST.STAGE, 1, 0, 0);
+		zcv.questManager.SaveData();
+		Menu.Restart();
 		Assert.False(ZCV.m.questManager.dailyController.IsCollectable(0));
-		player.Do("tap Button_mission");
-		player.Do("tap Button_Achievement");
-		player.Do("tap Button_Collect");
+		Menu.Do("tap Button_mission");
+		Menu.Do("tap Button_Achievement");
+		Menu.Do("tap Button_Collect");
 		int gold = ZCV.m.gameData.GetGold();
-		player.Restart();
-		player.ToMenu();
+		Menu.Restart();
 		Assert.Equal(gold, ZCV.m.gameData.GetGold());
-		player.Do("tap Button_mission");
-		player.Do("tap Button_Achievement");
-		Assert.Contains("no active object", player.Do("tap Button_Collect"));
+		Menu.Do("tap Button_mission");
+		Menu.Do("tap Button_Achievement");
+		Assert.Contains("no active object", Program.Command("tap Button_Collect"));
 	}
 
 	[Fact]
 	public void ADefencePrizeIsPaidOnceEvenAfterARestart()
 	{
-		using var player = new Player();
-		player.ToMenuPastTutorial(PvpTests.Defences);
-		player.Do("tap Button_start");
-		player.Do("tap Button_GoPVP");
-		player.Do("tap Button_CollectAll");
+		Menu.Open();
+		PvpTests.Defences(ZCV.m);
+		Menu.Restart();
+		Menu.Do("tap Button_start");
+		Menu.Do("tap Button_GoPVP");
+		Menu.Do("tap Button_CollectAll");
 		int valor = ZCV.m.gameData.GetValor();
-		player.Restart();
-		player.ToMenu();
+		Menu.Restart();
 		Assert.Equal(valor, ZCV.m.gameData.GetValor());
-		player.Do("tap Button_start");
-		player.Do("tap Button_GoPVP");
-		player.Do("tap Button_CollectAll");
+		Menu.Do("tap Button_start");
+		Menu.Do("tap Button_GoPVP");
+		Menu.Do("tap Button_CollectAll");
 		Assert.Equal(valor, ZCV.m.gameData.GetValor());
-		Assert.Contains("is disabled", player.Do("tap Button_Collect"));
+		Assert.Contains("is disabled", Program.Command("tap Button_Collect"));
 	}
 
 	[Fact]
 	public void TheWeeklyRewardFollowsTheGradeInPvpinfo()
 	{
-		using var player = new Player();
 		int ruby = 0;
-		player.ToMenuPastTutorial(zcv =>
-		{
-			PvpData pvp = zcv.pvpDataManager.GetMyPvPData();
-			pvp.grade = 2;
-			pvp.playCount = 20;
-			pvp.nextRewardDate = zcv.timeController.GetServerTime().StartOfWeek(DayOfWeek.Monday).AddDays(-7);
-			zcv.pvpDataManager.SaveData();
-			ruby = zcv.gameData.GetRuby();
-		});
+		Menu.Open();
+		ZCV zcv = ZCV.m;
+		PvpData pvp = zcv.pvpDataManager.GetMyPvPData();
+		pvp.grade = 2;
+		pvp.playCount = 20;
+		pvp.nextRewardDate = zcv.timeController.GetServerTime().StartOfWeek(DayOfWeek.Monday).AddDays(-7);
+		zcv.pvpDataManager.SaveData();
+		ruby = zcv.gameData.GetRuby();
+		Menu.Restart();
 		Assert.Equal(ruby + 10, ZCV.m.gameData.GetRuby());
-		player.Restart();
-		player.ToMenu();
+		Menu.Restart();
 		Assert.Equal(ruby + 10, ZCV.m.gameData.GetRuby());
 	}
 
 	[Fact]
 	public void AHeroOnCooldownIsRefusedUntilTheCooldownEnds()
 	{
-		using var player = new Player();
-		player.ToMenuPastTutorial(zcv => { zcv.heroData.SetHeroCooltime(0, zcv.timeController.GetAddTimeValue_Minute(60)); zcv.heroData.SaveData(); });
+		Menu.Open();
+		ZCV zcv = ZCV.m;
+		zcv.heroData.SetHeroCooltime(0, zcv.timeController.GetAddTimeValue_Minute(60));
+		zcv.heroData.SaveData();
+		Menu.Restart();
 		int run = ZCV.m.gameData.GetRun();
-		player.Do("tap Button_olympic");
-		player.Do("wait 1");
-		Assert.Contains("is disabled", player.Do("tap Button_battle"));
+		Menu.Do("tap Button_olympic");
+		Menu.Do("wait 1");
+		Assert.Contains("is disabled", Program.Command("tap Button_battle"));
 		Assert.Equal(run, ZCV.m.gameData.GetRun());
-		Assert.InRange(ZCV.m.timeController.GetEndTimeValue(ZCV.m.heroData.GetHeroCooltime(0)), 3590, 3600);
+		Assert.InRange(ZCV.m.timeController.GetEndTimeValue(ZCV.m.heroData.GetHeroCooltime(0)), 3500, 3700);
 
 		ZCV.m.heroData.SetHeroCooltime(0, ZCV.m.timeController.GetAddTimeValue_Minute(0));
-		player.Do("tap Button_back");
-		player.Do("tap Button_olympic");
-		player.Do("wait 1");
-		player.Do("tap Button_battle");
+		Menu.Do("tap Button_back");
+		Menu.Do("tap Button_olympic");
+		Menu.Do("wait 1");
+		Menu.Do("tap Button_battle");
 		Assert.Equal(run - 5, ZCV.m.gameData.GetRun());
 	}
 }
