@@ -52,6 +52,8 @@ public class WorldTests
 		Assert.False(stages[3].clearStar.gameObject.activeSelf);
 		Assert.Equal("4", stages[3].stageIndexSprite.spriteName);
 		for (int i = 4; i < 10; i++) Assert.False(stages[i].btnStage.isEnabled);
+		// The story of a stage the save has reached counts as read (the skip button shows).
+		Assert.Equal(13, PlayerPrefs.GetInt("DIALOG_READ_NUM"));
 		Assert.Contains("Button_stage_05 is disabled", Program.Command("tap Button_stage_05"));
 		// Ten cleared stages open one chapter: chapter 3 is locked as well.
 		Menu.Do("tap Button_Right");
@@ -117,6 +119,12 @@ public class WorldTests
 		int squad = GameObject.Find("MySquadItem(Clone)").GetComponent<MySquadItem>().index;
 		Menu.Do("tap MySquadItem(Clone)");
 		Assert.Contains("lblAp: 2/7", Shown());
+		// The hero tab shows the heroes instead of the squads; the battle set's one hero is the saved hero.
+		Menu.Do("tap Button_hero");
+		string heroes = Shown();
+		Assert.Contains("[tap MyHeroItem(Clone)]", heroes);
+		Assert.DoesNotContain("[tap MySquadItem(Clone)]", heroes);
+		Assert.True(ZCV.m.heroData.GetSelect(0));
 		Menu.Do("tap Button_back");
 		Assert.Contains("layer: WORLDMAP", Shown());
 
