@@ -28,7 +28,8 @@ public class WorldTests
 		string shown = Shown();
 		Assert.Contains("layer: WORLDMAP", shown);
 		Assert.Contains("stageLevelText: Chapter 2", shown);
-		Assert.Contains("[tap Button_stage_10]", shown);
+		Assert.Contains("[tap Button_stage_04]", shown);
+		Assert.Contains("[tap Button_stage_05, disabled]", shown);
 		Assert.Equal(10, MSing.m.stageMapLayer.btnStages[0].stageIndex);
 	}
 
@@ -116,6 +117,12 @@ public class WorldTests
 		int squad = GameObject.Find("MySquadItem(Clone)").GetComponent<MySquadItem>().index;
 		Menu.Do("tap MySquadItem(Clone)");
 		Assert.Contains("lblAp: 2/7", Shown());
+		// The hero tab shows the heroes instead of the squads; the battle set's one hero is the saved hero.
+		Menu.Do("tap Button_hero");
+		string heroes = Shown();
+		Assert.Contains("[tap MyHeroItem(Clone)]", heroes);
+		Assert.DoesNotContain("[tap MySquadItem(Clone)]", heroes);
+		Assert.True(ZCV.m.heroData.GetSelect(0));
 		Menu.Do("tap Button_back");
 		Assert.Contains("layer: WORLDMAP", Shown());
 
