@@ -180,9 +180,14 @@ public class ManageTests
 		Menu.Do("wait 2");
 		Assert.Contains("lbl_Floor: 1", Menu.Do("show"));
 		Menu.Do("tap Button_Invade");
+		Menu.Do("wait 2");
 		Assert.Equal(eSTAGETYPE.tower, ZCV.m.stageType);
 		Assert.Equal(0, ZCV.m.stageIndex);
 		Assert.True(ZCV.m.isTowerStage);
+		string ready = Menu.Do("show");
+		Assert.Contains("layer: BATTLE_READY", ready);
+		Assert.Contains("lbl_TITLE: WolfWarrior", ready);
+		Assert.Contains("lbl_TITLE: RatGuard", ready);
 
 		// What the battle's result records for a won tower battle (GameManager.DoGameoverProcess), then the way back
 		// its Button_map takes: the world map, which sends a tower player on to the tower.
