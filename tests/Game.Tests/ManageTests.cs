@@ -206,6 +206,10 @@ public class ManageTests
 	[Fact]
 	public void RefusalsAndPrices()
 	{
+		// The prison opens from normal stage 20 on.
+		Menu.Open();
+		Assert.Contains("Button_prison is disabled", Program.Command("tap Button_prison"));
+
 		OpenWithSave();
 		OpenSquad(1);
 		// A level 1 Pawn can neither change class nor raise its skill.
@@ -214,7 +218,20 @@ public class ManageTests
 		Menu.Do("tap Button_Levelup");
 		Assert.Contains("toastLabel: " + Localization.Get("NEED_TIER_LV_UP"), Menu.Do("show"));
 
-		// The whole stack of metal sold at once; then the Squire's licence lacks its materials.
+		// With too little gold the Squire's licence is refused and nothing is taken.
+		ZCV.m.gameData.AddGold(50 - Gold);
+		TapCard(0);
+		Menu.Do("tap Button_NextClass");
+		Menu.Do("tap 0000_InventoryItem");
+		Menu.Do("tap Button_Upgrade");
+		Assert.Contains(string.Format(Localization.Get("PURCHASE_DESC"), Localization.Get("GOLD")), Menu.Do("show"));
+		Assert.Equal(50, Gold);
+		Assert.Equal(10, ZCV.m.squadData.GetLevel(0));
+		Assert.Equal(1, Own(eITEM.LICENSE, (int)eLICENSE.NOVICE));
+		Menu.Do("tap LayerController/Layer_INVENTORY_LIST/Popup_Inventory_Upgrade/Button_Cancel");
+		Menu.Do("tap LayerController/Layer_INVENTORY_LIST/Popup_UpgradeSelection/Button_Close");
+
+		// The whole stack of metal sold at once; then the licence lacks its materials.
 		int gold = Gold, metal = Own(eITEM.MATERIAL, (int)eMATERIAL.METAL);
 		Menu.Do("tap Button_List_Side_Material");
 		Menu.Do("tap InventoryItem(Clone)");
