@@ -112,7 +112,9 @@ public static partial class Program
 		foreach (GameObject root in Engine.Roots()) Labels(root.transform, output);
 		TutorialManager tutorial = Object.FindObjectOfType<TutorialManager>();
 		if (tutorial != null && tutorial.btn_ClickObject != null && tutorial.btn_ClickObject.activeInHierarchy)
-			output.AppendLine("pointer: " + PointedAt(tutorial.btn_ClickObject.transform) + "  " + Tap(tutorial.btn_Click));
+			output.AppendLine("pointer: " + (tutorial.sprite_TutorialArrow_L.activeInHierarchy ? "swipe the field to the left  [drag 1000 360 200 360]"
+				: tutorial.sprite_TutorialArrow_R.activeInHierarchy ? "swipe the field to the right  [drag 200 360 1000 360]"
+				: PointedAt(tutorial.btn_ClickObject.transform) + "  " + Tap(tutorial.btn_Click)));
 	}
 
 	/// <summary>The object outside the pointer's tree that lies under the tutorial's pointer, at its place or 0.25 above
@@ -121,6 +123,7 @@ public static partial class Program
 	static string PointedAt(Transform pointer)
 	{
 		Vector2 at = pointer.position;
+		GS game = Object.FindObjectOfType<GS>();
 		foreach (bool hidden in new[] { false, true })
 		{
 			Transform found = null;
@@ -128,7 +131,9 @@ public static partial class Program
 				foreach (Transform t in root.GetComponentsInChildren<Transform>(hidden))
 				{
 					Vector2 p = t.position;
-					if (t.root != pointer.root && p != Vector2.zero && ((p - at).magnitude < 0.01f || (p - at - new Vector2(0, 0.25f)).magnitude < 0.01f)
+					// In battle the pointer also finds a squad on the field: its place seen by the main camera, on the UI.
+					Vector2 seen = game == null || t.GetComponent<Squad>() == null ? p : (Vector2)game.uiCamera.ViewportToWorldPoint(game.mainCamera.WorldToViewportPoint(t.position));
+					if (t.root != pointer.root && p != Vector2.zero && ((p - at).magnitude < 0.01f || (seen - at).magnitude < 0.01f || (p - at - new Vector2(0, 0.25f)).magnitude < 0.01f)
 						&& (found == null || t.GetComponent<UIButton>() != null)) found = t;
 				}
 			if (found != null) return found.name + (found.gameObject.activeInHierarchy ? "" : " (hidden)");
