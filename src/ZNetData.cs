@@ -1,4 +1,3 @@
-using TMNetwork;
 using UnityEngine;
 using System;
 using System.Text;
@@ -273,6 +272,8 @@ public class ZNetData : ZNetHandler
 			msgDict["key"] = json.ToString();
 		}
 
+		if (zNetwork.isStandAlone)
+			SetValueLocal(null, msgDict);
 		RequestData(strRoute, callback, msgDict);
 	}
 

@@ -1,0 +1,135 @@
+// The start, part two: the root objects of each scene with their inspector values (what the scene files held), and
+// what the commands read of the game's objects (buttons, inputs, the top layer, the popups, the labels).
+using System.Collections.Generic;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public static partial class Program
+{
+	static void Title()
+	{
+		MainCamera();
+		PopupManager popups = Root<PopupManager>("PopupManager");
+		TitleLayer title = Root<TitleLayer>("TitleLayer");
+		title.btn_Title = Child(title.gameObject, "btn_Title").AddComponent<UIButton>();
+		title.heroObjects = new GameObject[0];
+		title.enemyObjects = new GameObject[0];
+		Engine.Wire(popups.gameObject, "popupLoading");
+		Engine.Wire(title.gameObject, "btnGooglePlay", "spriteGooglePlay");
+		popups.gameObject.SetActive(true);
+		title.gameObject.SetActive(true);
+	}
+
+	static void Menu()
+	{
+		MainCamera();
+		Engine.Spawn("prefab_menu/Layer_GoldRubyRun");
+		Engine.Spawn("scene_menu/DialogManager");
+		Engine.Spawn("scene_menu/TutorialManager");
+		Engine.Spawn("scene_menu/Popup_Toast");
+		Engine.Spawn("scene_menu/PatrolUnit");
+		PopupManager popups = Root<PopupManager>("PopupManager");
+		popups.popupLoading = LoadingScreen(popups.gameObject);
+		LayerController layers = Root<LayerController>("LayerController");
+		layers.baseLayer = eLAYER.MAIN;
+		MenuController menu = Root<MenuController>("MenuController");
+		MSing sing = Root<MSing>("MSing");
+		Engine.Spawn("scene_menu/MSingScenery").transform.parent = sing.transform;
+		Engine.Wire(popups.gameObject);
+		Engine.Wire(layers.gameObject, "hudLayer", "passiveLevelUpLayer", "mainLayer", "worldmapLayer", "towerLayer", "inboxLayer");
+		// MSing's other fields are filled at run time: the layers and controllers register themselves.
+		Engine.Wire(sing.gameObject, "menuController", "popupManager", "battleReadyLayer", "mySquadContoller", "myHeroController",
+			"myTowerPrisonerController", "myTowerHeroController", "myManageSquadController", "shopLayer", "stageMapLayer",
+			"squadStoreLayer", "inventoryLayer", "herozoneLayer", "friendsLayer", "pvpLayer", "popup_Toast", "clickSquadItem", "squadObjects");
+		foreach (Component root in new Component[] { popups, layers, menu, sing }) root.gameObject.SetActive(true);
+	}
+
+	static void Loading()
+	{
+		MainCamera();
+		LoadingTemp loading = Root<LoadingTemp>("LoadingTemp");
+		loading.popup_Loading = LoadingScreen(loading.gameObject);
+		loading.gameObject.SetActive(true);
+	}
+
+	/// <summary>The orthographic main camera (the world map moves it).</summary>
+	static void MainCamera()
+	{
+		var go = new GameObject("Main Camera") { tag = "MainCamera" };
+		go.AddComponent<Camera>().orthographic = true;
+	}
+
+	/// <summary>An inactive scene root carrying the component: wire it, then activate it.</summary>
+	static T Root<T>(string name) where T : Component
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		return go.AddComponent<T>();
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	/// <summary>The loading screen held by a scene object, hidden until the game shows it.</summary>
+	static Popup_loading LoadingScreen(GameObject holder)
+	{
+		GameObject screen = Engine.Spawn("prefab_menu/popup_loading");
+		screen.transform.parent = holder.transform;
+		return screen.GetComponent<Popup_loading>();
+	}
+
+	/// <summary>Why a tap on the object does nothing (its button is disabled), else null.</summary>
+	static string Refusal(GameObject go)
+	{
+		UIButton button = go.GetComponent<UIButton>();
+		return button != null && !button.isEnabled ? go.name + " is disabled" : null;
+	}
+
+	/// <summary>Types into the object's input field and submits it; says why not if it has none.</summary>
+	static string Type(GameObject go, string text)
+	{
+		UIInput input = go.GetComponent<UIInput>();
+		if (input == null) return go.name + " takes no text";
+		input.value = text;
+		input.Submit();
+		return null;
+	}
+
+	/// <summary>The top layer, the open popups, the visible labels, inputs and buttons.</summary>
+	static void Show(StringBuilder output)
+	{
+		LayerController layers = Object.FindObjectOfType<LayerController>();
+		if (layers != null && layers.GetTopLayer() != null) output.AppendLine("layer: " + layers.GetTopLayer_eLAYER());
+		PopupManager popups = Object.FindObjectOfType<PopupManager>();
+		var open = popups == null ? null : (List<GameObject>)typeof(PopupManager).GetField("popupList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(popups);
+		if (open != null)
+			foreach (GameObject popup in open) output.AppendLine("popup: " + popup.name);
+		foreach (GameObject root in Engine.Roots()) Labels(root.transform, output);
+	}
+
+	/// <summary>The visible labels and inputs under t, in hierarchy order, with the button each label sits on, and
+	/// the buttons that have no label.</summary>
+	static void Labels(Transform t, StringBuilder output)
+	{
+		if (!t.gameObject.activeInHierarchy) return;
+		int before = output.Length;
+		UIInput input = t.GetComponent<UIInput>();
+		UILabel label = t.GetComponent<UILabel>();
+		if (input != null) output.AppendLine("  " + t.name + ": " + input.value + "  [type " + t.name + " TEXT]");
+		else if (label != null && !string.IsNullOrEmpty(label.text))
+		{
+			UIButton button = t.GetComponentInParent<UIButton>();
+			output.AppendLine("  " + t.name + ": " + label.text.Replace("\n", " ") + (button != null ? "  " + Tap(button) : ""));
+		}
+		for (int i = 0; i < t.childCount; i++) Labels(t.GetChild(i), output);
+		UIButton own = t.GetComponent<UIButton>();
+		if (own != null && output.Length == before) output.AppendLine("  " + Tap(own));
+	}
+
+	static string Tap(UIButton button) => "[tap " + button.name + (button.isEnabled ? "]" : ", disabled]");
+}
