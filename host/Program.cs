@@ -26,7 +26,7 @@ public static partial class Program
 	{
 		Engine.RegisterScene("title", () => Title());
 		Engine.RegisterScene("menu", () => Menu());
-		Engine.RegisterScene("game", () => { });
+		Engine.RegisterScene("game", GameScene.SetUp);
 		Engine.RegisterScene("loading", () => Loading());
 		Engine.RegisterScene("heroOlympics", OlympicScene.SetUp);
 		Engine.RegisterScene("BattleReady", BattleReadyScene.SetUp);

@@ -530,7 +530,7 @@ public class GameManager : ZObjectManagerBase
                 mySquadCount[(int)tempType]++;
 
                 AddFireCount(tempManager.GetSquadType(), tempManager.GetSquad(), tempMySquadInfo.squad.unitType);
-                Debug.LogWarning(y + ", " + x + ": " + (eACTIVESKILL) tempManager.tempSquad.mySquadInfo.activeSkillDataList[ZCV.MAIN_INDEX].skillIndex);
+                Debug.LogWarning(y + ", " + x + ": " + (eACTIVESKILL) tempMySquadInfo.activeSkillDataList[ZCV.MAIN_INDEX].skillIndex);
                 resultCount++;
             }
         }
@@ -685,7 +685,7 @@ public class GameManager : ZObjectManagerBase
             mySquadCount[(int)tempType]++;
             AddFireCount(tempManager.GetSquadType(), tempManager.GetSquad(), tempMySquadInfo.squad.unitType);
             tutorialPos.Add((Vector3)GetPositionFromMatrix(y, x));
-            Debug.LogWarning(y + ", " + x + ": " + (eACTIVESKILL)tempManager.tempSquad.mySquadInfo.activeSkillDataList[ZCV.MAIN_INDEX].skillIndex);
+            Debug.LogWarning(y + ", " + x + ": " + (eACTIVESKILL)tempMySquadInfo.activeSkillDataList[ZCV.MAIN_INDEX].skillIndex);
             resultCount++;
         }
         return resultCount;

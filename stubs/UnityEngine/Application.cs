@@ -108,7 +108,7 @@ namespace UnityEngine
 		{
 			names[0] = "Default"; names[1] = "TransparentFX"; names[2] = "Ignore Raycast"; names[4] = "Water"; names[5] = "UI";
 			names[8] = "2DGUI"; names[9] = "Ally"; names[10] = "IgnoreAllyCollision"; names[11] = "Minimap";
-			names[12] = "Minimap_Ally"; names[13] = "ParticleAnim";
+			names[12] = "Minimap_Ally"; names[13] = "ParticleAnim"; names[14] = "Enemy"; names[15] = "Obstacles";
 		}
 		public int value;
 		public static implicit operator int(LayerMask mask) => mask.value;

@@ -1,0 +1,88 @@
+// The start, the game scene: its root objects with their inspector values (what the scene file held): the cameras,
+// GS and the battle's managers, the in-battle layer, the result and rebirth popups and the pathfinding grid.
+using UnityEngine;
+
+public static class GameScene
+{
+	/// <summary>Builds the roots inactive, wires them and activates them, GS first (the others reach it through GS.m).</summary>
+	public static void SetUp()
+	{
+		GameObject cameraObject = Root("Main Camera");
+		cameraObject.tag = "MainCamera";
+		cameraObject.transform.position = new Vector3(-7.64f, 0f, -10f);
+		Camera mainCamera = cameraObject.AddComponent<Camera>();
+		mainCamera.orthographicSize = 3.6f;
+		cameraObject.AddComponent<Animation>();
+		ZCamera zCamera = cameraObject.AddComponent<ZCamera>();
+
+		GameObject uiRoot = Root("UI Root");
+		Camera uiCamera = Child(uiRoot, "Camera").AddComponent<Camera>();
+		uiCamera.orthographicSize = 1f;
+
+		GS gs = Root("GS").AddComponent<GS>();
+		GameManager gameManager = Root("GameManager").AddComponent<GameManager>();
+		GameObject gameLayer = Spawn("scene_game/GameLayer", uiRoot);
+		GameObject result = Spawn("scene_game/Popup_battleResult", uiRoot);
+		GameObject rebirth = Spawn("scene_game/Popup_Rebirth", uiRoot);
+		var popupManager = Root("PopupManager").AddComponent<PopupManager>();
+		var astar = Root("A*").AddComponent<AstarPath>();
+		astar.mask = 1 << LayerMask.NameToLayer(GameManager.STR_TAG_OBSTACLES);
+
+		gs.mainCamera = mainCamera;
+		gs.uiCamera = uiCamera;
+		gs.guiRoot = uiRoot;
+		gs.gameManager = gameManager;
+		gs.gameLayer = gameLayer.GetComponent<GameLayer>();
+		gs.zCamera = zCamera;
+		gs.popupManager = popupManager;
+		gs.popup_battleResult = result.GetComponent<Popup_battleResult>();
+		gs.popup_Rebirth = rebirth.GetComponent<Popup_Rebirth>();
+		gs.dialogManager = Root("DialogManager").AddComponent<DialogManager>();
+		gs.tutorialManager = Root("TutorialManager").AddComponent<TutorialManager>();
+		gs.soundManager = Root("SoundManager").AddComponent<SoundManager>();
+		gs.conditionResource = Root("ConditionResource").AddComponent<ConditionResource>();
+		gs.inputManager = Root("ZInputManager").AddComponent<ZInputManager>();
+		gs.background = Root("Background").AddComponent<Background>();
+		gs.background.tutorialLamp = new GameObject[6];
+		for (int i = 0; i < gs.background.tutorialLamp.Length; i++)
+			gs.background.tutorialLamp[i] = Child(gs.background.gameObject, "tutorialLamp" + i);
+		gs.fxManager = Root("FxManager").AddComponent<FxManager>();
+
+		// The managers, labels and effects that the battle makes for itself, and those that fall back to Resources.
+		Engine.Wire(gs.gameObject, "uiFXCamera", "healFXManager", "labelManager", "levelLabelManger", "inbattleClassIcon",
+			"rangeCover", "dashAnimationObject", "ghostAnimationObject", "fxUnitTransform", "fxTempObject", "bossCartRhinoAnim", "bossCarriage");
+		Engine.Wire(gameManager.gameObject, "stageInfoParser");
+		Engine.Wire(popupManager.gameObject);
+		foreach (Component c in new Component[] { gs.dialogManager, gs.tutorialManager, gs.background })
+			Engine.Wire(c.gameObject);
+		Engine.Wire(uiRoot);
+
+		foreach (GameObject root in new[] { gs.gameObject, cameraObject, uiRoot, gameManager.gameObject, popupManager.gameObject, astar.gameObject,
+			gs.dialogManager.gameObject, gs.tutorialManager.gameObject, gs.soundManager.gameObject, gs.conditionResource.gameObject,
+			gs.inputManager.gameObject, gs.background.gameObject, gs.fxManager.gameObject })
+			root.SetActive(true);
+	}
+
+	static GameObject Root(string name)
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		return go;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	/// <summary>A view's object under the UI root (the view's root is inactive: it is wired and activated with the scene).</summary>
+	static GameObject Spawn(string view, GameObject parent)
+	{
+		GameObject go = Engine.Spawn(view);
+		go.transform.parent = parent.transform;
+		go.SetActive(true);
+		return go;
+	}
+}
