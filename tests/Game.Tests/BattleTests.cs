@@ -1,56 +1,116 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+/// <summary>The battle in the game scene, from a stage chosen in the menu to its result, on the program's own set-up.</summary>
 [Collection("Engine")]
-public class BattleTests
+public class BattleTests : IDisposable
 {
-	readonly ITestOutputHelper output;
-	public BattleTests(ITestOutputHelper output) { this.output = output; }
-
-	/// <summary>A new player's save, ready in the menu's place: the scenes registered, ZCV through its start.</summary>
-	static void NewPlayer()
+	public void Dispose()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "battle-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+		Engine.quit = true;
 		Engine.Reset();
-		Engine.RegisterScene("title", () => { });
-		Engine.RegisterScene("menu", () => { });
-		Engine.RegisterScene("game", GameScene.SetUp);
-		Engine.RegisterScene("loading", () =>
-		{
-			var go = new GameObject("LoadingTemp");
-			go.SetActive(false);
-			go.AddComponent<LoadingTemp>();
-			Engine.Wire(go);
-			go.SetActive(true);
-		});
-		Engine.RegisterScene("heroOlympics", () => { });
-		Engine.RegisterScene("BattleReady", () => { });
-		Engine.LoadScene("title");
-		ZCV z = ZCV.m;
-		for (int i = 0; i < 3000 && !ZCV.isReady; i++) Engine.Step();
-		Assert.True(ZCV.isReady, "ZCV did not get ready");
+	}
+
+	/// <summary>A new player's menu, then the stage's battle loaded as the battle-ready screen loads it.</summary>
+	static void StartBattle(int stage)
+	{
+		ChapterObstacleParser parser = ZCV.m.chapterParserManager.GetStageParser(eSTAGETYPE.stage, eWORLD.NORMAL, stage);
+		for (int i = 0; i < 600 && !parser.IsReady(); i++) Engine.Step();
+		ZCV.m.stageType = eSTAGETYPE.stage;
+		ZCV.m.stageIndex = stage;
+		ZCV.m.isPVPStage = false;
+		ZCV.m.playStageInfo = ZCV.m.chapterParserManager.GetStageInfo(stage);
+		UnityEngine.Object.DestroyImmediate(MSing.m.gameObject);
+		ZCV.m.LoadScene(ZCV.eSCENE.GAME);
+		Menu.Do("wait 3");
+		Assert.Equal("game", Application.loadedLevelName);
+		Assert.Equal(eGAMESTATE.WAIT_FOR_START, GS.m.gameManager.state);
+	}
+
+	static void PlayUntilOver(float seconds)
+	{
+		for (int i = 0; i < seconds * 60 && GS.m.gameManager.state != eGAMESTATE.GAMEOVER; i++) Engine.Step();
+		Assert.Equal(eGAMESTATE.GAMEOVER, GS.m.gameManager.state);
+		Menu.Do("wait 3");
+	}
+
+	static Squad Fielded(string manager)
+	{
+		foreach (Squad squad in GameObject.Find(manager).GetComponentsInChildren<Squad>())
+			if (squad.IsAlive()) return squad;
+		return null;
 	}
 
 	[Fact]
-	public void AStageBattleRunsToItsResult()
+	public void TheFirstStageIsWonPaysGoldAndStarsOnceAndTheMapReturnsToTheWorldMap()
 	{
-		NewPlayer();
-		ZCV.m.stageType = eSTAGETYPE.stage;
-		ZCV.m.stageIndex = 0;
-		ZCV.m.isPVPStage = false;
-		ChapterObstacleParser parser = ZCV.m.chapterParserManager.GetStageParser(eSTAGETYPE.stage, eWORLD.NORMAL, 0);
-		for (int i = 0; i < 600 && !parser.IsReady(); i++) Engine.Step();
-		ZCV.m.playStageInfo = ZCV.m.chapterParserManager.GetStageInfo(0);
-		ZCV.m.LoadScene(ZCV.eSCENE.GAME);
-		for (int i = 0; i < 600 && (GS.m == null || GS.m.gameManager == null || GS.m.gameManager.state != eGAMESTATE.WAIT_FOR_START); i++) Engine.Step();
-		output.WriteLine("state " + GS.m.gameManager.state);
-		GameObject.Find("Button_go").SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		for (int i = 0; i < 60 * 120 && GS.m.gameManager.state != eGAMESTATE.GAMEOVER; i++) Engine.Step();
-		output.WriteLine("state " + GS.m.gameManager.state);
+		Menu.Open();
+		StartBattle(0);
+		int gold = ZCV.m.gameData.GetGold();
+		StageObstacle info = ZCV.m.playStageInfo;
+
+		Menu.Do("tap Button_go");
+		Assert.Equal(eGAMESTATE.PLAYING, GS.m.gameManager.state);
+		PlayUntilOver(120);
+		Popup_battleResult result = GS.m.popup_battleResult;
+		Assert.True(result.battleResult[1].activeSelf, "the win panel shows ");
+
+		// The stars stamp one by one, then the stage's gold for the clear time is paid, once; the card gold was paid at
+		// the end unless a prisoner was taken instead.
+		Menu.Do("wait 5");
+		int seconds = GS.m.gameLayer.playTime.GetTotalSec();
+		int paid = info.GetRewardGold(seconds) + (GS.m.gameManager.isCapturedSquad ? 0 : info.cardgold);
+		Assert.Equal(gold + paid, ZCV.m.gameData.GetGold());
+		Assert.Equal((int)info.GetWinType(seconds), ZCV.m.myStageClearDataManager.GetStageStar(eWORLD.NORMAL, 0));
+		Assert.Equal(1, ZCV.m.gameData.GetStage(eWORLD.NORMAL));
+		Menu.Do("wait 10");
+		Assert.Equal(gold + paid, ZCV.m.gameData.GetGold());
+
+		// Next: the cards are dealt, one is picked and flipped; then the map.
+		Menu.Do("tap Button_next");
+		Menu.Do("wait 2");
+		Menu.Do("tap Card1");
+		Menu.Do("wait 2");
+		Menu.Do("tap Button_map");
+		Menu.Do("wait 5");
+		Assert.Equal("menu", Application.loadedLevelName);
+		Assert.Equal(eLAYER.WORLDMAP, MSing.m.layerController.GetTopLayer_eLAYER());
+		Assert.Equal(gold + paid, ZCV.m.gameData.GetGold());
+	}
+
+	[Fact]
+	public void TheBattleRules()
+	{
+		// A squad's weapon add-on raises its damage in battle: each of its five units hits for a fifth of the total.
+		Menu.Open();
+		MySquadInfo squire = ZCV.m.squadData.GetMySquadInfo(0);
+		Assert.Equal(eSQUAD.G1_SQUIRE, squire.squad.squad);
+		squire.squad.SetSlotOpen(0);
+		squire.squad.SetSlotAddon(0, eADDON.W_STEEL_1);
+		ZCV.m.squadData.SaveData();
+		StartBattle(0);
+		Squad squad = Fielded("Manager_Unit_G1_SQUIRE");
+		float table = squad.squadInfo.damage;
+		Assert.Equal(table * 1.1f, squad.squadInfo.GetTotalDamage(), 3);
+		Assert.Equal(table * 1.1f / Squad.NUM_OF_UNIT, squad.GetUnitDamage(), 3);
+
+		// Stars by the clear time: within 40 s three, within 70 s two, else one (stage 1's win times).
+		StageObstacle info = ZCV.m.playStageInfo;
+		Assert.Equal(eWINTYPE.STAR_3, info.GetWinType(40));
+		Assert.Equal(eWINTYPE.STAR_2, info.GetWinType(41));
+		Assert.Equal(eWINTYPE.STAR_1, info.GetWinType(71));
+		Assert.Equal(new[] { 300, 200, 100 }, new[] { info.GetRewardGold(30), info.GetRewardGold(60), info.GetRewardGold(100) });
+
+		// When the clock runs out the battle is lost: the lose panel, no gold, the stage not cleared.
+		int gold = ZCV.m.gameData.GetGold();
+		Menu.Do("tap Button_go");
+		GS.m.gameLayer.playTime.SetTime(1);
+		GS.m.gameLayer.playTime.StartTimeTick();
+		PlayUntilOver(5);
+		Assert.True(GS.m.popup_battleResult.battleResult[0].activeSelf, "the lose panel shows");
+		Menu.Do("wait 5");
+		Assert.Equal(gold, ZCV.m.gameData.GetGold());
+		Assert.Equal(0, ZCV.m.gameData.GetStage(eWORLD.NORMAL));
 	}
 }
