@@ -25,6 +25,10 @@ public static class GameScene
 		GameObject result = Spawn("scene_game/Popup_battleResult", uiRoot);
 		GameObject rebirth = Spawn("scene_game/Popup_Rebirth", uiRoot);
 		var popupManager = Root("PopupManager").AddComponent<PopupManager>();
+		// The loading screen stays up, with the loading scene's tip, until the battle is set up.
+		GameObject loading = Child(popupManager.gameObject, "popupLoading");
+		loading.SetActive(false);
+		popupManager.popupLoading = loading.AddComponent<Popup_loading>();
 		var astar = Root("A*").AddComponent<AstarPath>();
 		astar.mask = 1 << LayerMask.NameToLayer(GameManager.STR_TAG_OBSTACLES);
 

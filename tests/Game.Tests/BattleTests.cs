@@ -113,4 +113,18 @@ public class BattleTests : IDisposable
 		Assert.Equal(gold, ZCV.m.gameData.GetGold());
 		Assert.Equal(0, ZCV.m.gameData.GetStage(eWORLD.NORMAL));
 	}
+
+	[Fact]
+	public void RetreatInTheSettingsPopupLosesTheBattle()
+	{
+		Menu.Open();
+		StartBattle(0);
+		Menu.Do("tap Button_go");
+		Menu.Do("tap Button_setting");
+		Assert.Equal(0f, Time.timeScale);
+		Menu.Do("tap Button_Retreat");
+		PlayUntilOver(5);
+		Assert.True(GS.m.popup_battleResult.battleResult[0].activeSelf, "the lose panel shows");
+		Assert.Equal(0, ZCV.m.gameData.GetStage(eWORLD.NORMAL));
+	}
 }

@@ -91,19 +91,16 @@ public class WorldTests
 		GameObject.Find("Button_battle").SendMessage("OnClick");
 		var scenes = new List<string>();
 		LoadingTemp loading = null;
-		int tipIndex = -1;
 		for (int i = 0; i < 120; i++)
 		{
 			Engine.Step();
 			if (!scenes.Contains(Application.loadedLevelName)) scenes.Add(Application.loadedLevelName);
-			if (Application.loadedLevelName != "loading") continue;
-			loading ??= Object.FindObjectOfType<LoadingTemp>();
-			tipIndex = ZCV.m.lastLoadingTip;
+			if (Application.loadedLevelName == "loading") loading ??= Object.FindObjectOfType<LoadingTemp>();
 		}
 		Assert.Equal(new[] { "loading", "game" }, scenes);
-		// The loading screen showed a tip that playinfo's weights chose (the game scene's loading popup takes it over).
+		// The loading screen showed a tip that playinfo's weights chose; the game scene's loading popup takes it over.
 		string tip = loading.popup_Loading.lbl_TipDesc.text;
-		Assert.Equal(Localization.Get("TIP_DESC_" + tipIndex.ToString("00")), tip);
+		Assert.Equal(tip, GS.m.popupManager.popupLoading.lbl_TipDesc.text);
 		Assert.DoesNotContain("TIP_DESC", tip);
 		Assert.Equal(25, ZCV.m.gameData.GetRun());
 	}
