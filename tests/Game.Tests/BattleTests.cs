@@ -102,7 +102,8 @@ public class BattleTests : IDisposable
 		Assert.Equal(eWINTYPE.STAR_1, info.GetWinType(71));
 		Assert.Equal(new[] { 300, 200, 100 }, new[] { info.GetRewardGold(30), info.GetRewardGold(60), info.GetRewardGold(100) });
 
-		// When the clock runs out the battle is lost: the lose panel, no gold, the stage not cleared.
+		// When the clock runs out the battle is lost: the lose panel, no gold, the stage not cleared. A revival of the
+		// squire's squad costs 20 rubies and the battle goes on.
 		int gold = ZCV.m.gameData.GetGold();
 		Menu.Do("tap Button_go");
 		GS.m.gameLayer.playTime.SetTime(1);
@@ -112,6 +113,13 @@ public class BattleTests : IDisposable
 		Menu.Do("wait 5");
 		Assert.Equal(gold, ZCV.m.gameData.GetGold());
 		Assert.Equal(0, ZCV.m.gameData.GetStage(eWORLD.NORMAL));
+		int rubies = ZCV.m.gameData.GetRuby();
+		Menu.Do("tap Button_Rebirth");
+		Menu.Do("tap RebirthSquad0");
+		Menu.Do("tap Button_StartRebirth");
+		Assert.Equal(rubies - 20, ZCV.m.gameData.GetRuby());
+		Assert.Equal(eGAMESTATE.PLAYING, GS.m.gameManager.state);
+		Assert.False(GS.m.popup_battleResult.gameObject.activeSelf);
 	}
 
 	[Fact]
