@@ -72,6 +72,32 @@ public class WorldTests
 	}
 
 	[Fact]
+	public void TheMasterAndHellWorldsStageMapsListTheirTenStagesOnceTheSaveReachesThem()
+	{
+		Menu.Open();
+		ZCV.m.gameData.SetWorld(eWORLD.HELLKEEPER);
+		ZCV.m.gameData.SaveData();
+		Menu.Restart();
+		Menu.Do("tap Button_start");
+		Menu.Do("wait 1");
+		foreach (var (button, world, name) in new[] { ("Button_Master", eWORLD.MASTER, "Master"), ("Button_Hell", eWORLD.HELLKEEPER, "Hellkeeper") })
+		{
+			Menu.Do("tap Button_LevelSelect");
+			Menu.Do("tap " + button);
+			Menu.Do("wait 1");
+			Assert.Contains("worldText: " + name, Shown());
+			Assert.Equal(world, ZCV.m.gameData.GetSelectWorld());
+			StageButton[] stages = MSing.m.stageMapLayer.btnStages;
+			Assert.Equal(10, stages.Length);
+			for (int i = 0; i < 10; i++) Assert.Equal(i, stages[i].stageIndex);
+			// The chapter comes from the world's own file, which pays more than the normal world's first stage (exp 20).
+			ChapterObstacleParser chapter = ZCV.m.chapterParserManager.GetChapterParser(eSTAGETYPE.stage, world, 0);
+			Assert.EndsWith("stage" + StaticString.STR_STAGE_PREFIX[(int)world] + "0001", chapter.GetFilename());
+			Assert.True(chapter.GetStageExp(0) > 20);
+		}
+	}
+
+	[Fact]
 	public void AStageOpensItsStoryThenTheBattleReadyScreenWhoseBattleGoesThroughLoadingToTheGame()
 	{
 		Menu.Open();
