@@ -186,8 +186,8 @@ public class ManageTests
 		Assert.True(ZCV.m.isTowerStage);
 		string ready = Menu.Do("show");
 		Assert.Contains("layer: BATTLE_READY", ready);
-		Assert.Contains("lbl_TITLE: WolfWarrior", ready);
-		Assert.Contains("lbl_TITLE: RatGuard", ready);
+		Assert.Contains("lbl_TITLE: Wolf Warrior", ready);
+		Assert.Contains("lbl_TITLE: Ratman Guard", ready);
 
 		// What the battle's result records for a won tower battle (GameManager.DoGameoverProcess), then the way back
 		// its Button_map takes: the world map, which sends a tower player on to the tower.
