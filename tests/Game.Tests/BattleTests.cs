@@ -89,18 +89,29 @@ public class BattleTests : IDisposable
 		squire.squad.SetSlotOpen(0);
 		squire.squad.SetSlotAddon(0, eADDON.W_STEEL_1);
 		ZCV.m.squadData.SaveData();
-		StartBattle(0);
+		StartBattle(2);
 		Squad squad = Fielded("Manager_Unit_G1_SQUIRE");
 		float table = squad.squadInfo.damage;
 		Assert.Equal(table * 1.1f, squad.squadInfo.GetTotalDamage(), 3);
 		Assert.Equal(table * 1.1f / Squad.NUM_OF_UNIT, squad.GetUnitDamage(), 3);
 
-		// Stars by the clear time: within 40 s three, within 70 s two, else one (stage 1's win times).
+		// The stage's rock blocks the pathfinding grid: a way across it goes around.
+		var seeker = new GameObject("probe").AddComponent<Seeker>();
+		Pathfinding.Path way = null;
+		seeker.StartPath(new Vector3(-3f, 1f, 0f), new Vector3(3f, 1f, 0f), p => way = p);
+		Engine.Step();
+		Engine.Step();
+		Assert.False(way.error);
+		Assert.Equal(new Vector3(3f, 1f, 0f), way.vectorPath[way.vectorPath.Count - 1]);
+		Assert.True(way.vectorPath.Count > 2, "the way turns");
+		Assert.All(way.vectorPath, v => Assert.True(Vector3.Distance(v, new Vector3(0f, 1f, 0f)) > 0.6f));
+
+		// Stars by the clear time: within 40 s three, within 70 s two, else one (stage 3's win times).
 		StageObstacle info = ZCV.m.playStageInfo;
 		Assert.Equal(eWINTYPE.STAR_3, info.GetWinType(40));
 		Assert.Equal(eWINTYPE.STAR_2, info.GetWinType(41));
 		Assert.Equal(eWINTYPE.STAR_1, info.GetWinType(71));
-		Assert.Equal(new[] { 300, 200, 100 }, new[] { info.GetRewardGold(30), info.GetRewardGold(60), info.GetRewardGold(100) });
+		Assert.Equal(new[] { 360, 240, 120 }, new[] { info.GetRewardGold(30), info.GetRewardGold(60), info.GetRewardGold(100) });
 
 		// When the clock runs out the battle is lost: the lose panel, no gold, the stage not cleared. A revival of the
 		// squire's squad costs 20 rubies and the battle goes on.
