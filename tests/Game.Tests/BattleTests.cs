@@ -46,6 +46,7 @@ public class BattleTests : IDisposable
 	public void TheFirstStageIsWonPaysGoldAndStarsOnceAndTheMapReturnsToTheWorldMap()
 	{
 		Menu.Open();
+		ZCV.m.gameData.AddCommanderExp(290); // 10 short of level 2
 		StartBattle(0);
 		int gold = ZCV.m.gameData.GetGold();
 		StageObstacle info = ZCV.m.playStageInfo;
@@ -54,20 +55,28 @@ public class BattleTests : IDisposable
 		Assert.Equal(eGAMESTATE.PLAYING, GS.m.gameManager.state);
 		PlayUntilOver(120);
 		Popup_battleResult result = GS.m.popup_battleResult;
-		Assert.True(result.battleResult[1].activeSelf, "the win panel shows ");
+		Assert.True(result.battleResult[1].activeSelf, "the win panel shows");
 
 		// The stars stamp one by one, then the stage's gold for the clear time is paid, once; the card gold was paid at
-		// the end unless a prisoner was taken instead.
+		// the end unless a prisoner was taken instead. The first clear's 20 experience take the commander to level 2,
+		// whose popup pays that level's gold.
 		Menu.Do("wait 5");
 		int seconds = GS.m.gameLayer.playTime.GetTotalSec();
-		int paid = info.GetRewardGold(seconds) + (GS.m.gameManager.isCapturedSquad ? 0 : info.cardgold);
+		Assert.Equal(2, ZCV.m.gameData.GetCommanderLevel());
+		Assert.True(result.popup_CommanderLevelUp.gameObject.activeSelf, "the commander level-up popup shows");
+		int paid = info.GetRewardGold(seconds) + (GS.m.gameManager.isCapturedSquad ? 0 : info.cardgold)
+			+ ZCV.m.xmlManager.GetCommanderParser().GetGold(2);
 		Assert.Equal(gold + paid, ZCV.m.gameData.GetGold());
 		Assert.Equal((int)info.GetWinType(seconds), ZCV.m.myStageClearDataManager.GetStageStar(eWORLD.NORMAL, 0));
 		Assert.Equal(1, ZCV.m.gameData.GetStage(eWORLD.NORMAL));
 		Menu.Do("wait 10");
 		Assert.Equal(gold + paid, ZCV.m.gameData.GetGold());
 
-		// Next: the cards are dealt, one is picked and flipped; then the map.
+		// OK turns the level-up popup to its stats page, OK again closes it. Next: the cards are dealt, one is picked
+		// and flipped; then the map.
+		Menu.Do("tap Button_OK");
+		Menu.Do("tap Button_OK");
+		Assert.False(result.popup_CommanderLevelUp.gameObject.activeSelf);
 		Menu.Do("tap Button_next");
 		Menu.Do("wait 2");
 		Menu.Do("tap Card1");
