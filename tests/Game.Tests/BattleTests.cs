@@ -1,0 +1,158 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The battle in the game scene, from a stage chosen in the menu to its result, on the program's own set-up.</summary>
+[Collection("Engine")]
+public class BattleTests : IDisposable
+{
+	public void Dispose()
+	{
+		Engine.quit = true;
+		Engine.Reset();
+	}
+
+	/// <summary>A new player's menu, then the stage's battle loaded as the battle-ready screen loads it.</summary>
+	static void StartBattle(int stage)
+	{
+		ChapterObstacleParser parser = ZCV.m.chapterParserManager.GetStageParser(eSTAGETYPE.stage, eWORLD.NORMAL, stage);
+		for (int i = 0; i < 600 && !parser.IsReady(); i++) Engine.Step();
+		ZCV.m.stageType = eSTAGETYPE.stage;
+		ZCV.m.stageIndex = stage;
+		ZCV.m.isPVPStage = false;
+		ZCV.m.playStageInfo = ZCV.m.chapterParserManager.GetStageInfo(stage);
+		UnityEngine.Object.DestroyImmediate(MSing.m.gameObject);
+		ZCV.m.LoadScene(ZCV.eSCENE.GAME);
+		Menu.Do("wait 3");
+		Assert.Equal("game", Application.loadedLevelName);
+		Assert.Equal(eGAMESTATE.WAIT_FOR_START, GS.m.gameManager.state);
+	}
+
+	static void PlayUntilOver(float seconds)
+	{
+		for (int i = 0; i < seconds * 60 && GS.m.gameManager.state != eGAMESTATE.GAMEOVER; i++) Engine.Step();
+		Assert.Equal(eGAMESTATE.GAMEOVER, GS.m.gameManager.state);
+		Menu.Do("wait 3");
+	}
+
+	static Squad Fielded(string manager)
+	{
+		foreach (Squad squad in GameObject.Find(manager).GetComponentsInChildren<Squad>())
+			if (squad.IsAlive()) return squad;
+		return null;
+	}
+
+	[Fact]
+	public void TheFirstStageIsWonPaysGoldAndStarsOnceAndTheMapReturnsToTheWorldMap()
+	{
+		Menu.Open();
+		ZCV.m.gameData.AddCommanderExp(290); // 10 short of level 2
+		StartBattle(0);
+		int gold = ZCV.m.gameData.GetGold();
+		StageObstacle info = ZCV.m.playStageInfo;
+
+		Menu.Do("tap Button_go");
+		Assert.Equal(eGAMESTATE.PLAYING, GS.m.gameManager.state);
+		PlayUntilOver(120);
+		Popup_battleResult result = GS.m.popup_battleResult;
+		Assert.True(result.battleResult[1].activeSelf, "the win panel shows");
+
+		// The stars stamp one by one, then the stage's gold for the clear time is paid, once; the card gold was paid at
+		// the end unless a prisoner was taken instead. The first clear's 20 experience take the commander to level 2,
+		// whose popup pays that level's gold.
+		Menu.Do("wait 5");
+		int seconds = GS.m.gameLayer.playTime.GetTotalSec();
+		Assert.Equal(2, ZCV.m.gameData.GetCommanderLevel());
+		Assert.True(result.popup_CommanderLevelUp.gameObject.activeSelf, "the commander level-up popup shows");
+		int paid = info.GetRewardGold(seconds) + (GS.m.gameManager.isCapturedSquad ? 0 : info.cardgold)
+			+ ZCV.m.xmlManager.GetCommanderParser().GetGold(2);
+		Assert.Equal(gold + paid, ZCV.m.gameData.GetGold());
+		Assert.Equal((int)info.GetWinType(seconds), ZCV.m.myStageClearDataManager.GetStageStar(eWORLD.NORMAL, 0));
+		Assert.Equal(1, ZCV.m.gameData.GetStage(eWORLD.NORMAL));
+		Menu.Do("wait 10");
+		Assert.Equal(gold + paid, ZCV.m.gameData.GetGold());
+
+		// OK turns the level-up popup to its stats page, OK again closes it. Next: the cards are dealt, one is picked
+		// and flipped; then the map.
+		Menu.Do("tap Button_OK");
+		Menu.Do("tap Button_OK");
+		Assert.False(result.popup_CommanderLevelUp.gameObject.activeSelf);
+		Menu.Do("tap Button_next");
+		Menu.Do("wait 2");
+		Menu.Do("tap Card1");
+		Menu.Do("wait 2");
+		Menu.Do("tap Button_map");
+		Menu.Do("wait 5");
+		Assert.Equal("menu", Application.loadedLevelName);
+		Assert.Equal(eLAYER.WORLDMAP, MSing.m.layerController.GetTopLayer_eLAYER());
+		Assert.Equal(gold + paid, ZCV.m.gameData.GetGold());
+	}
+
+	[Fact]
+	public void TheBattleRules()
+	{
+		// A squad's weapon add-on raises its damage in battle: each of its five units hits for a fifth of the total.
+		Menu.Open();
+		MySquadInfo squire = ZCV.m.squadData.GetMySquadInfo(0);
+		Assert.Equal(eSQUAD.G1_SQUIRE, squire.squad.squad);
+		squire.squad.SetSlotOpen(0);
+		squire.squad.SetSlotAddon(0, eADDON.W_STEEL_1);
+		ZCV.m.squadData.SaveData();
+		StartBattle(2);
+		Squad squad = Fielded("Manager_Unit_G1_SQUIRE");
+		float table = squad.squadInfo.damage;
+		Assert.Equal(table * 1.1f, squad.squadInfo.GetTotalDamage(), 3);
+		Assert.Equal(table * 1.1f / Squad.NUM_OF_UNIT, squad.GetUnitDamage(), 3);
+
+		// The stage's rock blocks the pathfinding grid: a way across it goes around.
+		var seeker = new GameObject("probe").AddComponent<Seeker>();
+		Pathfinding.Path way = null;
+		seeker.StartPath(new Vector3(-3f, 1f, 0f), new Vector3(3f, 1f, 0f), p => way = p);
+		Engine.Step();
+		Engine.Step();
+		Assert.False(way.error);
+		Assert.Equal(new Vector3(3f, 1f, 0f), way.vectorPath[way.vectorPath.Count - 1]);
+		Assert.True(way.vectorPath.Count > 2, "the way turns");
+		Assert.All(way.vectorPath, v => Assert.True(Vector3.Distance(v, new Vector3(0f, 1f, 0f)) > 0.6f));
+
+		// Stars by the clear time: within 40 s three, within 70 s two, else one (stage 3's win times).
+		StageObstacle info = ZCV.m.playStageInfo;
+		Assert.Equal(eWINTYPE.STAR_3, info.GetWinType(40));
+		Assert.Equal(eWINTYPE.STAR_2, info.GetWinType(41));
+		Assert.Equal(eWINTYPE.STAR_1, info.GetWinType(71));
+		Assert.Equal(new[] { 360, 240, 120 }, new[] { info.GetRewardGold(30), info.GetRewardGold(60), info.GetRewardGold(100) });
+
+		// When the clock runs out the battle is lost: the lose panel, no gold, the stage not cleared. A revival of the
+		// squire's squad costs 20 rubies and the battle goes on.
+		int gold = ZCV.m.gameData.GetGold();
+		Menu.Do("tap Button_go");
+		GS.m.gameLayer.playTime.SetTime(1);
+		GS.m.gameLayer.playTime.StartTimeTick();
+		PlayUntilOver(5);
+		Assert.True(GS.m.popup_battleResult.battleResult[0].activeSelf, "the lose panel shows");
+		Menu.Do("wait 5");
+		Assert.Equal(gold, ZCV.m.gameData.GetGold());
+		Assert.Equal(0, ZCV.m.gameData.GetStage(eWORLD.NORMAL));
+		int rubies = ZCV.m.gameData.GetRuby();
+		Menu.Do("tap Button_Rebirth");
+		Menu.Do("tap RebirthSquad0");
+		Menu.Do("tap Button_StartRebirth");
+		Assert.Equal(rubies - 20, ZCV.m.gameData.GetRuby());
+		Assert.Equal(eGAMESTATE.PLAYING, GS.m.gameManager.state);
+		Assert.False(GS.m.popup_battleResult.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void RetreatInTheSettingsPopupLosesTheBattle()
+	{
+		Menu.Open();
+		StartBattle(0);
+		Menu.Do("tap Button_go");
+		Menu.Do("tap Button_setting");
+		Assert.Equal(0f, Time.timeScale);
+		Menu.Do("tap Button_Retreat");
+		PlayUntilOver(5);
+		Assert.True(GS.m.popup_battleResult.battleResult[0].activeSelf, "the lose panel shows");
+		Assert.Equal(0, ZCV.m.gameData.GetStage(eWORLD.NORMAL));
+	}
+}
