@@ -32,6 +32,13 @@ public static class GameScene
 		var astar = Root("A*").AddComponent<AstarPath>();
 		astar.mask = 1 << LayerMask.NameToLayer(GameManager.STR_TAG_OBSTACLES);
 
+		// The collider the camera is dragged by (the tutorial's first steps wait for the player to look around).
+		GameObject cameraCollider = Child(cameraObject, "CameraCollider");
+		cameraCollider.tag = "MainCamera";
+		cameraCollider.transform.localPosition = Vector3.zero;
+		cameraCollider.transform.localScale = new Vector3(12.8f, 7.2f, 1f);
+		cameraCollider.AddComponent<BoxCollider2D>();
+		gameLayer.GetComponent<GameLayer>().touchControl.mainCameraCollider = cameraCollider.transform;
 		gs.mainCamera = mainCamera;
 		gs.uiCamera = uiCamera;
 		gs.guiRoot = uiRoot;
@@ -40,14 +47,17 @@ public static class GameScene
 		gs.zCamera = zCamera;
 		gs.popupManager = popupManager;
 		gs.popup_battleResult = result.GetComponent<Popup_battleResult>();
+		// The tutorial waits for, and presses, the button inside the event button's frame.
+		gs.popup_battleResult.btn_Event = gs.popup_battleResult.resultButton[2].transform.GetChild(0).gameObject;
 		gs.popup_Rebirth = rebirth.GetComponent<Popup_Rebirth>();
-		gs.dialogManager = Root("DialogManager").AddComponent<DialogManager>();
-		gs.tutorialManager = Root("TutorialManager").AddComponent<TutorialManager>();
+		// The story dialog and the tutorial (its pointer, arrows and touch limit) are the menu scene's.
+		gs.dialogManager = Engine.Spawn("scene_menu/DialogManager").GetComponent<DialogManager>();
+		gs.tutorialManager = Engine.Spawn("scene_menu/TutorialManager").GetComponent<TutorialManager>();
 		gs.soundManager = Root("SoundManager").AddComponent<SoundManager>();
 		gs.conditionResource = Root("ConditionResource").AddComponent<ConditionResource>();
 		gs.inputManager = Root("ZInputManager").AddComponent<ZInputManager>();
 		gs.background = Root("Background").AddComponent<Background>();
-		gs.background.tutorialLamp = new GameObject[6];
+		gs.background.tutorialLamp = new GameObject[7];
 		for (int i = 0; i < gs.background.tutorialLamp.Length; i++)
 			gs.background.tutorialLamp[i] = Child(gs.background.gameObject, "tutorialLamp" + i);
 		gs.fxManager = Root("FxManager").AddComponent<FxManager>();
@@ -57,12 +67,11 @@ public static class GameScene
 			"rangeCover", "dashAnimationObject", "ghostAnimationObject", "fxUnitTransform", "fxTempObject", "bossCartRhinoAnim", "bossCarriage");
 		Engine.Wire(gameManager.gameObject, "stageInfoParser");
 		Engine.Wire(popupManager.gameObject);
-		foreach (Component c in new Component[] { gs.dialogManager, gs.tutorialManager, gs.background })
-			Engine.Wire(c.gameObject);
+		Engine.Wire(gs.background.gameObject);
 		Engine.Wire(uiRoot);
 
 		foreach (GameObject root in new[] { gs.gameObject, cameraObject, uiRoot, gameManager.gameObject, popupManager.gameObject, astar.gameObject,
-			gs.dialogManager.gameObject, gs.tutorialManager.gameObject, gs.soundManager.gameObject, gs.conditionResource.gameObject,
+			gs.tutorialManager.gameObject, gs.soundManager.gameObject, gs.conditionResource.gameObject,
 			gs.inputManager.gameObject, gs.background.gameObject, gs.fxManager.gameObject })
 			root.SetActive(true);
 	}
