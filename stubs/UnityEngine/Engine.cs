@@ -70,6 +70,7 @@ namespace UnityEngine
 			Time.timeScale = 1;
 			Time.frameCount = 0;
 			Input.Reset();
+			Random.Reset();
 		}
 		internal static int SceneIndex(string name) => scenes.FindIndex(s => s.name == name);
 

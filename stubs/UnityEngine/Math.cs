@@ -200,6 +200,8 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random rng = new System.Random(12345);
+		/// <summary>The same sequence again (Engine.Reset: a fresh start runs the same each time).</summary>
+		internal static void Reset() => rng = new System.Random(12345);
 		/// <summary>min and max inclusive.</summary>
 		public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
 		/// <summary>max exclusive (min when max &lt;= min).</summary>
