@@ -22,6 +22,7 @@ public static class GameScene
 		GS gs = Root("GS").AddComponent<GS>();
 		GameManager gameManager = Root("GameManager").AddComponent<GameManager>();
 		GameObject gameLayer = Spawn("scene_game/GameLayer", uiRoot);
+		gameLayer.SetActive(true);
 		GameObject result = Spawn("scene_game/Popup_battleResult", uiRoot);
 		GameObject rebirth = Spawn("scene_game/Popup_Rebirth", uiRoot);
 		var popupManager = Root("PopupManager").AddComponent<PopupManager>();
@@ -41,8 +42,9 @@ public static class GameScene
 		gs.popupManager = popupManager;
 		gs.popup_battleResult = result.GetComponent<Popup_battleResult>();
 		gs.popup_Rebirth = rebirth.GetComponent<Popup_Rebirth>();
-		gs.dialogManager = Root("DialogManager").AddComponent<DialogManager>();
-		gs.tutorialManager = Root("TutorialManager").AddComponent<TutorialManager>();
+		// The story dialog and the tutorial are the menu scene's objects, here as in the menu.
+		gs.dialogManager = Engine.Spawn("scene_menu/DialogManager").GetComponent<DialogManager>();
+		gs.tutorialManager = Engine.Spawn("scene_menu/TutorialManager").GetComponent<TutorialManager>();
 		gs.soundManager = Root("SoundManager").AddComponent<SoundManager>();
 		gs.conditionResource = Root("ConditionResource").AddComponent<ConditionResource>();
 		gs.inputManager = Root("ZInputManager").AddComponent<ZInputManager>();
@@ -57,12 +59,10 @@ public static class GameScene
 			"rangeCover", "dashAnimationObject", "ghostAnimationObject", "fxUnitTransform", "fxTempObject", "bossCartRhinoAnim", "bossCarriage");
 		Engine.Wire(gameManager.gameObject, "stageInfoParser");
 		Engine.Wire(popupManager.gameObject);
-		foreach (Component c in new Component[] { gs.dialogManager, gs.tutorialManager, gs.background })
-			Engine.Wire(c.gameObject);
-		Engine.Wire(uiRoot);
+		Engine.Wire(gs.background.gameObject);
 
 		foreach (GameObject root in new[] { gs.gameObject, cameraObject, uiRoot, gameManager.gameObject, popupManager.gameObject, astar.gameObject,
-			gs.dialogManager.gameObject, gs.tutorialManager.gameObject, gs.soundManager.gameObject, gs.conditionResource.gameObject,
+			gs.soundManager.gameObject, gs.conditionResource.gameObject,
 			gs.inputManager.gameObject, gs.background.gameObject, gs.fxManager.gameObject })
 			root.SetActive(true);
 	}
@@ -81,12 +81,11 @@ public static class GameScene
 		return go;
 	}
 
-	/// <summary>A view's object under the UI root (the view's root is inactive: it is wired and activated with the scene).</summary>
+	/// <summary>A view's object under the UI root; the view's root is inactive, so nothing in it wakes before the scene is wired.</summary>
 	static GameObject Spawn(string view, GameObject parent)
 	{
 		GameObject go = Engine.Spawn(view);
 		go.transform.parent = parent.transform;
-		go.SetActive(true);
 		return go;
 	}
 }
