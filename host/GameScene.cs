@@ -14,6 +14,10 @@ public static class GameScene
 		mainCamera.orthographicSize = 3.6f;
 		cameraObject.AddComponent<Animation>();
 		ZCamera zCamera = cameraObject.AddComponent<ZCamera>();
+		// The collider a touch on the field hits to pan the camera (TouchControl scales it to the view).
+		GameObject cameraCollider = Child(cameraObject, "mainCameraCollider");
+		cameraCollider.transform.localScale = new Vector3(12.8f, 7.2f, 1f);
+		cameraCollider.AddComponent<BoxCollider2D>().isTrigger = true;
 
 		GameObject uiRoot = Root("UI Root");
 		Camera uiCamera = Child(uiRoot, "Camera").AddComponent<Camera>();
@@ -38,6 +42,7 @@ public static class GameScene
 		gs.guiRoot = uiRoot;
 		gs.gameManager = gameManager;
 		gs.gameLayer = gameLayer.GetComponent<GameLayer>();
+		gs.gameLayer.touchControl.mainCameraCollider = cameraCollider.transform;
 		gs.zCamera = zCamera;
 		gs.popupManager = popupManager;
 		gs.popup_battleResult = result.GetComponent<Popup_battleResult>();
