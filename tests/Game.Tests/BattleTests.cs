@@ -91,8 +91,21 @@ public class BattleTests : IDisposable
 	[Fact]
 	public void TheBattleRules()
 	{
-		// A squad's weapon add-on raises its damage in battle: each of its five units hits for a fifth of the total.
+		// A battle with fewer run points than a stage costs is refused with the game's message; the screen stays.
 		Menu.Open();
+		Menu.Do("tap Button_start");
+		Menu.Do("tap Button_stage_01");
+		Menu.Do("tap Button_skip");
+		Menu.Do("wait 2");
+		int run = ZCV.m.xmlManager.GetPlayInfoParser().GetHeartUseStage() - 1;
+		ZCV.m.gameData.AddRun(run - ZCV.m.gameData.GetRun());
+		Menu.Do("tap Button_battle");
+		Menu.Do("wait 2");
+		Assert.Contains("lbl_PurchaseDesc: " + string.Format(Localization.Get("PURCHASE_DESC"), "Banner"), Menu.Do("show"));
+		Assert.Equal(eLAYER.BATTLE_READY, MSing.m.layerController.GetTopLayer_eLAYER());
+		Assert.Equal(run, ZCV.m.gameData.GetRun());
+
+		// A squad's weapon add-on raises its damage in battle: each of its five units hits for a fifth of the total.
 		MySquadInfo squire = ZCV.m.squadData.GetMySquadInfo(0);
 		Assert.Equal(eSQUAD.G1_SQUIRE, squire.squad.squad);
 		squire.squad.SetSlotOpen(0);
@@ -143,16 +156,67 @@ public class BattleTests : IDisposable
 	}
 
 	[Fact]
-	public void RetreatInTheSettingsPopupLosesTheBattle()
+	public void TheSettingsPopupPausesSavesTheSoundAndItsRetreatLosesTheBattleRematchReturnsToBattleReady()
 	{
 		Menu.Open();
 		StartBattle(0);
 		Menu.Do("tap Button_go");
+		// The popup pauses the battle; its options page turns the music off, which Close saves; play resumes at its speed.
+		float speed = Time.timeScale;
 		Menu.Do("tap Button_setting");
 		Assert.Equal(0f, Time.timeScale);
+		Menu.Do("tap Button_Setting");
+		Menu.Do("tap Button_BGM");
+		Menu.Do("tap Button_Close");
+		Assert.Equal(speed, Time.timeScale);
+		Assert.Equal(new[] { false, true }, PlayerPrefsX.GetBoolArray("UISOUND_SETTING", true, 5)[..2]);
+
+		Menu.Do("tap Button_setting");
 		Menu.Do("tap Button_Retreat");
 		PlayUntilOver(5);
 		Assert.True(GS.m.popup_battleResult.battleResult[0].activeSelf, "the lose panel shows");
 		Assert.Equal(0, ZCV.m.gameData.GetStage(eWORLD.NORMAL));
+		Menu.Do("tap Button_rematch");
+		Menu.Do("wait 5");
+		Assert.Equal(eLAYER.BATTLE_READY, MSing.m.layerController.GetTopLayer_eLAYER());
+	}
+
+	[Fact]
+	public void APirateStageWonWithOneStarLeadsToTheMiniGameWhoseHitPaysTheLoot()
+	{
+		// Stage 8's first clear opens chapter 1's pirate stage; the world map shows its button.
+		Menu.Open();
+		for (int stage = 0; stage < 8; stage++) ZCV.m.gameData.GoNextStage(stage);
+		ZCV.m.myStageClearDataManager.SetStagePirate(eWORLD.NORMAL, 0, ePIRATESTAGE_STATUS.PIRATE_FIRST_OPEN);
+		Menu.Do("tap Button_start");
+		Menu.Do("wait 3");
+		Menu.Do("tap Button_stage_Pirate");
+		Menu.Do("wait 2");
+		Menu.Do("tap Button_battle");
+		Menu.Do("wait 3");
+		Assert.Equal(eSTAGETYPE.pirate, ZCV.m.stageType);
+
+		// Only a win past the two-star time (70 s of the data's 40, 70, 90) offers the mini-game: the clock is moved on
+		// 60 s as if the fight had dragged on.
+		Menu.Do("tap Button_go");
+		Menu.Do("wait 5");
+		for (int i = 0; i < 60; i++) GS.m.gameLayer.playTime.SendMessage("TimeTick");
+		PlayUntilOver(60);
+		Assert.Equal(eWINTYPE.STAR_1, ZCV.m.playStageInfo.GetWinType(GS.m.gameLayer.playTime.GetTotalSec()));
+		Menu.Do("wait 5");
+
+		// The bar sweeps from edge to edge in 1 s; a hit at its middle is the best grade: the three loot items.
+		var loot = GS.m.gameManager.stageInfoParser.GetLootList(ZCV.m.stageRandIndex);
+		Assert.Equal(3, loot.Count);
+		int[] owned = loot.ConvertAll(l => ZCV.m.myInventoryData.GetItemOwnCount(l.itemType, l.subType)).ToArray();
+		Menu.Do("tap Button_minigame");
+		Menu.Do("tap Button_Hit");
+		Menu.Do("wait 2");
+		for (int i = 0; i < loot.Count; i++)
+			Assert.Equal(owned[i] + loot[i].count, ZCV.m.myInventoryData.GetItemOwnCount(loot[i].itemType, loot[i].subType));
+		Assert.Equal(ePIRATESTAGE_STATUS.PIRATE_CLEAR, ZCV.m.myStageClearDataManager.GetStagePirateClear(eWORLD.NORMAL, 0));
+		Menu.Do("tap Button_map");
+		Menu.Do("wait 5");
+		Assert.Equal(eLAYER.WORLDMAP, MSing.m.layerController.GetTopLayer_eLAYER());
 	}
 }

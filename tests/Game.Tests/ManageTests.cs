@@ -189,13 +189,16 @@ public class ManageTests
 		Assert.Contains("lbl_TITLE: Wolf Warrior", ready);
 		Assert.Contains("lbl_TITLE: Ratman Guard", ready);
 
-		// What the battle's result records for a won tower battle (GameManager.DoGameoverProcess), then the way back
-		// its Button_map takes: the world map, which sends a tower player on to the tower.
-		ZCV.m.gameData.SetTowerStage(ZCV.m.gameData.GetSelectWorld(), ZCV.m.stageIndex + 1);
-		ZCV.m.gameData.SaveData();
-		MSing.DestroySingleton();
-		ZCV.startMenuLayer = eLAYER.WORLDMAP;
-		ZCV.m.LoadScene(ZCV.eSCENE.MAIN);
+		// The stored Wolf Warrior invades floor 1 and wins; the result's Button_map returns to the world map, which sends
+		// a tower player on to the tower.
+		Menu.Do("tap MyTowerPrisonItem(Clone)");
+		Menu.Do("tap Button_battle");
+		Menu.Do("wait 3");
+		Menu.Do("tap Button_go");
+		for (int i = 0; i < 120 * 60 && GS.m.gameManager.state != eGAMESTATE.GAMEOVER; i++) Engine.Step();
+		Menu.Do("wait 8");
+		Assert.Equal(1, ZCV.m.gameData.GetTowerStage(eWORLD.NORMAL));
+		Menu.Do("tap Button_map");
 		Menu.Do("wait 5");
 		string shown = Menu.Do("show");
 		Assert.Contains("layer: TOWER", shown);
