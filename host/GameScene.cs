@@ -14,6 +14,11 @@ public static class GameScene
 		mainCamera.orthographicSize = 3.6f;
 		cameraObject.AddComponent<Animation>();
 		ZCamera zCamera = cameraObject.AddComponent<ZCamera>();
+		// The collider a touch on the field hits to pan the camera (TouchControl scales it to the view).
+		GameObject cameraCollider = Child(cameraObject, "mainCameraCollider");
+		cameraCollider.transform.localPosition = Vector3.zero;
+		cameraCollider.transform.localScale = new Vector3(12.8f, 7.2f, 1f);
+		cameraCollider.AddComponent<BoxCollider2D>().isTrigger = true;
 
 		GameObject uiRoot = Root("UI Root");
 		Camera uiCamera = Child(uiRoot, "Camera").AddComponent<Camera>();
@@ -22,6 +27,7 @@ public static class GameScene
 		GS gs = Root("GS").AddComponent<GS>();
 		GameManager gameManager = Root("GameManager").AddComponent<GameManager>();
 		GameObject gameLayer = Spawn("scene_game/GameLayer", uiRoot);
+		gameLayer.SetActive(true);
 		GameObject result = Spawn("scene_game/Popup_battleResult", uiRoot);
 		GameObject rebirth = Spawn("scene_game/Popup_Rebirth", uiRoot);
 		var popupManager = Root("PopupManager").AddComponent<PopupManager>();
@@ -32,25 +38,19 @@ public static class GameScene
 		var astar = Root("A*").AddComponent<AstarPath>();
 		astar.mask = 1 << LayerMask.NameToLayer(GameManager.STR_TAG_OBSTACLES);
 
-		// The collider the camera is dragged by (the tutorial's first steps wait for the player to look around).
-		GameObject cameraCollider = Child(cameraObject, "CameraCollider");
-		cameraCollider.tag = "MainCamera";
-		cameraCollider.transform.localPosition = Vector3.zero;
-		cameraCollider.transform.localScale = new Vector3(12.8f, 7.2f, 1f);
-		cameraCollider.AddComponent<BoxCollider2D>();
-		gameLayer.GetComponent<GameLayer>().touchControl.mainCameraCollider = cameraCollider.transform;
 		gs.mainCamera = mainCamera;
 		gs.uiCamera = uiCamera;
 		gs.guiRoot = uiRoot;
 		gs.gameManager = gameManager;
 		gs.gameLayer = gameLayer.GetComponent<GameLayer>();
+		gs.gameLayer.touchControl.mainCameraCollider = cameraCollider.transform;
 		gs.zCamera = zCamera;
 		gs.popupManager = popupManager;
 		gs.popup_battleResult = result.GetComponent<Popup_battleResult>();
 		// The tutorial waits for, and presses, the button inside the event button's frame.
 		gs.popup_battleResult.btn_Event = gs.popup_battleResult.resultButton[2].transform.GetChild(0).gameObject;
 		gs.popup_Rebirth = rebirth.GetComponent<Popup_Rebirth>();
-		// The story dialog and the tutorial (its pointer, arrows and touch limit) are the menu scene's.
+		// The story dialog and the tutorial are the menu scene's objects, here as in the menu.
 		gs.dialogManager = Engine.Spawn("scene_menu/DialogManager").GetComponent<DialogManager>();
 		gs.tutorialManager = Engine.Spawn("scene_menu/TutorialManager").GetComponent<TutorialManager>();
 		gs.soundManager = Root("SoundManager").AddComponent<SoundManager>();
@@ -68,10 +68,9 @@ public static class GameScene
 		Engine.Wire(gameManager.gameObject, "stageInfoParser");
 		Engine.Wire(popupManager.gameObject);
 		Engine.Wire(gs.background.gameObject);
-		Engine.Wire(uiRoot);
 
 		foreach (GameObject root in new[] { gs.gameObject, cameraObject, uiRoot, gameManager.gameObject, popupManager.gameObject, astar.gameObject,
-			gs.tutorialManager.gameObject, gs.soundManager.gameObject, gs.conditionResource.gameObject,
+			gs.soundManager.gameObject, gs.conditionResource.gameObject,
 			gs.inputManager.gameObject, gs.background.gameObject, gs.fxManager.gameObject })
 			root.SetActive(true);
 	}
@@ -90,12 +89,11 @@ public static class GameScene
 		return go;
 	}
 
-	/// <summary>A view's object under the UI root (the view's root is inactive: it is wired and activated with the scene).</summary>
+	/// <summary>A view's object under the UI root; the view's root is inactive, so nothing in it wakes before the scene is wired.</summary>
 	static GameObject Spawn(string view, GameObject parent)
 	{
 		GameObject go = Engine.Spawn(view);
 		go.transform.parent = parent.transform;
-		go.SetActive(true);
 		return go;
 	}
 }
