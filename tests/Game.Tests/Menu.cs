@@ -50,3 +50,24 @@ public static class Menu
 		return output;
 	}
 }
+
+/// <summary>A new player: the program started by its own set-up on an empty save folder, removed afterwards.</summary>
+public abstract class NewPlayer : IDisposable
+{
+	readonly string saveFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+
+	protected NewPlayer()
+	{
+		Directory.CreateDirectory(saveFolder);
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", saveFolder);
+		Engine.Reset();
+		Program.Start();
+	}
+
+	public void Dispose()
+	{
+		Engine.quit = true;
+		Engine.Reset();
+		Directory.Delete(saveFolder, true);
+	}
+}

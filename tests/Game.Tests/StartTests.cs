@@ -1,29 +1,10 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 /// <summary>The start as a player plays it: the host's own scene set-ups and commands, a fresh save folder each.</summary>
 [Collection("Engine")]
-public class StartTests : IDisposable
+public class StartTests : NewPlayer
 {
-	readonly string saveFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-
-	public StartTests()
-	{
-		Directory.CreateDirectory(saveFolder);
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", saveFolder);
-		Engine.Reset();
-		Program.Start();
-	}
-
-	public void Dispose()
-	{
-		Engine.quit = true;
-		Engine.Reset();
-		Directory.Delete(saveFolder, true);
-	}
-
 	[Fact]
 	public void TheTitlesStartButtonOpensTheMenuOnTheMainLayer()
 	{

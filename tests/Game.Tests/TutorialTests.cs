@@ -1,30 +1,11 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 using State = TutorialManager.eTUTORIAL_STATE;
 
 /// <summary>The tutorial as a new player follows it: the host's own set-up and commands, from an empty save.</summary>
 [Collection("Engine")]
-public class TutorialTests : IDisposable
+public class TutorialTests : NewPlayer
 {
-	readonly string saveFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-
-	public TutorialTests()
-	{
-		Directory.CreateDirectory(saveFolder);
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", saveFolder);
-		Engine.Reset();
-		Program.Start();
-	}
-
-	public void Dispose()
-	{
-		Engine.quit = true;
-		Engine.Reset();
-		Directory.Delete(saveFolder, true);
-	}
-
 	static State Saved() => (State)ZCV.m.gameData.GetTutorialState();
 
 	/// <summary>Taps through the dialog until show lists the text.</summary>
