@@ -52,7 +52,11 @@ public static partial class Program
 		{
 			case "tap":
 			{
-				GameObject go = GameObject.Find(rest);
+				// "tap NAME N" is the N-th active object of that name in hierarchy order, as show numbers them.
+				string name = rest;
+				int nth = 1, space = rest.LastIndexOf(' ');
+				if (space > 0 && int.TryParse(rest.Substring(space + 1), out int k) && k > 0) { name = rest.Substring(0, space); nth = k; }
+				GameObject go = Find(name, nth);
 				string refusal = go == null ? "no active object named " + rest : Refusal(go);
 				if (refusal != null) output.AppendLine(refusal);
 				else go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
@@ -87,7 +91,7 @@ public static partial class Program
 				Engine.quit = true;
 				break;
 			default:
-				output.AppendLine("unknown command: " + line.Trim() + " (tap NAME, type NAME TEXT, touch X Y, drag X1 Y1 X2 Y2, wait SECONDS, show, quit)");
+				output.AppendLine("unknown command: " + line.Trim() + " (tap NAME [N], type NAME TEXT, touch X Y, drag X1 Y1 X2 Y2, wait SECONDS, show, quit)");
 				return output.ToString();
 		}
 		Engine.Run(ReactSeconds);

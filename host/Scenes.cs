@@ -83,6 +83,29 @@ public static partial class Program
 		return screen.GetComponent<Popup_loading>();
 	}
 
+	/// <summary>The n-th active object of that name in hierarchy order (a path "a/b" from a root finds its one object), or null.</summary>
+	static GameObject Find(string name, int n)
+	{
+		if (name.Contains('/')) return n == 1 ? GameObject.Find(name) : null;
+		return Named().TryGetValue(name, out List<GameObject> all) && n <= all.Count ? all[n - 1] : null;
+	}
+
+	/// <summary>The active objects of each name, in hierarchy order.</summary>
+	static Dictionary<string, List<GameObject>> Named()
+	{
+		var named = new Dictionary<string, List<GameObject>>();
+		foreach (GameObject root in Engine.Roots()) Named(root.transform, named);
+		return named;
+	}
+
+	static void Named(Transform t, Dictionary<string, List<GameObject>> named)
+	{
+		if (!t.gameObject.activeInHierarchy) return;
+		if (!named.TryGetValue(t.name, out List<GameObject> all)) named[t.name] = all = new List<GameObject>();
+		all.Add(t.gameObject);
+		for (int i = 0; i < t.childCount; i++) Named(t.GetChild(i), named);
+	}
+
 	/// <summary>Why a tap on the object does nothing (its button is disabled), else null.</summary>
 	static string Refusal(GameObject go)
 	{
@@ -109,12 +132,13 @@ public static partial class Program
 		var open = popups == null ? null : (List<GameObject>)typeof(PopupManager).GetField("popupList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(popups);
 		if (open != null)
 			foreach (GameObject popup in open) output.AppendLine("popup: " + popup.name);
-		foreach (GameObject root in Engine.Roots()) Labels(root.transform, output);
+		Dictionary<string, List<GameObject>> named = Named();
+		foreach (GameObject root in Engine.Roots()) Labels(root.transform, output, named);
 		TutorialManager tutorial = Object.FindObjectOfType<TutorialManager>();
 		if (tutorial != null && tutorial.btn_ClickObject != null && tutorial.btn_ClickObject.activeInHierarchy)
 			output.AppendLine("pointer: " + (tutorial.sprite_TutorialArrow_L.activeInHierarchy ? "swipe the field to the left  [drag 1000 360 200 360]"
 				: tutorial.sprite_TutorialArrow_R.activeInHierarchy ? "swipe the field to the right  [drag 200 360 1000 360]"
-				: PointedAt(tutorial.btn_ClickObject.transform) + "  " + Tap(tutorial.btn_Click)));
+				: PointedAt(tutorial.btn_ClickObject.transform) + "  " + Tap(tutorial.btn_Click, named)));
 	}
 
 	/// <summary>The object outside the pointer's tree that lies under the tutorial's pointer, at its place or 0.25 above
@@ -143,7 +167,7 @@ public static partial class Program
 
 	/// <summary>The visible labels and inputs under t, in hierarchy order, with the button each label sits on, and
 	/// the buttons that have no label.</summary>
-	static void Labels(Transform t, StringBuilder output)
+	static void Labels(Transform t, StringBuilder output, Dictionary<string, List<GameObject>> named)
 	{
 		if (!t.gameObject.activeInHierarchy) return;
 		int before = output.Length;
@@ -153,12 +177,17 @@ public static partial class Program
 		else if (label != null && !string.IsNullOrEmpty(label.text))
 		{
 			UIButton button = t.GetComponentInParent<UIButton>();
-			output.AppendLine("  " + t.name + ": " + label.text.Replace("\n", " ") + (button != null ? "  " + Tap(button) : ""));
+			output.AppendLine("  " + t.name + ": " + label.text.Replace("\n", " ") + (button != null ? "  " + Tap(button, named) : ""));
 		}
-		for (int i = 0; i < t.childCount; i++) Labels(t.GetChild(i), output);
+		for (int i = 0; i < t.childCount; i++) Labels(t.GetChild(i), output, named);
 		UIButton own = t.GetComponent<UIButton>();
-		if (own != null && output.Length == before) output.AppendLine("  " + Tap(own));
+		if (own != null && output.Length == before) output.AppendLine("  " + Tap(own, named));
 	}
 
-	static string Tap(UIButton button) => "[tap " + button.name + (button.isEnabled ? "]" : ", disabled]");
+	/// <summary>The tap command for the button, with its number among the active objects of its name after the first.</summary>
+	static string Tap(UIButton button, Dictionary<string, List<GameObject>> named)
+	{
+		int n = named.TryGetValue(button.name, out List<GameObject> all) ? all.IndexOf(button.gameObject) + 1 : 0;
+		return "[tap " + button.name + (n > 1 ? " " + n : "") + (button.isEnabled ? "]" : ", disabled]");
+	}
 }

@@ -39,20 +39,18 @@ public class HeroAndSquadTests
 		Menu.Do("tap Button_back");
 		Menu.Do("tap Button_myHero");
 		Menu.Do("wait 1");
-		var layer = (MyHeroLayer)MSing.m.layerController.GetTopLayer();
-		MyManageSquadItem[] cards = layer.myHeroScroll.GetComponentsInChildren<MyManageSquadItem>();
-		MyManageSquadItem hired = System.Array.Find(cards, card => card.index == 1);
-		hired.gameObject.SendMessage("OnClick");
+		Menu.Do("tap MyManageHeroItem(Clone) 2");
 		Menu.Do("tap btn_MainHero");
 		Assert.Equal(0, ZCV.m.heroData.GetMySquadInfo(0).squad.heroMainSelected);
 		Assert.Equal(1, ZCV.m.heroData.GetMySquadInfo(1).squad.heroMainSelected);
 
 		int gold = Gold;
+		SquadInfo hired = ZCV.m.heroData.GetMySquadInfo(1).squad;
 		Menu.Do("tap btn_Sell");
 		Menu.Do("tap btn1");
 		Menu.Do("wait 1");
 		Assert.Equal(1, ZCV.m.heroData.Count);
-		Assert.True(Gold > gold);
+		Assert.Equal(gold + ZCV.m.xmlManager.GetHeroParser(hired.squadType, hired.star).GetSellPrice(), Gold);
 		Assert.Equal(1, ZCV.m.heroData.GetMySquadInfo(0).squad.heroMainSelected);
 	}
 

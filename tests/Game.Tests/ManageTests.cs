@@ -45,11 +45,10 @@ public class ManageTests
 		TapCard(squadIndex);
 	}
 
-	/// <summary>A tap on the card of that squad (the cards share one name).</summary>
+	/// <summary>A tap on the card of that squad (the cards share one name and stand in the save's order).</summary>
 	static void TapCard(int squadIndex)
 	{
-		foreach (MyManageSquadItem card in MSing.m.myManageSquadController.GetComponentsInChildren<MyManageSquadItem>())
-			if (card.index == squadIndex) card.gameObject.SendMessage("OnClick");
+		Menu.Do("tap MyManageSquadItem(Clone) " + (squadIndex + 1));
 		Menu.Do("wait 1");
 	}
 

@@ -142,8 +142,12 @@ public class WorldTests
 		Menu.Do("wait 2");
 		Menu.Do("tap Button_set_B");
 		Assert.Contains("lblAp: 0/7", Shown());
-		int squad = GameObject.Find("MySquadItem(Clone)").GetComponent<MySquadItem>().index;
-		Menu.Do("tap MySquadItem(Clone)");
+		// The second and third rows go into the set, and the third comes back out.
+		Assert.Contains("lbl_Name: Pawn  [tap MySquadItem(Clone) 2]", Shown());
+		Menu.Do("tap MySquadItem(Clone) 2");
+		Menu.Do("tap MySquadItem(Clone) 3");
+		Assert.Contains("lblAp: 4/7", Shown());
+		Menu.Do("tap MySquadItem(Clone) 3");
 		Assert.Contains("lblAp: 2/7", Shown());
 		// The hero tab shows the heroes instead of the squads; the battle set's one hero is the saved hero.
 		Menu.Do("tap Button_hero");
@@ -156,6 +160,6 @@ public class WorldTests
 
 		Menu.Restart();
 		Assert.Equal(1, ZCV.m.squadData.GetBattleSet());
-		for (int i = 0; i < ZCV.m.squadData.Count; i++) Assert.Equal(i == squad, ZCV.m.squadData.GetSelect(i));
+		for (int i = 0; i < ZCV.m.squadData.Count; i++) Assert.Equal(i == 1, ZCV.m.squadData.GetSelect(i));
 	}
 }
