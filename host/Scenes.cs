@@ -106,11 +106,33 @@ public static partial class Program
 		for (int i = 0; i < t.childCount; i++) Named(t.GetChild(i), named);
 	}
 
-	/// <summary>Why a tap on the object does nothing (its button is disabled), else null.</summary>
+	/// <summary>Why a tap on the object does nothing (its button is disabled, or a cover takes the touch), else null.</summary>
 	static string Refusal(GameObject go)
 	{
 		UIButton button = go.GetComponent<UIButton>();
-		return button != null && !button.isEnabled ? go.name + " is disabled" : null;
+		if (button != null && !button.isEnabled) return go.name + " is disabled";
+		GameObject cover = Cover(go);
+		return cover != null ? go.name + " is covered by " + cover.name : null;
+	}
+
+	/// <summary>The active object with a collider, outside the object's own tree, that lies over its place and is drawn
+	/// above it (its widget is deeper than the object's), or null: on a device that object takes the touch.</summary>
+	static GameObject Cover(GameObject go)
+	{
+		UIWidget own = go.GetComponent<UIWidget>();
+		foreach (Collider2D c in Collider2D.all)
+		{
+			UIWidget widget = c.GetComponent<UIWidget>();
+			if (c.InWorld && widget != null && widget.depth > (own != null ? own.depth : 0) && !Within(c.transform, go.transform)
+				&& c.OverlapsCircle(go.transform.position, 0)) return c.gameObject;
+		}
+		return null;
+	}
+
+	static bool Within(Transform t, Transform tree)
+	{
+		for (; t != null; t = t.parent) if (t == tree) return true;
+		return false;
 	}
 
 	/// <summary>Types into the object's input field and submits it; says why not if it has none.</summary>
@@ -188,6 +210,6 @@ public static partial class Program
 	static string Tap(UIButton button, Dictionary<string, List<GameObject>> named)
 	{
 		int n = named.TryGetValue(button.name, out List<GameObject> all) ? all.IndexOf(button.gameObject) + 1 : 0;
-		return "[tap " + button.name + (n > 1 ? " " + n : "") + (button.isEnabled ? "]" : ", disabled]");
+		return "[tap " + button.name + (n > 1 ? " " + n : "") + (!button.isEnabled ? ", disabled]" : Cover(button.gameObject) != null ? ", covered]" : "]");
 	}
 }

@@ -117,6 +117,9 @@ public class ManageTests
 		Menu.Do("tap Button_List_Side_Armor");
 		Menu.Do("tap InventoryItem(Clone)");
 		Menu.Do("tap Button_Equip");
+		// The Guard's third slot is closed: its cover takes the tap.
+		Assert.Contains("Button_Slot_2 is covered", Program.Command("tap Button_Slot_2"));
+		Assert.False(ZCV.m.squadData.GetSquadInfo(3).IsSlotOpen(2));
 		Menu.Do("tap Button_Slot_0");
 		Assert.Equal(eADDON.W_DULL_1, ZCV.m.squadData.GetSquadInfo(3).GetSlotAddon(0));
 		Assert.Equal(0, Own(eITEM.ADDON, (int)eADDON.W_DULL_1));

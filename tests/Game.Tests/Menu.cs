@@ -41,12 +41,13 @@ public static class Menu
 		Assert.Equal("menu", Application.loadedLevelName);
 	}
 
-	/// <summary>One command of the program; fails on a refusal (no such object, a disabled button).</summary>
+	/// <summary>One command of the program; fails on a refusal (no such object, a disabled or covered button).</summary>
 	public static string Do(string command)
 	{
 		string output = Program.Command(command);
 		Assert.DoesNotContain("no active object", output);
 		Assert.DoesNotContain("is disabled", output);
+		Assert.DoesNotContain("is covered", output);
 		return output;
 	}
 }
