@@ -14,9 +14,10 @@ public static class GameScene
 		mainCamera.orthographicSize = 3.6f;
 		cameraObject.AddComponent<Animation>();
 		ZCamera zCamera = cameraObject.AddComponent<ZCamera>();
-		// The collider a touch on the field hits to pan the camera (TouchControl scales it to the view).
+		// The collider a touch on the field hits to pan the camera (TouchControl scales it to the view); it lies behind
+		// the field, so a touch on a squad's minimap dot finds the dot first.
 		GameObject cameraCollider = Child(cameraObject, "mainCameraCollider");
-		cameraCollider.transform.localPosition = Vector3.zero;
+		cameraCollider.transform.localPosition = new Vector3(0f, 0f, 20f);
 		cameraCollider.transform.localScale = new Vector3(12.8f, 7.2f, 1f);
 		cameraCollider.AddComponent<BoxCollider2D>().isTrigger = true;
 

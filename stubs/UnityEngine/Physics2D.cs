@@ -206,7 +206,8 @@ namespace UnityEngine
 			return count;
 		}
 
-		// The colliders the segment a-b meets, nearest first.
+		// The colliders the segment a-b meets, nearest first; of those met at one distance (a ray starting inside them)
+		// the one of the lowest z first, as a point query finds it.
 		static List<RaycastHit2D> Cast(Vector2 a, Vector2 b, int layerMask)
 		{
 			var hits = new List<RaycastHit2D>();
@@ -216,7 +217,8 @@ namespace UnityEngine
 				float t = c.Enter(a, b);
 				if (t >= 0) hits.Add(new RaycastHit2D { collider = c, distance = t * length });
 			}
-			hits.Sort((x, y) => x.distance.CompareTo(y.distance));
+			hits.Sort((x, y) => x.distance != y.distance ? x.distance.CompareTo(y.distance)
+				: x.transform.position.z.CompareTo(y.transform.position.z));
 			return hits;
 		}
 

@@ -156,6 +156,22 @@ public class BattleTests : IDisposable
 	}
 
 	[Fact]
+	public void ASquadDraggedBeforeGoStartsWhereItWasDroppedAndTheSaveKeepsThePlace()
+	{
+		// The squire stands at (-11.2, 1.5), seen at (284, 510); it is dropped at (804, 260), the field's (-6, -1). The
+		// pawn, from (-11.2, 0), is dropped past the band's corner and kept at (-4.5, 1.5).
+		Menu.Open();
+		StartBattle(0);
+		Menu.Do("drag 284 510 804 260");
+		Menu.Do("drag 284 360 1000 600");
+		Menu.Do("tap Button_go");
+		Menu.Restart();
+		int set = ZCV.m.squadData.GetBattleSet();
+		Assert.Equal("(-6.0, -1.0, 0.0)", ZCV.m.squadData.GetPosition(0, set).ToString());
+		Assert.Equal("(-4.5, 1.5, 0.0)", ZCV.m.squadData.GetPosition(1, set).ToString());
+	}
+
+	[Fact]
 	public void TheSettingsPopupPausesSavesTheSoundAndItsRetreatLosesTheBattleRematchReturnsToBattleReady()
 	{
 		Menu.Open();
