@@ -51,11 +51,17 @@ public class BattleTests : IDisposable
 		int gold = ZCV.m.gameData.GetGold();
 		StageObstacle info = ZCV.m.playStageInfo;
 
+		// The chapter and stage show at the start, the PvP opponent's hero buttons not at all; by the result the banner
+		// is gone.
 		Menu.Do("tap Button_go");
 		Assert.Equal(eGAMESTATE.PLAYING, GS.m.gameManager.state);
+		string shown = Menu.Do("show");
+		Assert.Contains("lbl_GameStartInfo: [D1B633][Chapter 1][-] [FFFF00]Stage 1", shown);
+		Assert.DoesNotContain("EnemyHeroSkill", shown);
 		PlayUntilOver(120);
 		Popup_battleResult result = GS.m.popup_battleResult;
 		Assert.True(result.battleResult[1].activeSelf, "the win panel shows");
+		Assert.DoesNotContain("lbl_GameStartInfo", Menu.Do("show"));
 
 		// The stars stamp one by one, then the stage's gold for the clear time is paid, once; the card gold was paid at
 		// the end unless a prisoner was taken instead. The first clear's 20 experience take the commander to level 2,
