@@ -152,9 +152,18 @@ public class BattleTests : IDisposable
 		Menu.Do("wait 5");
 		Assert.Equal(gold, ZCV.m.gameData.GetGold());
 		Assert.Equal(0, ZCV.m.gameData.GetStage(eWORLD.NORMAL));
+		// With the hero too (50 more) the rubies fall short: the in-game shop opens on its ruby tab, and closes back.
 		int rubies = ZCV.m.gameData.GetRuby();
 		Menu.Do("tap Button_Rebirth");
 		Menu.Do("tap RebirthSquad0");
+		Menu.Do("tap RebirthHero");
+		Menu.Do("tap Button_StartRebirth");
+		string shop = Menu.Do("show");
+		Assert.Contains("[tap Tab_Gold]", shop);
+		Assert.Contains("label_ItemTitle: Ruby Pack 1", shop);
+		Menu.Do("tap Button_ShopClose");
+		Assert.DoesNotContain("Tab_Gold", Menu.Do("show"));
+		Menu.Do("tap RebirthHero");
 		Menu.Do("tap Button_StartRebirth");
 		Assert.Equal(rubies - 20, ZCV.m.gameData.GetRuby());
 		Assert.Equal(eGAMESTATE.PLAYING, GS.m.gameManager.state);
