@@ -78,9 +78,15 @@ public class BattleTests : IDisposable
 		Menu.Do("wait 10");
 		Assert.Equal(gold + paid, ZCV.m.gameData.GetGold());
 
-		// OK turns the level-up popup to its stats page, OK again closes it. Next: the cards are dealt, one is picked
-		// and flipped; then the map.
+		// The level-up popup shows its rewards, OK turns it to its stats page, OK again closes it. Next: the cards are
+		// dealt, one is picked and flipped; then the map.
+		shown = Menu.Do("show");
+		Assert.Contains("lbl_Count0: " + ZCV.m.xmlManager.GetCommanderParser().GetGold(2), shown);
+		Assert.DoesNotContain("label_Stats0", shown);
 		Menu.Do("tap Button_OK");
+		shown = Menu.Do("show");
+		Assert.Contains("label_Stats0: AP ", shown);
+		Assert.DoesNotContain("lbl_Count0", shown);
 		Menu.Do("tap Button_OK");
 		Assert.False(result.popup_CommanderLevelUp.gameObject.activeSelf);
 		Menu.Do("tap Button_next");
