@@ -51,11 +51,17 @@ public class BattleTests : IDisposable
 		int gold = ZCV.m.gameData.GetGold();
 		StageObstacle info = ZCV.m.playStageInfo;
 
+		// The chapter and stage show at the start, the PvP opponent's hero buttons not at all; by the result the banner
+		// is gone.
 		Menu.Do("tap Button_go");
 		Assert.Equal(eGAMESTATE.PLAYING, GS.m.gameManager.state);
+		string shown = Menu.Do("show");
+		Assert.Contains("lbl_GameStartInfo: [D1B633][Chapter 1][-] [FFFF00]Stage 1", shown);
+		Assert.DoesNotContain("EnemyHeroSkill", shown);
 		PlayUntilOver(120);
 		Popup_battleResult result = GS.m.popup_battleResult;
 		Assert.True(result.battleResult[1].activeSelf, "the win panel shows");
+		Assert.DoesNotContain("lbl_GameStartInfo", Menu.Do("show"));
 
 		// The stars stamp one by one, then the stage's gold for the clear time is paid, once; the card gold was paid at
 		// the end unless a prisoner was taken instead. The first clear's 20 experience take the commander to level 2,
@@ -72,9 +78,15 @@ public class BattleTests : IDisposable
 		Menu.Do("wait 10");
 		Assert.Equal(gold + paid, ZCV.m.gameData.GetGold());
 
-		// OK turns the level-up popup to its stats page, OK again closes it. Next: the cards are dealt, one is picked
-		// and flipped; then the map.
+		// The level-up popup shows its rewards, OK turns it to its stats page, OK again closes it. Next: the cards are
+		// dealt, one is picked and flipped; then the map.
+		shown = Menu.Do("show");
+		Assert.Contains("lbl_Count0: " + ZCV.m.xmlManager.GetCommanderParser().GetGold(2), shown);
+		Assert.DoesNotContain("label_Stats0", shown);
 		Menu.Do("tap Button_OK");
+		shown = Menu.Do("show");
+		Assert.Contains("label_Stats0: AP ", shown);
+		Assert.DoesNotContain("lbl_Count0", shown);
 		Menu.Do("tap Button_OK");
 		Assert.False(result.popup_CommanderLevelUp.gameObject.activeSelf);
 		Menu.Do("tap Button_next");
@@ -146,13 +158,38 @@ public class BattleTests : IDisposable
 		Menu.Do("wait 5");
 		Assert.Equal(gold, ZCV.m.gameData.GetGold());
 		Assert.Equal(0, ZCV.m.gameData.GetStage(eWORLD.NORMAL));
+		// With the hero too (50 more) the rubies fall short: the in-game shop opens on its ruby tab, and closes back.
 		int rubies = ZCV.m.gameData.GetRuby();
 		Menu.Do("tap Button_Rebirth");
 		Menu.Do("tap RebirthSquad0");
+		Menu.Do("tap RebirthHero");
+		Menu.Do("tap Button_StartRebirth");
+		string shop = Menu.Do("show");
+		Assert.Contains("[tap Tab_Gold]", shop);
+		Assert.Contains("label_ItemTitle: Ruby Pack 1", shop);
+		Menu.Do("tap Button_ShopClose");
+		Assert.DoesNotContain("Tab_Gold", Menu.Do("show"));
+		Menu.Do("tap RebirthHero");
 		Menu.Do("tap Button_StartRebirth");
 		Assert.Equal(rubies - 20, ZCV.m.gameData.GetRuby());
 		Assert.Equal(eGAMESTATE.PLAYING, GS.m.gameManager.state);
 		Assert.False(GS.m.popup_battleResult.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ASquadDraggedBeforeGoStartsWhereItWasDroppedAndTheSaveKeepsThePlace()
+	{
+		// The squire stands at (-11.2, 1.5), seen at (284, 510); it is dropped at (804, 260), the field's (-6, -1). The
+		// pawn, from (-11.2, 0), is dropped past the band's corner and kept at (-4.5, 1.5).
+		Menu.Open();
+		StartBattle(0);
+		Menu.Do("drag 284 510 804 260");
+		Menu.Do("drag 284 360 1000 600");
+		Menu.Do("tap Button_go");
+		Menu.Restart();
+		int set = ZCV.m.squadData.GetBattleSet();
+		Assert.Equal("(-6.0, -1.0, 0.0)", ZCV.m.squadData.GetPosition(0, set).ToString());
+		Assert.Equal("(-4.5, 1.5, 0.0)", ZCV.m.squadData.GetPosition(1, set).ToString());
 	}
 
 	[Fact]
