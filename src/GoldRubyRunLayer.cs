@@ -149,7 +149,7 @@ public class GoldRubyRunLayer : ZLayer
         // there are different case but now we use one messege
         if (itemType == eNET_GAMEDATA.RUN)
         {
-            lbl_PurchaseDesc.text = string.Format(Localization.Get("PURCHASE_DESC"), "Banner");
+            lbl_PurchaseDesc.text = string.Format(Localization.Get("PURCHASE_DESC"), Localization.Get("RUN"));
             popup_PurchaseProcess.SetActive(true);
         }
         else if(itemType == eNET_GAMEDATA.VALOR)

@@ -101,7 +101,7 @@ public class BattleTests : IDisposable
 		ZCV.m.gameData.AddRun(run - ZCV.m.gameData.GetRun());
 		Menu.Do("tap Button_battle");
 		Menu.Do("wait 2");
-		Assert.Contains("lbl_PurchaseDesc: " + string.Format(Localization.Get("PURCHASE_DESC"), "Banner"), Menu.Do("show"));
+		Assert.Contains("lbl_PurchaseDesc: " + string.Format(Localization.Get("PURCHASE_DESC"), Localization.Get("RUN")), Menu.Do("show"));
 		Assert.Equal(eLAYER.BATTLE_READY, MSing.m.layerController.GetTopLayer_eLAYER());
 		Assert.Equal(run, ZCV.m.gameData.GetRun());
 
