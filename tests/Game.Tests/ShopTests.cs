@@ -69,4 +69,46 @@ public class ShopTests
 		IAPManager.BuyRubyFinalize(consumed);
 		Assert.Equal(50 + 55, ZCV.m.gameData.GetRuby());
 	}
+
+	[Fact]
+	public void EveryItemOfTheShopAndEveryGearOfTheChartIsDescribedInEnglishAndKorean()
+	{
+		Menu.Open();
+		NoDescriptionShowsItsKey();
+		foreach (string command in new[] { "tap Button_Setting", "tap Button_Lang_Right", "tap Button_Close", "tap btn1", "wait 5", "tap btn_Title", "wait 4" })
+			Menu.Do(command);
+		Assert.Equal(SystemLanguage.Korean, Localization.GetSelectedLanguage());
+		NoDescriptionShowsItsKey();
+	}
+
+	/// <summary>A tap on each item of each shop tab and on each gear of the chart, from the main screen.</summary>
+	static void NoDescriptionShowsItsKey()
+	{
+		Menu.Do("tap Button_shop");
+		foreach (string tab in new[] { "General", "CommanderSkill", "License", "Material", "Gold", "Run", "Ruby" })
+		{
+			Menu.Do("tap Tab_" + tab);
+			ShopItem[] items = MSing.m.shopLayer.GetComponentsInChildren<ShopItem>();
+			Assert.NotEmpty(items);
+			foreach (ShopItem item in items)
+			{
+				item.gameObject.SendMessage("OnClick");
+				Assert.DoesNotContain("_DESC", MSing.m.shopLayer.label_ItemDesc.text);
+			}
+		}
+		Menu.Do("tap Button_back");
+		Menu.Do("tap Button_chart");
+		Menu.Do("tap Button_Gear");
+		Menu.Do("wait 3");
+		ChartListController chart = Object.FindObjectOfType<ChartListController>();
+		var shown = new System.Collections.Generic.HashSet<string>();
+		foreach (ChartItem gear in chart.GetComponentsInChildren<ChartItem>())
+		{
+			gear.gameObject.SendMessage("OnClick");
+			shown.Add(chart.popup_AddonInfo.lblTitle.text);
+			Assert.DoesNotContain("_DESC", chart.popup_AddonInfo.lblDesc.text);
+		}
+		Assert.Equal((int)eADDON.MAX, shown.Count);
+		Menu.Do("tap Button_back");
+	}
 }
