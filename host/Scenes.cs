@@ -28,14 +28,16 @@ public static partial class Program
 		Engine.Spawn("scene_menu/DialogManager");
 		Engine.Spawn("scene_menu/TutorialManager");
 		Engine.Spawn("scene_menu/Popup_Toast");
-		Engine.Spawn("scene_menu/PatrolUnit");
 		PopupManager popups = Root<PopupManager>("PopupManager");
 		popups.popupLoading = LoadingScreen(popups.gameObject);
 		LayerController layers = Root<LayerController>("LayerController");
 		layers.baseLayer = eLAYER.MAIN;
 		MenuController menu = Root<MenuController>("MenuController");
 		MSing sing = Root<MSing>("MSing");
-		Engine.Spawn("scene_menu/MSingScenery").transform.parent = sing.transform;
+		GameObject scenery = Engine.Spawn("scene_menu/MSingScenery");
+		scenery.transform.parent = sing.transform;
+		// The camp's patrol is the battle camp's scenery: hidden with it, gone with MSing.
+		Engine.Spawn("scene_menu/PatrolUnit").transform.parent = scenery.transform.Find("battleCampObject");
 		Engine.Wire(popups.gameObject);
 		Engine.Wire(layers.gameObject, "hudLayer", "passiveLevelUpLayer", "mainLayer", "worldmapLayer", "towerLayer", "inboxLayer");
 		// MSing's other fields are filled at run time: the layers and controllers register themselves.

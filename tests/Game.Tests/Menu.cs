@@ -16,7 +16,6 @@ public static class Menu
 		Start();
 		ZCV.m.gameData.SetTutorialState(555);
 		ZCV.m.gameData.SaveData();
-		MSing.m.patrolUnit.StopPatrolTouch();
 		MSing.DestroySingleton();
 		ZCV.m.LoadScene(ZCV.eSCENE.MAIN);
 		Do("wait 5");

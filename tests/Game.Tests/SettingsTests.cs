@@ -49,9 +49,10 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void DeletingTheAccountWipesTheSaveAndRestartsAtTheTitle()
+	public void DeletingTheAccountFromTheMainScreenRestartsAtTheTitleAsANewPlayer()
 	{
 		Menu.Open();
+		ZCV.m.gameData.AddRun(-5);	// run is refilling: a start of the menu saves the game
 		Menu.Do("tap Button_Setting");
 		Menu.Do("tap Button_DeleteAccount");
 		Menu.Do("tap btn1");
@@ -60,8 +61,8 @@ public class SettingsTests
 		Menu.Do("tap btn0");
 		Menu.Do("wait 5");
 		Assert.Contains("scene: title", Menu.Do("show"));
-		Menu.Do("tap btn_Title");
-		Menu.Do("wait 4");
+		Menu.Restart();
 		Assert.Equal(1, ZCV.m.gameData.GetTutorialState());
+		Assert.Contains("lblGold: 3,000", Menu.Do("show"));
 	}
 }
