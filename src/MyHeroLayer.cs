@@ -276,7 +276,7 @@ public class MyHeroLayer : ZLayer
 		}else if( senderObject.name == "Sprite_ActiveSkill_0" ){
 			if(ZCV.m.heroData.GetMySquadInfo(heroRealIndex).squad.activeList.Count > 0)
 			{
-				string tmpStr = DataInfo.GetActiveSkillStr((eACTIVESKILL)ZCV.m.heroData.GetMySquadInfo(heroRealIndex).squad.activeList[0].skillIndex);
+				string tmpStr = DataInfo.GetHeroActiveSkillStr((eHEROACTIVESKILL)ZCV.m.heroData.GetMySquadInfo(heroRealIndex).squad.activeList[0].skillIndex);
 				StringBuilder desc = new StringBuilder();
 				desc.Length = 0;
 				desc.Append("[FF0000]");
@@ -288,7 +288,7 @@ public class MyHeroLayer : ZLayer
 		}else if( senderObject.name == "Sprite_ActiveSkill_1"){
 			if(ZCV.m.heroData.GetMySquadInfo(heroRealIndex).squad.activeList.Count > 1)
 			{
-				string tmpStr = DataInfo.GetActiveSkillStr((eACTIVESKILL)ZCV.m.heroData.GetMySquadInfo(heroRealIndex).squad.activeList[1].skillIndex);
+				string tmpStr = DataInfo.GetHeroActiveSkillStr((eHEROACTIVESKILL)ZCV.m.heroData.GetMySquadInfo(heroRealIndex).squad.activeList[1].skillIndex);
 				StringBuilder desc = new StringBuilder();
 				desc.Length = 0;
 				desc.Append("[FF0000]");

@@ -206,7 +206,7 @@ public class Popup_Hero_Skill_Info : MonoBehaviour
 			// passive skill
 			string skillStr = DataInfo.GetPassiveSkillStr( squadInfo.passive );
 			skillTitle[(int)eSETNUMBER.PASSIVE].text = Localization.Get( skillStr );
-			skillDesc[(int)eSETNUMBER.PASSIVE].text = Localization.Get( ZUtil.GetDescKey( skillStr ) );
+			skillDesc[(int)eSETNUMBER.PASSIVE].text = DataInfo.GetPassiveSkillDescStr( squadInfo.passive, squadInfo.passiveLevel );
 			skillIcon_Squad[(int)eSETNUMBER.PASSIVE].spriteName =  ActiveSkill_Button_Controller.STR_PASSIVE_ICON[(int)squadInfo.passive];
 
 		skillLevel[(int)eSETNUMBER.PASSIVE].text = squadInfo.passiveLevel.ToString( );
@@ -347,7 +347,7 @@ public class Popup_Hero_Skill_Info : MonoBehaviour
 			// passive skill
 			string skillStr = DataInfo.GetPassiveSkillStr( squadInfo.passive );
 			skillTitle[(int)eSETNUMBER.PASSIVE].text = Localization.Get( skillStr );
-			skillDesc[(int)eSETNUMBER.PASSIVE].text = Localization.Get( ZUtil.GetDescKey( skillStr ) );
+			skillDesc[(int)eSETNUMBER.PASSIVE].text = DataInfo.GetPassiveSkillDescStr( squadInfo.passive, squadInfo.passiveLevel );
 			skillIcon_Squad[(int)eSETNUMBER.PASSIVE].spriteName =  ActiveSkill_Button_Controller.STR_PASSIVE_ICON[(int)squadInfo.passive];
 		}
 		

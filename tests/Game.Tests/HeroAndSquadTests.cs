@@ -57,6 +57,25 @@ public class HeroAndSquadTests
 	}
 
 	[Fact]
+	public void HeroScreensNameTheHeroSkillsAndFillThePassiveValue()
+	{
+		Menu.Open();
+		Menu.Do("tap Button_myHero");
+		Menu.Do("wait 1");
+		Menu.Do("tap Sprite_ActiveSkill_1");
+		Assert.Contains("skillLabel: [FF0000]Shockwave[-]", Menu.Do("show"));
+		Menu.Do("tap Button_back");
+		Menu.Do("tap Button_chart");
+		Menu.Do("tap Button_Hero");
+		Menu.Do("tap Item_0");
+		Assert.Contains("lbl_PassiveDesc: A few seconds after the hero attacks, its next hit on the same squad deals [00B700]", Menu.Do("show"));
+		Menu.Do("tap Button_back");
+		Menu.Do("tap Button_hero");
+		Menu.Do("tap Button_Position_00");
+		Assert.DoesNotContain("{0}", Menu.Do("show"));
+	}
+
+	[Fact]
 	public void TheSquadStoreSellsASquadAndBuysItBack()
 	{
 		Menu.Open();
