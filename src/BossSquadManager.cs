@@ -32,8 +32,7 @@ public class BossSquadManager : EnemySquadManager
 			go.transform.parent = thisTransform;
 			
 			var eSquad = go.AddComponent<BossSquad>();
-			// Only the squad made last stays in bossSquad, so SetPrisonInfo writes to the newest
-			// squad alone.
+			// Only the squad made last stays in bossSquad.
 			bossSquad = eSquad.GetComponent<BossSquad>();
 			// Squad info is set before Initialize, because Initialize reads the prefab and type
 			// set here.
@@ -46,7 +45,7 @@ public class BossSquadManager : EnemySquadManager
 	//----------------------------------------------------------------------------
 	public override void		SetPrisonInfo(int index)
 	{
-		bossSquad.prisonerInfo = ZCV.m.myPrisonerDataController.GetData(index);
+		(_objectList[_liveObjectCount - 1] as BossSquad).prisonerInfo = ZCV.m.myPrisonerDataController.GetData(index);
 	}
 	
 	//----------------------------------------------------------------------------

@@ -29,7 +29,7 @@ public class EnemySquadManager : SquadManager
 			go.transform.parent = thisTransform;
 			
 			var eSquad = go.AddComponent<EnemySquad>();
-			// Holds only the squad made last; SetPrisonInfo acts on that squad.
+			// Holds only the squad made last.
 			enemySquad = eSquad.GetComponent<EnemySquad>();
 			eSquad.SetSquadInfo(strUnitPrefabName, squadType, squad);
 			eSquad.Initialize(this, strUnitPrefabName);
@@ -40,8 +40,8 @@ public class EnemySquadManager : SquadManager
 	//----------------------------------------------------------------------------
 	public virtual void		SetPrisonInfo(int index)
 	{
-		// Must be called after MakeObject, because enemySquad is still null before it.
-		enemySquad.prisonerInfo = ZCV.m.myPrisonerDataController.GetData(index);
+		// Called right after Spawn: the squad spawned last fights for this prisoner.
+		(_objectList[_liveObjectCount - 1] as EnemySquad).prisonerInfo = ZCV.m.myPrisonerDataController.GetData(index);
 	}
 	
 	//----------------------------------------------------------------------------

@@ -1918,8 +1918,8 @@ public class GameManager : ZObjectManagerBase
 
                 mySquadCount[(int)tempType]++;
                 prisonerSquadInfoList.Add(info);
-                // Stores the prisoner's data index on the manager, so RemovePrisoner can later
-                // drop the ones that died.
+                // Stores the prisoner's data on the squad just spawned, so RemovePrisoner can
+                // later drop the ones that died.
                 tempManager.SetPrisonInfo(p);
                 AddFireCount(tempManager.GetSquadType(), tempManager.GetSquad(), info.squad.unitType);
 

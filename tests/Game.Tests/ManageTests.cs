@@ -198,6 +198,8 @@ public class ManageTests
 		for (int i = 0; i < 120 * 60 && GS.m.gameManager.state != eGAMESTATE.GAMEOVER; i++) Engine.Step();
 		Menu.Do("wait 8");
 		Assert.Equal(1, ZCV.m.gameData.GetTowerStage(eWORLD.NORMAL));
+		// It won alone, so it survived and stays a prisoner.
+		Assert.Equal(2, ZCV.m.myPrisonerDataController.Count);
 		Menu.Do("tap Button_map");
 		Menu.Do("wait 5");
 		string shown = Menu.Do("show");
