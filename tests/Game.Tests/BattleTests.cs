@@ -196,12 +196,11 @@ public class BattleTests : IDisposable
 		Menu.Do("wait 3");
 		Assert.Equal(eSTAGETYPE.pirate, ZCV.m.stageType);
 
-		// Only a win past the two-star time (70 s of the data's 40, 70, 90) offers the mini-game: the clock is moved on
-		// 60 s as if the fight had dragged on.
+		// Only a win past the two-star time offers the mini-game. The stage map hands the battle the chapter's first
+		// stage's data, whose times (20, 22, 90) rate the pirate stage; the crew of eight holds out past 22 s and falls.
 		Menu.Do("tap Button_go");
-		Menu.Do("wait 5");
-		for (int i = 0; i < 60; i++) GS.m.gameLayer.playTime.SendMessage("TimeTick");
-		PlayUntilOver(60);
+		PlayUntilOver(90);
+		Assert.True(GS.m.popup_battleResult.battleResult[1].activeSelf, "the win panel shows");
 		Assert.Equal(eWINTYPE.STAR_1, ZCV.m.playStageInfo.GetWinType(GS.m.gameLayer.playTime.GetTotalSec()));
 		Menu.Do("wait 5");
 
