@@ -218,4 +218,54 @@ public class BattleTests : IDisposable
 		Menu.Do("wait 5");
 		Assert.Equal(eLAYER.WORLDMAP, MSing.m.layerController.GetTopLayer_eLAYER());
 	}
+
+	[Fact]
+	public void AWinCanOpenTheEventStageWhichPlaysThroughBattleReadyToItsResult()
+	{
+		// From the third stage on, a win opens the event stage at the stage's chance (30 in 100); the stage map offers it.
+		Menu.Open();
+		ZCV.m.gameData.GoNextStage(0);
+		ZCV.m.gameData.GoNextStage(1);
+		Menu.Do("tap Button_start");
+		Menu.Do("wait 3");
+		int wins = 0;
+		while (!MSing.m.stageMapLayer.popup_Trans.activeSelf)
+		{
+			Assert.True(++wins <= 5, "an event stage within five wins");
+			Menu.Do("tap Button_stage_03");
+			Menu.Do("wait 2");
+			Menu.Do("tap Button_battle");
+			Menu.Do("wait 3");
+			Menu.Do("tap Button_go");
+			PlayUntilOver(60);
+			Menu.Do("wait 3");
+			Menu.Do("tap Button_next");
+			Menu.Do("wait 2");
+			Menu.Do("tap Card1");
+			Menu.Do("wait 2");
+			Menu.Do("tap Button_map");
+			Menu.Do("wait 5");
+		}
+
+		// Enter: the battle-ready screen, then chapter 1's event battle, whose loot is paid; the map comes back without it.
+		Menu.Do("tap Button_GoBig");
+		Menu.Do("wait 3");
+		Assert.Equal(eLAYER.BATTLE_READY, MSing.m.layerController.GetTopLayer_eLAYER());
+		Menu.Do("tap Button_battle");
+		Menu.Do("wait 3");
+		Assert.Equal(eSTAGETYPE.trans, ZCV.m.stageType);
+		Assert.Equal("data/world/trans_norm_0001", GS.m.gameManager.stageInfoParser.GetFilename());
+		var loot = GS.m.gameManager.stageInfoParser.GetLootList(GS.m.gameManager.stageIndexFinal);
+		int[] owned = loot.ConvertAll(l => ZCV.m.myInventoryData.GetItemOwnCount(l.itemType, l.subType)).ToArray();
+		Menu.Do("tap Button_go");
+		PlayUntilOver(60);
+		Assert.True(GS.m.popup_battleResult.battleResult[1].activeSelf, "the win panel shows");
+		Menu.Do("wait 5");
+		for (int i = 0; i < loot.Count; i++)
+			Assert.Equal(owned[i] + loot[i].count, ZCV.m.myInventoryData.GetItemOwnCount(loot[i].itemType, loot[i].subType));
+		Menu.Do("tap Button_map");
+		Menu.Do("wait 5");
+		Assert.Equal(eLAYER.WORLDMAP, MSing.m.layerController.GetTopLayer_eLAYER());
+		Assert.False(MSing.m.stageMapLayer.popup_Trans.activeSelf);
+	}
 }
