@@ -156,6 +156,22 @@ public class BattleTests : IDisposable
 	}
 
 	[Fact]
+	public void TheHerosSidewinderStrikesTheEnemySquadsInReach()
+	{
+		// Once its cooldown has run and the hero fights, the first hero skill hits the enemy squads near the hero for its
+		// level's percent of the hero's damage, double on a bleeding squad: its floating number shows.
+		Menu.Open();
+		StartBattle(9);
+		Menu.Do("tap Button_go");
+		Squad hero = Fielded("Manager_HeroW_01_00");
+		for (int i = 0; i < 120 && (Menu.Do("show").Contains("[tap HeroSkill0, disabled]") || hero.attackSquad == null); i++) { }
+		float damage = hero.squadInfo.GetTotalPercentDamage(hero.mySquadInfo.activeSkillDataList[0].value);
+		Menu.Do("tap HeroSkill0");
+		string shown = Menu.Do("wait 0.5") + Menu.Do("show");
+		Assert.True(shown.Contains($"DamageLabel(Clone): -{damage:n0}\n") || shown.Contains($"DamageLabel(Clone): -{2 * damage:n0}\n"), shown);
+	}
+
+	[Fact]
 	public void TheSettingsPopupPausesSavesTheSoundAndItsRetreatLosesTheBattleRematchReturnsToBattleReady()
 	{
 		Menu.Open();
