@@ -92,4 +92,46 @@ public class TutorialTests : NewPlayer
 		Assert.Contains("layer: WORLDMAP", shown);
 		Assert.Equal(State.MENU_STAGE_01_SELECT, Saved());
 	}
+
+	[Fact]
+	public void TheSecondPartsHeroPassiveStepRaisesThePassiveOfTheHeroAPlayerHasThenForTenRubies()
+	{
+		// Past the first part, the stages played have nearly filled the level-10 squire's bar, whose full bar opens the
+		// second part; the hero fought beside it, took the same experience from each kill and rose a level each time
+		// its experience passed the next level's total in its table.
+		Title();
+		ZCV.m.gameData.SetTutorialState((int)State.TUTORIAL_02_START);
+		for (int stage = 0; stage < 9; stage++) ZCV.m.gameData.GoNextStage(stage);
+		SquadInfo squire = ZCV.m.squadData.GetMySquadInfo(0).squad;
+		squire.exp = ZCV.m.xmlManager.GetSquadParser(squire.squadType).GetExp(squire.level) + 200;
+		SquadInfo hero = ZCV.m.heroData.GetMySquadInfo(0).squad;
+		hero.exp = 200;
+		while (hero.exp > ZCV.m.xmlManager.GetHeroParser(hero.squadType, hero.star).GetExp(hero.level + 1) && ZCV.m.heroData.AddLevelAt(0, true, true)) { }
+		ZCV.m.gameData.SaveData();
+		ZCV.m.squadData.SaveData();
+		ZCV.m.heroData.SaveData();
+		Program.Command("quit");
+		Engine.Reset();
+		Program.Start();
+		Title();
+		int rubies = ZCV.m.gameData.GetRuby();
+
+		// The chapter's last stage is played and won; back on the map the second part opens, and its pointer is followed
+		// to the hero tab's Level Up on the passive screen.
+		foreach (string command in new[] { "tap Button_start", "wait 3", "tap Button_stage_10", "wait 2", "tap Button_battle", "wait 5", "tap Button_go" })
+			Menu.Do(command);
+		for (int i = 0; i < 300 && Application.loadedLevelName == "game"; i++)
+		{
+			string shown = Program.Command("show");
+			Program.Command(shown.Contains("[tap Button_next]") ? "tap Button_next" : shown.Contains("[tap Button_map]") ? "tap Button_map" : "tap Card1");
+		}
+		for (int i = 0; i < 100 && Saved() <= State.PASSIVEUPGRADE_LEVELUP_BUTTON; i++)
+		{
+			string shown = Program.Command("show");
+			Program.Command(shown.Contains("[tap Button_Click]") ? "tap Button_Click" : shown.Contains("[tap Button_next]") ? "tap Button_next" : "wait 1");
+		}
+		Assert.Equal(State.PASSIVEUPGRADE_SELECT_SQUAD_TAB_BEFORE_DIALOG, Saved());
+		Assert.Equal(2, ZCV.m.heroData.GetMySquadInfo(0).squad.passiveLevel);
+		Assert.Equal(rubies - 10, ZCV.m.gameData.GetRuby());
+	}
 }
