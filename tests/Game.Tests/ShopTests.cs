@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -88,11 +89,11 @@ public class ShopTests
 		foreach (string tab in new[] { "General", "CommanderSkill", "License", "Material", "Gold", "Run", "Ruby" })
 		{
 			Menu.Do("tap Tab_" + tab);
-			ShopItem[] items = MSing.m.shopLayer.GetComponentsInChildren<ShopItem>();
-			Assert.NotEmpty(items);
-			foreach (ShopItem item in items)
+			int items = MSing.m.shopLayer.GetComponentsInChildren<ShopItem>().Length;
+			Assert.NotEqual(0, items);
+			for (int n = 1; n <= items; n++)
 			{
-				item.gameObject.SendMessage("OnClick");
+				Menu.Do("tap ShopItem(Clone) " + n);
 				Assert.DoesNotContain("_DESC", MSing.m.shopLayer.label_ItemDesc.text);
 			}
 		}
@@ -101,10 +102,12 @@ public class ShopTests
 		Menu.Do("tap Button_Gear");
 		Menu.Do("wait 3");
 		ChartListController chart = Object.FindObjectOfType<ChartListController>();
-		var shown = new System.Collections.Generic.HashSet<string>();
+		var shown = new HashSet<string>();
+		var rows = new Dictionary<string, int>();
 		foreach (ChartItem gear in chart.GetComponentsInChildren<ChartItem>())
 		{
-			gear.gameObject.SendMessage("OnClick");
+			rows[gear.name] = rows.GetValueOrDefault(gear.name) + 1;
+			Menu.Do("tap " + gear.name + " " + rows[gear.name]);
 			shown.Add(chart.popup_AddonInfo.lblTitle.text);
 			Assert.DoesNotContain("_DESC", chart.popup_AddonInfo.lblDesc.text);
 		}
