@@ -35,6 +35,12 @@ public class BattleTests : IDisposable
 		Menu.Do("wait 3");
 	}
 
+	/// <summary>From the won battle's result: the cards, one picked, then the map.</summary>
+	static void CardAndMap()
+	{
+		foreach (string command in new[] { "tap Button_next", "wait 2", "tap Card1", "wait 2", "tap Button_map", "wait 5" }) Menu.Do(command);
+	}
+
 	static Squad Fielded(string manager)
 	{
 		foreach (Squad squad in GameObject.Find(manager).GetComponentsInChildren<Squad>())
@@ -89,12 +95,7 @@ public class BattleTests : IDisposable
 		Assert.DoesNotContain("lbl_Count0", shown);
 		Menu.Do("tap Button_OK");
 		Assert.False(result.popup_CommanderLevelUp.gameObject.activeSelf);
-		Menu.Do("tap Button_next");
-		Menu.Do("wait 2");
-		Menu.Do("tap Card1");
-		Menu.Do("wait 2");
-		Menu.Do("tap Button_map");
-		Menu.Do("wait 5");
+		CardAndMap();
 		Assert.Equal("menu", Application.loadedLevelName);
 		Assert.Equal(eLAYER.WORLDMAP, MSing.m.layerController.GetTopLayer_eLAYER());
 		Assert.Equal(gold + paid, ZCV.m.gameData.GetGold());
@@ -292,12 +293,7 @@ public class BattleTests : IDisposable
 			Menu.Do("tap Button_go");
 			PlayUntilOver(60);
 			Menu.Do("wait 3");
-			Menu.Do("tap Button_next");
-			Menu.Do("wait 2");
-			Menu.Do("tap Card1");
-			Menu.Do("wait 2");
-			Menu.Do("tap Button_map");
-			Menu.Do("wait 5");
+			CardAndMap();
 		}
 
 		// Enter: the battle-ready screen, then chapter 1's event battle, whose loot is paid; the map comes back without it.
