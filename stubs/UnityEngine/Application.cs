@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine's Application, Time, AsyncOperation, Debug, SystemInfo, Screen, SleepTimeout, LayerMask
-// and the attributes that src puts on fields and classes.
+// and the attributes that src puts on fields and classes, and the device's clock.
 using System;
+using System.Globalization;
 using System.IO;
+using HarmonyLib;
 
 namespace UnityEngine
 {
@@ -35,6 +37,7 @@ namespace UnityEngine
 					if (string.IsNullOrEmpty(dir)) dir = Path.Combine(Path.GetTempPath(), "game-data");
 					Directory.CreateDirectory(dir);
 					dataPath = dir;
+					DeviceClock.Start(dir);
 				}
 				return dataPath;
 			}
@@ -65,6 +68,40 @@ namespace UnityEngine
 		public static float timeScale { get; set; } = 1f;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get; internal set; }
+	}
+
+	/// <summary>The device's clock, as DateTime.UtcNow (and Now) read it: the real clock, plus the time the simulated
+	/// clock has run ahead of it since the start, plus what the last run in the same save folder had run ahead
+	/// (kept in clock.txt there on every PlayerPrefs.Save), so that a restart goes on where that run's clock stood.</summary>
+	static class DeviceClock
+	{
+		static DateTime realStart;
+		static TimeSpan carried;
+		static bool started;
+
+		static DeviceClock() => new Harmony("DeviceClock").Patch(AccessTools.PropertyGetter(typeof(DateTime), nameof(DateTime.UtcNow)),
+			postfix: new HarmonyMethod(typeof(DeviceClock), nameof(AddTimeAhead)));
+
+		static string FilePath => Path.Combine(Application.persistentDataPath, "clock.txt");
+
+		internal static void Start(string dir)
+		{
+			started = false;
+			realStart = DateTime.UtcNow;
+			string file = Path.Combine(dir, "clock.txt");
+			carried = File.Exists(file) && DateTime.TryParse(File.ReadAllText(file), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out DateTime last)
+				&& last > realStart ? last - realStart : TimeSpan.Zero;
+			started = true;
+		}
+
+		internal static void Save() => File.WriteAllText(FilePath, DateTime.UtcNow.ToString("o", CultureInfo.InvariantCulture));
+
+		static void AddTimeAhead(ref DateTime __result)
+		{
+			if (!started) return;
+			TimeSpan ahead = TimeSpan.FromSeconds(Time.realtimeSinceStartup) - (__result - realStart);
+			__result += carried + (ahead > TimeSpan.Zero ? ahead : TimeSpan.Zero);
+		}
 	}
 
 	public static class Debug

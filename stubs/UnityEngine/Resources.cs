@@ -110,6 +110,7 @@ namespace UnityEngine
 		public static void Save()
 		{
 			if (store != null) File.WriteAllText(FilePath, JsonSerializer.Serialize(store));
+			DeviceClock.Save();
 		}
 	}
 }

@@ -63,6 +63,19 @@ public class SocialRulesTests
 	}
 
 	[Fact]
+	public void RunPointsRefilledByTheTimeWaitedAreKeptAfterARestart()
+	{
+		Menu.Open();
+		int run = ZCV.m.gameData.GetRun();
+		ZCV.m.gameData.AddRun(-10);	// spent: the refill timer starts, one point each 10 minutes
+		Menu.Do("wait 1500");
+		Assert.Equal(run - 8, ZCV.m.gameData.GetRun());
+		Menu.Restart();
+		Assert.Equal(run - 8, ZCV.m.gameData.GetRun());
+		Assert.Contains("lbl_runTimer: 04:", Menu.Do("show"));
+	}
+
+	[Fact]
 	public void AHeroOnCooldownIsRefusedUntilTheCooldownEnds()
 	{
 		Menu.Open();
