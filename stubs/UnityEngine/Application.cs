@@ -37,7 +37,7 @@ namespace UnityEngine
 					if (string.IsNullOrEmpty(dir)) dir = Path.Combine(Path.GetTempPath(), "game-data");
 					Directory.CreateDirectory(dir);
 					dataPath = dir;
-					DeviceClock.Start(dir);
+					DeviceClock.Start();
 				}
 				return dataPath;
 			}
@@ -84,12 +84,12 @@ namespace UnityEngine
 
 		static string FilePath => Path.Combine(Application.persistentDataPath, "clock.txt");
 
-		internal static void Start(string dir)
+		/// <summary>Called once the save folder is known (Application.persistentDataPath is set).</summary>
+		internal static void Start()
 		{
 			started = false;
 			realStart = DateTime.UtcNow;
-			string file = Path.Combine(dir, "clock.txt");
-			carried = File.Exists(file) && DateTime.TryParse(File.ReadAllText(file), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out DateTime last)
+			carried = File.Exists(FilePath) && DateTime.TryParse(File.ReadAllText(FilePath), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out DateTime last)
 				&& last > realStart ? last - realStart : TimeSpan.Zero;
 			started = true;
 		}
