@@ -117,9 +117,11 @@ public class ManageTests
 		Menu.Do("tap Button_List_Side_Armor");
 		Menu.Do("tap InventoryItem(Clone)");
 		Menu.Do("tap Button_Equip");
-		// The Guard's third slot is closed: its cover takes the tap.
-		Assert.Contains("Button_Slot_2 is covered", Program.Command("tap Button_Slot_2"));
+		// The Guard's third slot is closed and its second holds no weapon: their covers take the tap.
+		Assert.Contains("Button_Slot_2 is covered by SlotLocked_2", Program.Command("tap Button_Slot_2"));
 		Assert.False(ZCV.m.squadData.GetSquadInfo(3).IsSlotOpen(2));
+		Assert.Contains("Button_Slot_1 is covered by SlotUnable_1", Program.Command("tap Button_Slot_1"));
+		Assert.True(ZCV.m.squadData.GetSquadInfo(3).IsSlotEmpty(1));
 		Menu.Do("tap Button_Slot_0");
 		Assert.Equal(eADDON.W_DULL_1, ZCV.m.squadData.GetSquadInfo(3).GetSlotAddon(0));
 		Assert.Equal(0, Own(eITEM.ADDON, (int)eADDON.W_DULL_1));
