@@ -210,6 +210,23 @@ public class BattleTests : IDisposable
 	}
 
 	[Fact]
+	public void TheHerosEvisceratesExtraHitWoundsTheSquadItAttacks()
+	{
+		// On its fifth attack the warrior hero's passive hits the squad it attacks for its level's percent of the hero's
+		// damage, less the normal hit that squad already takes: the extra part lowers that squad's HP.
+		Menu.Open();
+		StartBattle(9);
+		Menu.Do("tap Button_go");
+		Squad hero = Fielded("Manager_HeroW_01_00");
+		for (int i = 0; i < 1200 && hero.attackSquad == null; i++) Engine.Step();
+		Squad attacked = hero.attackSquad;
+		float hp = attacked.GetHP();
+		typeof(HeroWARRIOR_Base).GetMethod("ActiveEviscerate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+			.Invoke(hero.GetLeader(), null);
+		Assert.True(attacked.GetHP() < hp, attacked.GetHP() + " after " + hp);
+	}
+
+	[Fact]
 	public void TheSettingsPopupPausesSavesTheSoundAndItsRetreatLosesTheBattleRematchReturnsToBattleReady()
 	{
 		Menu.Open();

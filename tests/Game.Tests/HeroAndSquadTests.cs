@@ -66,7 +66,7 @@ public class HeroAndSquadTests
 		Menu.Do("tap Button_chart");
 		Menu.Do("tap Button_Hero");
 		Menu.Do("tap Item_0");
-		Assert.Contains("lbl_PassiveDesc: A few seconds after the hero attacks, its next hit on the same squad deals [00B700]", Menu.Do("show"));
+		Assert.Contains("lbl_PassiveDesc: A few seconds after the hero attacks, its next hit on the same squad deals [00B700]115%[-] damage.", Menu.Do("show"));
 		Menu.Do("tap Button_back");
 		Menu.Do("tap Button_hero");
 		Menu.Do("tap Button_Position_00");
