@@ -24,9 +24,10 @@ public class AdminDataManager : MonoBehaviour
 		int[] curVer = ZUtil.GetSplitInt(GameInfo.GameVersion, @"\.");
 		for (int i=0; i<minVer.Length; i++)
 		{
-			if (curVer[i] > minVer[i])
+			int cur = i < curVer.Length ? curVer[i] : 0;
+			if (cur > minVer[i])
 				return true;
-			if (curVer[i] < minVer[i])
+			if (cur < minVer[i])
 				return false;
 		}
 		return true;
