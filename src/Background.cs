@@ -79,12 +79,12 @@ public class Background : MonoBehaviour
         // placeholder, so the two match. Names shorter than 2 characters throw.
         string compareVlaue = strValue.Substring(2);
 
-        for (int i = 0; i < STR_OBSTACLE.Length; i++)
+        for (int i = STR_OBSTACLE.Length - 1; i >= 0; i--)
         {
             string value = STR_OBSTACLE[i].Substring(6);
 
-            // Contains, first match wins: "lakebig" contains "lake", so lake (index 0) matches
-            // first. Keep longer names from being shadowed by the order.
+            // Contains, scanned from the end: "lakebig" contains "lake", so longer names placed
+            // after their shorter prefixes are tried first. Keep that order when adding names.
             if (compareVlaue.Contains(value) == true)
             {
                 return (eOBSTACLE)i;
