@@ -18,6 +18,7 @@ public class BattleReadyManager : MonoBehaviour
     bool isViewMode;
     bool unitUpdate;
     int beforeSelectIndex;
+    int beforeSelectSet;
     
     
     public Dictionary<int, GameObject> selectedUnitList = new Dictionary<int, GameObject>();
@@ -80,7 +81,7 @@ public class BattleReadyManager : MonoBehaviour
         // destroyed, because its squad is gone once the next hero is built.
         if (selectedHeroSquad != null && !isViewMode)
         {
-            ZCV.m.heroData.SetPVPPosition(beforeSelectIndex, ZCV.m.squadData.GetLastBattleSet(), selectedHeroSquad.GetLeaderPosition());
+            ZCV.m.heroData.SetPVPPosition(beforeSelectIndex, beforeSelectSet, selectedHeroSquad.GetLeaderPosition());
         }
                 
         if (selectedHero != null)
@@ -134,6 +135,7 @@ public class BattleReadyManager : MonoBehaviour
         // Remembered so that the next hero switch or RemoveAllSelectedUnitList can write this
         // hero's position back.
         beforeSelectIndex = index;
+        beforeSelectSet = ZCV.m.heroData.GetPvPSet();
     }
     
     GameObject MakeSelectHero(int index)
@@ -448,7 +450,7 @@ public class BattleReadyManager : MonoBehaviour
             {
                 if (selectedHeroSquad != null)
                 {
-                    ZCV.m.heroData.SetPVPPosition(beforeSelectIndex, ZCV.m.squadData.GetLastBattleSet(), selectedHeroSquad.GetLeaderPosition());
+                    ZCV.m.heroData.SetPVPPosition(beforeSelectIndex, beforeSelectSet, selectedHeroSquad.GetLeaderPosition());
                 }
                 foreach (KeyValuePair<int, Squad> item in selectedSquadList)
                 {
