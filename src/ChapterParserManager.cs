@@ -86,8 +86,8 @@ public class ChapterParserManager : MonoBehaviour
 
 	public ChapterObstacleParser GetChapterParser (eSTAGETYPE stageType, eWORLD worldType, int capterIndex, OnCompelteDelegateParser onComplete_ = null)
 	{
-		// A CheckDone still waiting reads this field when it finishes, so it calls the newest
-		// callback rather than the one passed with its own request.
+		// Each pending wait keeps the callback passed with its own request,
+		// so an earlier caller is still notified when parsing finishes.
 		onComplete = onComplete_;	
 
 		_stageType = stageType;
@@ -113,7 +113,7 @@ public class ChapterParserManager : MonoBehaviour
 		if ( null != onComplete)
 		{
 			// 파싱이 완료되면 리턴
-			StartCoroutine( CheckDone());
+			StartCoroutine( CheckDoneFor(onComplete));
 		}
 
 		return this.chapterParser;
@@ -133,6 +133,15 @@ public class ChapterParserManager : MonoBehaviour
 		
 	}
 
+
+	private IEnumerator CheckDoneFor(OnCompelteDelegateParser callback)
+	{
+		while (!IsReady())
+			yield return new WaitForEndOfFrame();
+
+		if ( null != callback)
+			callback(chapterParser);
+	}
 
 	public StageObstacle GetStageInfo (int stageIndex)
 	{
