@@ -113,6 +113,7 @@ public class ChartListController : MonoBehaviour
 		// Reloading the same type is skipped, so repeated taps on the current tab do nothing.
 		if (currentScroll != newScrollType) {
 			currentScroll = newScrollType;
+			StopAllCoroutines();
 			StartCoroutine(ReloadFinal());
 		}
 	}
