@@ -109,7 +109,7 @@ public class ElementParser
             if (null == bundle)
                 textAsset = (TextAsset)Resources.Load(_strFilename, typeof(TextAsset));
             else
-                textAsset = bundle.Load(_strFilename, typeof(TextAsset)) as TextAsset;
+                textAsset = bundle.Load(fileName, typeof(TextAsset)) as TextAsset;
 
             // A parse error is only logged; parsing then continues on an empty document and yields
             // zero records.
@@ -199,7 +199,7 @@ public class ElementParser
         // defaultValue.
         string str = GetValueAt(index, strKey, string.Empty).Trim();
 
-        if (false == float.TryParse(str, out name))
+        if (false == float.TryParse(str, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out name))
             name = defaultValue;
 
         return name;
