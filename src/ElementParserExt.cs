@@ -88,7 +88,7 @@ public class ElementParserExt
         }
         else
         {
-            textAsset = bundle.Load(_strFilename, typeof(TextAsset)) as TextAsset;
+            textAsset = bundle.Load(fileName, typeof(TextAsset)) as TextAsset;
             Debug.LogWarning("Ext Load update fileName: " + fileName);
         }
 
@@ -204,7 +204,7 @@ public class ElementParserExt
 
         string str = GetElementAttribute(strKey, strAttrib, string.Empty).Trim();
 
-        if (false == float.TryParse(str, out name))
+        if (false == float.TryParse(str, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out name))
             name = defaultValue;
 
         return name;
@@ -304,7 +304,7 @@ public class ElementParserExt
 
         string str = GetValueAt(strKey, subIndex, strSubkey, string.Empty).Trim();
 
-        if (false == float.TryParse(str, out name))
+        if (false == float.TryParse(str, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out name))
             name = defaultValue;
 
         return name;
