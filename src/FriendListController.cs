@@ -222,7 +222,7 @@ public class FriendListController : MyDataController<UserInfo>
 		}
 		
 		jsonRoot[StaticString.STR_DATA_ROOT] = jsonArrayUserInfo;
-		return jsonRoot;
+		return jsonRoot.ToString();
 	}
 	
 	protected void ParseFriendList(eFRIENDLIST listType, string strData)
