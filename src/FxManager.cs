@@ -95,8 +95,8 @@ public class FxManager : ZObjectManagerBase
     // 방향있는 FX를 뿌리기 위한 - 2014-05-12
     public void SpawnDirection(Vector3 position, FX fxType, bool isLeft, float looptime = 0.0f)
     {
-        // isLeft is not passed on here, so the effect is always spawned facing right.
-        Spawn(position, fxType, looptime, false);
+        // isLeft is passed on so the effect is spawned facing the requested side.
+        Spawn(position, fxType, looptime, isLeft);
     }
 
     public void Spawn(Vector3 position, FX fxType, float looptime = 0.0f, bool isLeft=false)
