@@ -64,6 +64,7 @@ public class GameManager : ZObjectManagerBase
 	
     private List<EnemySquadManager> prisonerManagerList = new List<EnemySquadManager>();
     private List<MySquadInfo> prisonerSquadInfoList = new List<MySquadInfo>();
+    private List<EnemySquadManager> prisonerSpawnManagerList = new List<EnemySquadManager>();
     private int[] longRangeCount = new int[ (int)eLONGSHOTMANGER.MAX ];
     private LongShotManager[] longRangeMgrList = new LongShotManager[ (int)eLONGSHOTMANGER.MAX ];
     public ChapterObstacleParser stageInfoParser;
@@ -159,7 +160,7 @@ public class GameManager : ZObjectManagerBase
     }
 
     /// <summary>
-    /// Tears down every unit manager and list, then returns to INIT so Initialize rebuilds the
+    /// Tears down every unit manager and list, then reloads enemy data and returns to INIT so Initialize rebuilds the
     /// battle. The stage parser and stageIndexFinal are not reloaded, so the existing ones are
     /// reused. enemyPVPManagerList and the phantasm lists are not cleared here.
     /// </summary>
@@ -191,6 +192,7 @@ public class GameManager : ZObjectManagerBase
         }
         prisonerManagerList.Clear();
         prisonerSquadInfoList.Clear();
+        prisonerSpawnManagerList.Clear();
         isSpawndPrisoner = false;
         allyLiveList.Clear();
         enemyPVPLiveList.Clear();
@@ -203,7 +205,8 @@ public class GameManager : ZObjectManagerBase
         minimapCamera.gameObject.SetActive(true);
 
         //Start Game
-        state  = eGAMESTATE.INIT;
+        state  = eGAMESTATE.WAIT_FOR_ENEMY_DATA;
+        InitializeEnemyXmlData();
     }
 
     /// <summary>
@@ -320,11 +323,11 @@ public class GameManager : ZObjectManagerBase
         }
 
 
-        // Recomputes the masks set at the top of the method. Here obstacleLayer is built from the
-        // Ally layer, not the Obstacles layer, so this later value is the one that stays.
+        // Recomputes the masks set at the top of the method. This later value is the one that
+        // stays.
         allyLayerMask = 1 << LayerMask.NameToLayer(STR_TAG_ALLY);
         enemyLayerMask = 1 << LayerMask.NameToLayer(STR_TAG_ENEMY);
-        obstacleLayer = 1 << LayerMask.NameToLayer(STR_TAG_ALLY);
+        obstacleLayer = 1 << LayerMask.NameToLayer(STR_TAG_OBSTACLES);
 
         // Units wait here until StartGame, which is triggered from outside, switches to PLAYING.
         state = eGAMESTATE.WAIT_FOR_START;
@@ -1713,9 +1716,9 @@ public class GameManager : ZObjectManagerBase
 
     /// <summary>
     /// Prepares the managers for prisoners selected in the normal battle set, but spawns nothing.
-    /// SpawnPrisoner places them later. One entry is added per prisoner, so prisonerManagerList and
-    /// prisonerSquadInfoList line up index by index, and a shared manager can appear more than
-    /// once.
+    /// SpawnPrisoner places them later. One entry is added per prisoner, so prisonerSpawnManagerList
+    /// and prisonerSquadInfoList line up index by index, and a shared manager can appear more than
+    /// once there. prisonerManagerList holds each manager once.
     /// </summary>
     private void SetPrisoner()
     {
@@ -1783,6 +1786,7 @@ public class GameManager : ZObjectManagerBase
                     tempManager.Initialize(prisonerPrefabName.ToString());
 
                     hash.Add(tempEnemy, tempManager);
+                    prisonerManagerList.Add(tempManager);
                 }
                 else
                 {
@@ -1801,7 +1805,7 @@ public class GameManager : ZObjectManagerBase
                 info.squad = tempMySquadInfo.squad;
                 info.isPrisoner = true;
 
-                prisonerManagerList.Add(tempManager);
+                prisonerSpawnManagerList.Add(tempManager);
 
                 prisonerSquadInfoList.Add(info);
 
@@ -1937,10 +1941,13 @@ public class GameManager : ZObjectManagerBase
     /// </summary>
     public void SpawnPrisoner()
     {
-        for (int i = 0; i < prisonerManagerList.Count; i++)
+        for (int i = 0; i < prisonerSpawnManagerList.Count; i++)
         {
             sPoint matrix = new sPoint(10, 10);
-            prisonerManagerList[i].Spawn((Vector3)GetPositionFromMatrix(matrix.x, matrix.y), (int)DataInfo.ePLAYER_LAYER.SQUAD, eSPAWNTYPE.DEFAULT, prisonerSquadInfoList[i]);
+            prisonerSpawnManagerList[i].Spawn((Vector3)GetPositionFromMatrix(matrix.x, matrix.y), (int)DataInfo.ePLAYER_LAYER.SQUAD, eSPAWNTYPE.DEFAULT, prisonerSquadInfoList[i]);
+        }
+        for (int i = 0; i < prisonerManagerList.Count; i++)
+        {
             prisonerManagerList[i].StartGame(false);
         }
 
@@ -2585,15 +2592,6 @@ public class GameManager : ZObjectManagerBase
         Debug.Log("OnComplete_StageInfo");
         stageInfoParser = parser as ChapterObstacleParser;
 
-        // playStageInfo is filled here only when it is still null. A value set earlier is kept,
-        // and it is read later for rewards, win type and experience.
-        if(ZCV.m.playStageInfo == null)
-        {
-            // stageIndexFinal has not been set by Update yet at this point. It still holds its
-            // previous value, which is 0 on the first run.
-            ZCV.m.playStageInfo = stageInfoParser.GetStageObstacle(stageIndexFinal);
-        }
-
         state  = eGAMESTATE.WAIT_FOR_STAGE_INFO_DATA;
     }
 
@@ -2648,6 +2646,13 @@ public class GameManager : ZObjectManagerBase
                         ZCV.m.stageRandIndex = stageIndexFinal;
                     }
                     
+                    // playStageInfo is filled here only when it is still null. A value set earlier
+                    // is kept, and it is read later for rewards, win type and experience.
+                    if (ZCV.m.playStageInfo == null)
+                    {
+                        ZCV.m.playStageInfo = stageInfoParser.GetStageObstacle(stageIndexFinal);
+                    }
+
                     // The state is set to WAIT_FOR_ENEMY_DATA only after InitializeEnemyXmlData
                     // starts the load. If the load completes synchronously, its callback sets INIT
                     // first and this line then overwrites it with WAIT_FOR_ENEMY_DATA, which has
@@ -2710,6 +2715,7 @@ public class GameManager : ZObjectManagerBase
         rebirthAllyManager.Clear();
         rebirthSquad.Clear();
         //New Create
+        fightingSquadCount = 0;
         SetAlly(true);
         SetHero(true);
         RebirthSetup();
