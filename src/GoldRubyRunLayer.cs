@@ -59,6 +59,7 @@ public class GoldRubyRunLayer : ZLayer
     bool hasPurchasedProcessSuccess;
 
     bool rewardCallback = false;
+    eNETCODE rewardNetCode;
 
     public UIInput inputUsername;
 
@@ -498,6 +499,14 @@ public class GoldRubyRunLayer : ZLayer
                         {
                             ZCV.m.fbHandler.CallFBFeed(SendReward);
                         }
+                        else if (Application.loadedLevelName.Contains("menu"))
+                        {
+                            MSing.m.popupManager.RemoveLoading();
+                        }
+                        else if (Application.loadedLevelName.Contains("game"))
+                        {
+                            GS.m.popupManager.RemoveLoading();
+                        }
                     });
             }
         }
@@ -528,6 +537,7 @@ public class GoldRubyRunLayer : ZLayer
             data.count = 5;
         }
 
+        rewardCallback = false;
         ZCV.m.rewardManager.Reward(data, Localization.Get("FACEBOOK_FEED"), null, RewardCallback);
 
         if (Application.loadedLevelName.Contains("menu"))
@@ -543,15 +553,12 @@ public class GoldRubyRunLayer : ZLayer
     }
 
     /// <summary>
-    /// Only SUCCESS sets the flag; on any other code CheckCallBack keeps waiting and the loading
-    /// popup remains.
+    /// Any code sets the flag and is kept, so CheckCallBack stops waiting and shows the result.
     /// </summary>
     void RewardCallback(eNETCODE netCode)
     {
-        if(netCode == eNETCODE.SUCCESS)
-        {
-            rewardCallback = true;
-        }
+        rewardNetCode = netCode;
+        rewardCallback = true;
     }
 
     /// <summary>
@@ -565,15 +572,17 @@ public class GoldRubyRunLayer : ZLayer
             yield return new WaitForEndOfFrame();
         }
 
+        string resultMsg = (rewardNetCode == eNETCODE.SUCCESS) ? Localization.Get("FACEBOOK_FEED_REWARD") : Localization.Get("NETWORK_ERROR_OCCURED");
+
         if (Application.loadedLevelName.Contains("menu"))
         {
             MSing.m.popupManager.RemoveLoading();
-            MSing.m.popupManager.AddPopupOK(Localization.Get("FACEBOOK_FEED_REWARD"), null);
+            MSing.m.popupManager.AddPopupOK(resultMsg, null);
         }
         else if (Application.loadedLevelName.Contains("game"))
         {
             GS.m.popupManager.RemoveLoading();
-            GS.m.popupManager.AddPopupOK(Localization.Get("FACEBOOK_FEED_REWARD"), null);
+            GS.m.popupManager.AddPopupOK(resultMsg, null);
         }
     }
 
