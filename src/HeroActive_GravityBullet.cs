@@ -160,12 +160,14 @@ public class HeroActive_GravityBullet : ActiveSkill
             GS.m.fxManager.Spawn(_targetEnemyList[0].GetLeaderPosition(), FX.HERO_ARCHER_03_02, 0, false);
 
             yield return new WaitForSeconds(0.2f);
+            List<Unit> hitLeaders = new List<Unit>();
             for (int i = 0; i < _targetEnemyList.Count; i++ )
             {
-                // Only leaders trigger damage, so each squad is hit once even when several of its
-                // units were gathered.
-                if(_targetEnemyList[i].isLeader == true)
+                // Each squad is hit once by its leader, even when several of its units were gathered.
+                Unit tempLeader = _targetEnemyList[i].GetLeader();
+                if(hitLeaders.Contains(tempLeader) == false)
                 {
+                    hitLeaders.Add(tempLeader);
                     _targetEnemyList[i].mySquad.AddHP(-mySquad.squadInfo.GetTotalPercentDamage(activeSkillData.damage), true, true, LabelManager.eFONTCOLOR.SKILLDAMAGE);
                 }                
             }                        
