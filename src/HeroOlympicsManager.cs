@@ -255,8 +255,9 @@ public class HeroOlympicsManager : MonoBehaviour
 				itemSprite_EX_2[i].gameObject.SetActive(true);
 			}
 
-			UISprite sprite = itemSprite[i].GetComponentInChildren<UISprite>();
-			UILabel lbl_name = itemSprite[i].GetComponentInChildren<UILabel>();
+			GameObject slot = (lootDatas.Count != 2) ? itemSprite[i] : itemSprite_EX_2[i];
+			UISprite sprite = slot.GetComponentInChildren<UISprite>();
+			UILabel lbl_name = slot.GetComponentInChildren<UILabel>();
 			sprite.spriteName = InventoryData.GetItemKey(lootDatas[i].itemType, lootDatas[i].subType);
 			lbl_name.text = InventoryData.GetItemName(lootDatas[i].itemType, lootDatas[i].subType);
 		}
@@ -483,7 +484,11 @@ public class HeroOlympicsManager : MonoBehaviour
 		}
 		else
 		{
-			StartCoroutine(StartDead(enemyUnit[deadUnitIndex].gameObject));
+			// The last enemy is respawned at once, so it gets no death movement.
+			if (deadUnitIndex < enemyUnit.Count - 1)
+			{
+				StartCoroutine(StartDead(enemyUnit[deadUnitIndex].gameObject));
+			}
 		}
 	}
 
