@@ -321,7 +321,7 @@ public class HeroZoneLayer : ZLayer
         // Only a close value above ZCV.MAIN_INDEX counts as confirming the hire.
         if (close > ZCV.MAIN_INDEX)
         {
-            if (MSing.m.layerController.goldRubyRunLayer.BuyProcess(eNET_GAMEDATA.GOLD, ZUtil.GetValue(totalPrice)))
+            if (herozoneController.IsHireable() && MSing.m.layerController.goldRubyRunLayer.BuyProcess(eNET_GAMEDATA.GOLD, ZUtil.GetValue(totalPrice)))
             {
                 herozoneController.BuyFinished();
             }

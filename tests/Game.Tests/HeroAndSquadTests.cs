@@ -8,7 +8,8 @@ public class HeroAndSquadTests
 	static int Gold { get { return ZCV.m.gameData.GetGold(); } }
 
 	/// <summary>Hires the tavern's first hero (the save holds gold enough for any star): his details, Hire, yes.</summary>
-	static int HireFirstHero()
+	// twice: Buy is tapped again while the hire banner shows.
+	static int HireFirstHero(bool twice = false)
 	{
 		ZCV.m.gameData.SetGold(20000);
 		Menu.Do("tap Button_hero");
@@ -16,6 +17,11 @@ public class HeroAndSquadTests
 		Menu.Do("tap Button_Buy");
 		int price = ZUtil.GetValue(MSing.m.herozoneLayer.totalPrice);
 		Menu.Do("tap btn1");
+		if (twice)
+		{
+			Menu.Do("tap Button_Buy");
+			Menu.Do("tap btn1");
+		}
 		Menu.Do("wait 3");
 		return price;
 	}
@@ -24,7 +30,8 @@ public class HeroAndSquadTests
 	public void TheTavernHiresAHeroForGold()
 	{
 		Menu.Open();
-		int price = HireFirstHero();
+		// A second Buy on the same offer neither charges nor hires again.
+		int price = HireFirstHero(true);
 		Assert.Equal(2, ZCV.m.heroData.Count);
 		SquadInfo hired = ZCV.m.heroData.GetMySquadInfo(1).squad;
 		Assert.Equal(ZCV.m.xmlManager.GetHeroParser(hired.squadType, hired.star).GetPrice().price, price);
