@@ -123,7 +123,7 @@ public class HudLayer : ZLayer
 
 		newIcon_Mission.SetActive( ZCV.m.questManager.HasCollectable() );
         // Offline, the local count decides. An empty inbox in the menu scene disables the inbox
-        // button and hides chainObjs; nothing here re-enables them.
+        // button and hides chainObjs; a later non-empty count re-enables them.
         if (ZCV.m.zNetwork.isStandAlone)
         {
             if (Application.loadedLevelName.Contains("menu"))
@@ -131,6 +131,8 @@ public class HudLayer : ZLayer
                 if (ZCV.m.inboxManager.itemCount > 0)
                 {
                     newIcon_Inbox.SetActive(true);
+                    this.btnInbox.isEnabled = true;
+                    this.chainObjs.gameObject.SetActive(true);
                 }
                 else
                 {
