@@ -21,6 +21,8 @@ public class InboxListController : MonoBehaviour
 
 	private bool removeFinished = false;
 
+	private bool removeSucceeded = false;
+
 	/// <summary>
 	/// Called by the wrap content for recycled rows and directly by Reload; realIndex can be
 	/// negative, so its absolute value is used.
@@ -271,15 +273,13 @@ public class InboxListController : MonoBehaviour
 	}
 
 	private void RefreshList(eNETCODE netCode) {
-		if (netCode == eNETCODE.SUCCESS) {
+		removeSucceeded = (netCode == eNETCODE.SUCCESS);
 
-			removeFinished = true;
-
-		}
+		removeFinished = true;
 	}
 
 	/// <summary>
-	/// Shows loading until RefreshList reports success; on a failed removal this loop never ends.
+	/// Shows loading until RefreshList reports a result; a failed removal also shows a toast.
 	/// </summary>
 	private System.Collections.IEnumerator StartRemoveCheck() {
 		MSing.m.popupManager.AddLoading();
@@ -288,8 +288,11 @@ public class InboxListController : MonoBehaviour
 			yield return new WaitForEndOfFrame();
 		}
 
-		ZCV.m.inboxManager.SaveData();
 		removeFinished = false;
+		ZCV.m.inboxManager.SaveData();
+		if (!removeSucceeded) {
+			MSing.m.popup_Toast.SetToast(Localization.Get("NETWORK_ERROR_OCCURED"));
+		}
 		// Reload removes the loading popup once the list is rebuilt.
 		SetList(false);
 	}
