@@ -134,9 +134,9 @@ public void StartLabelTweenString( string addValue, Vector3 position, LabelManag
 	tweenAlpha.from 				= 1f;
 	tweenAlpha.to	 				= 0f ;
 	
-	// All three tweens end up enabled here whatever the branches above set.
+	// Position and alpha tweens end up enabled here; the scale tween runs for all but EXP text.
 	tweenPosition.enabled 	= true ;
-	tweenScale.enabled	= true;
+	tweenScale.enabled	= eColor != LabelManager.eFONTCOLOR.EXP;
 	tweenAlpha.enabled	= true;
 
 	EventDelegate.Add( tweenAlpha.onFinished, TweenEnd);
