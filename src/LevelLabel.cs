@@ -46,7 +46,8 @@ public class LevelLabel : ZObject
 		
 		fontsizeAutoScale = true;
 		// The prefab's font size becomes the base for zoom scaling in Update.
-		fontSize = lblLevel.fontSize;
+		if( fontSize == 0 )
+			fontSize = lblLevel.fontSize;
 	}
 
 }
