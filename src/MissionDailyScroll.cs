@@ -44,6 +44,7 @@ public class MissionDailyScroll : MonoBehaviour
 			uiScrollView = GetComponentInChildren<UIScrollView>();
 		}
 
+		UIEventListener.Get(btnCollectAll.gameObject).onClick -= OnButtonClick_CollectAll;
 		UIEventListener.Get(btnCollectAll.gameObject).onClick += OnButtonClick_CollectAll;
 
 		StartCoroutine(ZCVCheck());
@@ -224,9 +225,10 @@ public class MissionDailyScroll : MonoBehaviour
 	void Update() {
 		if(isRewardCallbackReceived)
 		{
-			OnComplete_RewardFinal(rewardNetCode);
+			eNETCODE receivedNetCode = rewardNetCode;
 			isRewardCallbackReceived = false;
 			rewardNetCode = eNETCODE.NONE;
+			OnComplete_RewardFinal(receivedNetCode);
 		}
 	}
 
