@@ -136,6 +136,7 @@ public class MissionLayer : ZLayer
 	}
 
 	bool isRewardCallbackReceived = false;
+	eNETCODE rewardNetCode = eNETCODE.SUCCESS;
 
 	/// <summary>
 	/// Grants each all-done reward one at a time, waiting for each server reply before sending the
@@ -166,14 +167,18 @@ public class MissionLayer : ZLayer
 
 			ZCV.m.rewardManager.Reward( newReward, strMsg.ToString(), null, OnComplete_Reward );
 
-			// Only a SUCCESS reply sets the flag, so a failed reward leaves this loop waiting and
-			// the loading overlay up.
+			// Any reply sets the flag; a failed reward stops the sequence and reverts the buttons.
 			while(isRewardCallbackReceived == false )
 			{
 				yield return new WaitForEndOfFrame();
 			} 
 			// Reset so the next reward waits for its own reply.
 			isRewardCallbackReceived = false;
+			if( rewardNetCode != eNETCODE.SUCCESS )
+			{
+				OnComplete_SaveData(rewardNetCode);
+				yield break;
+			}
 		}
 
 		ZCV.m.questManager.dailyController.SetAllDoneCollect(true);
@@ -183,10 +188,8 @@ public class MissionLayer : ZLayer
 	void OnComplete_Reward( eNETCODE netCode )
 	{
 		Debug.Log("OnComplete_Reward: " + netCode);
-		if( netCode == eNETCODE.SUCCESS )
-		{
-			isRewardCallbackReceived = true;
-		}
+		rewardNetCode = netCode;
+		isRewardCallbackReceived = true;
 	}
 
 	void OnComplete_SaveData(eNETCODE netCode)
