@@ -58,7 +58,7 @@ public class MoveTest : MonoBehaviour {
 		Debug.Log(currentWayPoint + " : FixedUpdate: " + dir);
 		
 		//Move the AI
-		transform.Translate (dir);
+		transform.Translate (dir, Space.World);
 				
 		// Advancing only inside the threshold means the distance must drop below 1 unit, or the
 		// object keeps moving toward this waypoint.

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+	public enum Space { World, Self }
 
 	public class Object
 	{
@@ -269,6 +270,7 @@ namespace UnityEngine
 
 		/// <summary>Moves in the object's own axes.</summary>
 		public void Translate(Vector3 translation) => position += rotation * translation;
+		public void Translate(Vector3 translation, Space relativeTo) { if (relativeTo == Space.World) position += translation; else Translate(translation); }
 
 		/// <summary>Setting the parent keeps the world position, rotation and scale, as in Unity.</summary>
 		public Transform parent
