@@ -315,7 +315,7 @@ public class MyFriendsListController : MonoBehaviour
 				
 			default:
 				//친구를 실시간으로 삭제하니 꼬이는 경우가 많아 아예 처음부터 다시생성한다
-				if(index < friendsItemList.Count) friendList.Remove(friendsItemList[index].GetUserInfo());
+				if(index < friendList.Count) friendList.RemoveAt(index);
 				SetList(menu);
 				break;
 		}
