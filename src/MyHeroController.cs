@@ -214,7 +214,7 @@ public class MyHeroController : MonoBehaviour
 			
 			for(int i=0; i < itemList.Count ; ++i)
 			{
-				if(MSing.m.friendData.heroList[i].isPVPBattleSetSelected[MSing.m.viewModeSet])
+				if(MSing.m.friendData.heroList[itemList[i].index].isPVPBattleSetSelected[MSing.m.viewModeSet])
 					itemList[i].SetSelect(true);
 				else
 					itemList[i].SetSelect(false);
@@ -303,6 +303,7 @@ public class MyHeroController : MonoBehaviour
 		Vector3 prefabSize = Vector3.one;
 
 		bool isHorizontal = (uiScrollView.movement == UIScrollView.Movement.Horizontal);
+		bool isViewSelectedShown = false;
 		
 		// Loops over every hero, not only the pooled rows, so selection rules apply to all of
 		// them; rows are created only for the first maxMakeIndex.
@@ -378,12 +379,12 @@ public class MyHeroController : MonoBehaviour
 				}
 				else
 				{
-					if(MSing.m.friendData.heroList[i].isPVPBattleSetSelected[MSing.m.viewModeSet])
+					if(!isViewSelectedShown && MSing.m.friendData.heroList[i].isPVPBattleSetSelected[MSing.m.viewModeSet])
 					{
 						ZCV.m.battleReadyManager.SetSelectedUnit(i);
-						// The break ends the whole build loop, so rows after the first selected
-						// friend hero are never created.
-						break;
+						// Only the first selected friend hero is shown; the remaining rows are
+						// still created.
+						isViewSelectedShown = true;
 					}
 				}
 			}
