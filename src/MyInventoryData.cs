@@ -375,9 +375,16 @@ public class MyInventoryData : MyDataController<InventoryData> {
 		// 슬롯 하나 이상의 무언가를 넣는 경우 이렇게 쪼개야만 한다.
 		/////////////////////////////////////////////////
 		if(newData.count > ITEM_MAX_COUNT[(int)itemType]) {
+			int partialIndex = invenList.FindIndex(d => d.subType == subType && d.count < ITEM_MAX_COUNT[(int)itemType]);
 			while(newData.count >= ITEM_MAX_COUNT[(int)itemType]) {
 				InventoryData insertData = new InventoryData(newData.itemType, newData.subType, ITEM_MAX_COUNT[(int)itemType]);
-				invenList.Add(insertData);
+				if(partialIndex >= 0) {
+					invenList.Insert(partialIndex, insertData);
+					partialIndex++;
+				}
+				else {
+					invenList.Add(insertData);
+				}
 				newData.count -= ITEM_MAX_COUNT[(int)itemType];
 			}
 			ZDebug.Assert(newData.count < ITEM_MAX_COUNT[(int)itemType], "newData.count < ITEM_MAX_COUNT[(int)itemType]");
