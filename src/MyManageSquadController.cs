@@ -165,7 +165,7 @@ public class MyManageSquadController : ZLayer
 			{
 				unitList.Remove(unitList[i]);
 				
-				for(int j=0; j<unitTransform[i].childCount; j++)
+				for(int j=unitTransform[i].childCount-1; j>=0; j--)
 				{
 					GameObject.DestroyImmediate(unitTransform[i].GetChild(j).gameObject);
 				}
@@ -236,8 +236,9 @@ public class MyManageSquadController : ZLayer
 		{
 			for(int i=0; i<uiButtons.Length; i++)
 			{
-				// The handler is appended every time a row is initialised, so a recycled row fires
-				// OnButtonClick_Item once per initialisation it has been through.
+				// The handler is removed before being appended, so a recycled row fires
+				// OnButtonClick_Item once per tap.
+				UIEventListener.Get(uiButtons[i].gameObject).onClick -= OnButtonClick_Item;
 				UIEventListener.Get(uiButtons[i].gameObject).onClick += OnButtonClick_Item;
 			}
 		}
