@@ -74,7 +74,7 @@ public class MyPrisonerDataController : MyDataController<PrisonerInfo> {
 
         // Saves before splitting, so the split lists are refreshed only after the save call
         // returns.
-        base.SaveData();
+        base.SaveData(onComplete);
         PrisonerSplit(); 
     }
 
