@@ -226,7 +226,7 @@ public class MySquadController : MonoBehaviour
             }
 
             for (int i = 0; i < itemList.Count; i++) {
-                if (MSing.m.friendData.squadList[i].isPVPBattleSetSelected[MSing.m.viewModeSet]) {
+                if (MSing.m.friendData.squadList[itemList[i].index].isPVPBattleSetSelected[MSing.m.viewModeSet]) {
                     itemList[i].SetSelect(true);
                 }
                 else {
@@ -300,13 +300,7 @@ public class MySquadController : MonoBehaviour
 	{
 		int count = ZCV.m.xmlManager.GetCommanderParser().GetSlot(ZCV.m.gameData.GetCommanderLevel());
 
-		int selectedCount = 0;
-		// Only the instantiated cells are counted, at most MAX_LIST_ITEM.
-		for (int i = 0; i < itemList.Count; ++i) {
-			if (itemList[i].GetIsSelected()) {
-				selectedCount++;
-			}
-		}
+		int selectedCount = GetSelectedCount();
 
 		for (int i = 0; i < slotSprite.Length; ++i) {
 			if (i < count) {
@@ -485,15 +479,33 @@ public class MySquadController : MonoBehaviour
 	/// </summary>
 	public bool AbleBattleSlot()
 	{
-		int selectedCount = 0;
 		int maxCount = ZCV.m.xmlManager.GetCommanderParser().GetSlot(ZCV.m.gameData.GetCommanderLevel());
-		for (int i = 0; i < itemList.Count; ++i) {
-			if (itemList[i].GetIsSelected()) {
+
+		return (GetSelectedCount() < maxCount);
+	}
+
+	// Counted from the data, so selected squads without a cell count too.
+	int GetSelectedCount()
+	{
+		int selectedCount = 0;
+		int totalCount = MSing.m.isViewMode ? MSing.m.friendData.squadList.Count : ZCV.m.squadData.Count;
+		for (int i = 0; i < totalCount; ++i) {
+			bool isSelected;
+			if (MSing.m.isPVPMode) {
+				if (!MSing.m.isViewMode)
+					isSelected = ZCV.m.squadData.GetPvPSelect(i);
+				else
+					isSelected = MSing.m.friendData.squadList[i].isPVPBattleSetSelected[MSing.m.viewModeSet];
+			}
+			else {
+				isSelected = ZCV.m.squadData.GetSelect(i);
+			}
+			if (isSelected) {
 				selectedCount++;
 			}
 		}
 
-		return (selectedCount < maxCount);
+		return selectedCount;
 	}
 	public bool CanStartBattleForAP()
 	{
