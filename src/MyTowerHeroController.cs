@@ -98,14 +98,14 @@ public class MyTowerHeroController : MonoBehaviour
 	/// </summary>
 	private void RemoveAll()
 	{
-		for(int i = 0; i < myGrid.GetChildList().Count; i++)
+		for(int i = myGrid.GetChildList().Count - 1; i >= 0; i--)
 		{
 			UnityEngine.Object.DestroyImmediate(myGrid.GetChild(i).gameObject);
 		}
 		
 		itemList.Clear();
 
-		for(int i = 0; i < heroPosition.childCount; i++)
+		for(int i = heroPosition.childCount - 1; i >= 0; i--)
 		{
 			UnityEngine.Object.DestroyImmediate(heroPosition.GetChild(i).gameObject);
 		}
