@@ -37,7 +37,7 @@ public class ObjectFollower : ZBase
 		}
 
 		// The offset from the target is taken once here and kept by LateUpdate.
-		initPositionGap = targetTransform.position - thisTransform.position;
+		initPositionGap = thisTransform.position - targetTransform.position;
 	}
 	
 	void LateUpdate()
