@@ -80,10 +80,10 @@ public class ObstacleTeleport : Obstacle {
                     _targetEnemyList.Add(uu);
                 }
             }
-            // Sorted by distance from the public targetPosition field, not from targetPos.
+            // Sorted by distance from targetPos.
             _targetEnemyList.Sort(delegate(Unit x, Unit y) {
-                float dist1 = Vector3.Distance(targetPosition, x.GetPosition());
-                float dist2 = Vector3.Distance(targetPosition, y.GetPosition());
+                float dist1 = Vector3.Distance(targetPos, x.GetPosition());
+                float dist2 = Vector3.Distance(targetPos, y.GetPosition());
                 if (dist1 > dist2) {
                     return 1;
                 } else if (dist1 < dist2) {
