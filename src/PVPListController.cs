@@ -440,6 +440,7 @@ public class PVPListController : MonoBehaviour
 		}
 		else
 		{
+			ZCV.m.pvpDataManager.SetDefenseGotPrizeAt(collectItem.index, false);
 			collectItem.SetCollectable(true);
 			MSing.m.popup_Toast.SetToast(Localization.Get("NETWORK_ERROR_OCCURED"));
 		}
