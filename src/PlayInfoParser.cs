@@ -516,19 +516,19 @@ public class PlayInfoParser : XmlParser
         splitFirst = ZUtil.GetSplitString( GetValueAt( ZCV.MAIN_INDEX, STR_KEY_PIRATE_MINIGAME_BAR_NORM, string.Empty), "," );
         for( int i = 0 ; i < splitFirst.Length ; ++i )
         {
-            playInfo.pirate_bar_norm.Add( float.Parse( splitFirst[i] ) );
+            playInfo.pirate_bar_norm.Add( float.Parse( splitFirst[i], System.Globalization.CultureInfo.InvariantCulture ) );
         }
 
         splitFirst = ZUtil.GetSplitString( GetValueAt( ZCV.MAIN_INDEX, STR_KEY_PIRATE_MINIGAME_BAR_MAST, string.Empty), "," );
         for( int i = 0 ; i < splitFirst.Length ; ++i )
         {
-            playInfo.pirate_bar_mast.Add( float.Parse( splitFirst[i] ) );
+            playInfo.pirate_bar_mast.Add( float.Parse( splitFirst[i], System.Globalization.CultureInfo.InvariantCulture ) );
         }
 
         splitFirst = ZUtil.GetSplitString( GetValueAt( ZCV.MAIN_INDEX, STR_KEY_PIRATE_MINIGAME_BAR_HELL, string.Empty), "," );
         for( int i = 0 ; i < splitFirst.Length ; ++i )
         {
-            playInfo.pirate_bar_hell.Add( float.Parse( splitFirst[i] ) );
+            playInfo.pirate_bar_hell.Add( float.Parse( splitFirst[i], System.Globalization.CultureInfo.InvariantCulture ) );
         }
 
         splitFirst = ZUtil.GetSplitString(GetValueAt(ZCV.MAIN_INDEX, STR_KEY_LOADING_TIP_VALUE, string.Empty), ",");
