@@ -322,7 +322,7 @@ public class PopupManager : ZBase
 	public void RemovePopup (GameObject popupGameObject)
 	{
 		// The depth of every remaining popup is rebuilt from its list position, so removing one
-		// from the middle closes the gap. Exit popups fall back to base depth here.
+		// from the middle closes the gap. Exit popups keep their fixed depth here.
 		bool isSuccess		= popupList.Remove(popupGameObject);
 		ZDebug.Assert(isSuccess);
 		// DestroyImmediate removes the object this frame, so a new popup opened right after gets a
@@ -340,6 +340,8 @@ public class PopupManager : ZBase
 			{
 				popup.SetZOrder(DEPTH_LOADING);
 			}
+			else if(popup.popupType == ePOPUP.EXIT)
+				popup.SetZOrder(DEPTH_EXIT);
 			else
 				popup.SetZOrder(i+1 + DEPTH_BASE);
 		}
