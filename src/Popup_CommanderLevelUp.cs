@@ -53,13 +53,14 @@ public class Popup_CommanderLevelUp : MonoBehaviour
 	public void Initialize ()
 	{
 		gameObject.SetActive(true);
-		// Listeners are added again on every Initialize, so reopening makes each click fire more
-		// than once.
+		// Listeners are removed before being added on every Initialize, so reopening keeps one
+		// handler per button.
 		btnList	= GetComponentsInChildren<UIButton>(true);
 		if(btnList != null)
 		{
 			for(int i=0 ; i < btnList.Length ; ++i)
 			{
+				UIEventListener.Get(btnList[i].gameObject).onClick	-= this.OnButtonClick;
 				UIEventListener.Get(btnList[i].gameObject).onClick	+= this.OnButtonClick;
 			}
 		}
