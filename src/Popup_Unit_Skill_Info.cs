@@ -443,6 +443,7 @@ public class Popup_Unit_Skill_Info : MonoBehaviour
 		skillLevel[(int)eSETNUMBER.PASSIVE].text		= mySquadInfo.squad.passiveLevel.ToString();
 		
 		// 액티브
+		activeSkillObj.gameObject.SetActive(true);
 		// 액티브 ActiveSkill_Button_Controller.STR_ACTIVE_ICON
 		string ActiveSkillStr = DataInfo.GetActiveSkillStr(mySquadInfo.activeSkillDataList[0].skillIndex);
 		// 이미지
