@@ -190,8 +190,8 @@ public class PrisonerListLayer : ZLayer {
 		{
 			for(int i = 0; i < btns.Length; i++)
 			{
-				// Adds the handler again each time a row is set up, so a reused row may end up
-				// with it attached more than once.
+				// Removes the handler before adding it, so a reused row keeps it attached only once.
+				UIEventListener.Get(btns[i].gameObject).onClick -= OnButtonClick_Item;
 				UIEventListener.Get(btns[i].gameObject).onClick += OnButtonClick_Item;
 			}
 		}
