@@ -119,6 +119,12 @@ public class ProgressBar : MonoBehaviour
 		ZaxisControl(0);
 	}
 
+	// A disable stops the trail tween's coroutine, so the flag is cleared for the next update to start it again.
+	void OnDisable()
+	{
+		hpbarTweenFlag = false;
+	}
+
 	public void Enable(bool enable)
 	{
 		gameObject.SetActive(enable);
