@@ -679,6 +679,7 @@ public class PvpDataManager : MyDataController<FightRecord>
         onCompleteSave = onComplete;
         Dictionary<string, string> saveData = new Dictionary<string, string>();
         saveData.Add(PrefString.PVP_DATA, myPvpMatchData.pvpData.ToString());
+        saveData.Add(PrefString.PVP_GRADE, myPvpMatchData.pvpData.grade.ToString());
 
         SetNetworkData(saveData);
     }
@@ -720,7 +721,7 @@ public class PvpDataManager : MyDataController<FightRecord>
             myPvpMatchData.pvpData.Parse(strValue);
         }
 
-        if (result.ContainsKey(PrefString.PVP_GRADE)) { strValue = ZUtil.TryGetString(PrefString.PVP_GRADE, result); }
+        strValue = result.ContainsKey(PrefString.PVP_GRADE) ? ZUtil.TryGetString(PrefString.PVP_GRADE, result) : null;
         if (!string.IsNullOrEmpty(strValue))
         {
             int value = 0;
@@ -731,20 +732,20 @@ public class PvpDataManager : MyDataController<FightRecord>
             }
         }
 
-        if (result.ContainsKey(PrefString.PVP_POINT)) { strValue = ZUtil.TryGetString(PrefString.PVP_POINT, result); }
+        strValue = result.ContainsKey(PrefString.PVP_POINT) ? ZUtil.TryGetString(PrefString.PVP_POINT, result) : null;
         if (!string.IsNullOrEmpty(strValue))
         {
             int.TryParse(strValue, out myPvpMatchData.pvpData.point);
         }
 
-        if (result.ContainsKey(PrefString.PVP_RECORD_ATTACK)) { strValue = ZUtil.TryGetString(PrefString.PVP_RECORD_ATTACK, result); }
+        strValue = result.ContainsKey(PrefString.PVP_RECORD_ATTACK) ? ZUtil.TryGetString(PrefString.PVP_RECORD_ATTACK, result) : null;
         if (!string.IsNullOrEmpty(strValue))
         {
             myPvpMatchData.attackRecord.Clear();
             FriendListController.ParseFightRecord(strValue, ref myPvpMatchData.attackRecord, false);
         }
 
-        if (result.ContainsKey(PrefString.PVP_RECORD_DEFENSE)) { strValue = ZUtil.TryGetString(PrefString.PVP_RECORD_DEFENSE, result); }
+        strValue = result.ContainsKey(PrefString.PVP_RECORD_DEFENSE) ? ZUtil.TryGetString(PrefString.PVP_RECORD_DEFENSE, result) : null;
         if (!string.IsNullOrEmpty(strValue))
         {
             ParsePvPDefense(strValue);
