@@ -96,6 +96,7 @@ public class PvpInfoParser : XmlParserExt
     private void OnParseDone(XmlParserExt parser)
     {
         myDataList.Clear();
+        weekReward.Clear();
 
         if (GetCount() > 0)
         {
