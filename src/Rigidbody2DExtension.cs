@@ -9,8 +9,8 @@ public static class Rigidbody2DExtension
 	                float explosionRadius) {
 		Vector3 dir = (body.transform.position - explosionPosition);
 		// The falloff is linear: 1 at the centre and 0 at the radius, so at distance 1 with radius
-		// 4 the factor is 0.75. Beyond the radius it turns negative and pulls the body inward.
-		float wearoff = 1 - (dir.magnitude / explosionRadius);
+		// 4 the factor is 0.75. Beyond the radius it stays at 0.
+		float wearoff = Mathf.Max(0f, 1 - (dir.magnitude / explosionRadius));
 		body.AddForce(dir.normalized * explosionForce * wearoff);
 	}
 
@@ -22,7 +22,7 @@ public static class Rigidbody2DExtension
 	        float upliftModifier) {
 		
 		var dir = (body.transform.position - explosionPosition);
-		float wearoff = 1 - (dir.magnitude / explosionRadius);
+		float wearoff = Mathf.Max(0f, 1 - (dir.magnitude / explosionRadius));
 		Vector3 baseForce = dir.normalized * explosionForce * wearoff;
 		body.AddForce(baseForce);
 		
