@@ -1083,6 +1083,7 @@ public class Squad : ZObject
                         case eCONDITION.ATTACK:
                             CancelInvoke("SetAttackTint");
                             SetDefaultColor(Color.white);
+                            SetColor(settingColor);
                             SetIncreaseDamage(0f);
                             break;
                         default:
