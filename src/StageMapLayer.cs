@@ -87,7 +87,10 @@ public class StageMapLayer : ZLayer
                     tempButtonStageIndex = ZCV.m.stageIndex + 1;
                     // The dialog targets the stage after the one just played; CheckNextState runs
                     // when the dialog closes.
-                    MSing.m.layerController.dialogManager.StartDialog(ZCV.m.gameData.GetSelectWorld(), ZCV.m.stageType, tempButtonStageIndex, ScriptParser.eSCRIPTLAYER.WORLDMAP, CheckNextState, true);
+                    if (MSing.m.layerController.dialogManager.StartDialog(ZCV.m.gameData.GetSelectWorld(), ZCV.m.stageType, tempButtonStageIndex, ScriptParser.eSCRIPTLAYER.WORLDMAP, CheckNextState, true) == false)
+                    {
+                        CheckNextState();
+                    }
                     MSing.m.dialogForceIgnore = true;
                 }
             }
@@ -494,7 +497,10 @@ public class StageMapLayer : ZLayer
                 {
                     ZCV.m.stageType = eSTAGETYPE.stage;
                     tempButtonStageIndex = ZCV.m.stageIndex + 1;
-                    MSing.m.layerController.dialogManager.StartDialog(ZCV.m.gameData.GetSelectWorld(), ZCV.m.stageType, tempButtonStageIndex, ScriptParser.eSCRIPTLAYER.WORLDMAP, CheckNextState, true);
+                    if (MSing.m.layerController.dialogManager.StartDialog(ZCV.m.gameData.GetSelectWorld(), ZCV.m.stageType, tempButtonStageIndex, ScriptParser.eSCRIPTLAYER.WORLDMAP, CheckNextState, true) == false)
+                    {
+                        CheckNextState();
+                    }
                     MSing.m.dialogForceIgnore = true;
                 }
             }
@@ -539,7 +545,10 @@ public class StageMapLayer : ZLayer
                 {
                     ZCV.m.stageType = eSTAGETYPE.stage;
                     tempButtonStageIndex = ZCV.m.stageIndex + 1;
-                    MSing.m.layerController.dialogManager.StartDialog(ZCV.m.gameData.GetSelectWorld(), ZCV.m.stageType, tempButtonStageIndex, ScriptParser.eSCRIPTLAYER.WORLDMAP, CheckNextState, true);
+                    if (MSing.m.layerController.dialogManager.StartDialog(ZCV.m.gameData.GetSelectWorld(), ZCV.m.stageType, tempButtonStageIndex, ScriptParser.eSCRIPTLAYER.WORLDMAP, CheckNextState, true) == false)
+                    {
+                        CheckNextState();
+                    }
                     MSing.m.dialogForceIgnore = true;
                 }
             }
@@ -560,7 +569,10 @@ public class StageMapLayer : ZLayer
                 {
                     ZCV.m.stageType = eSTAGETYPE.stage;
                     tempButtonStageIndex = ZCV.m.stageIndex + 1;
-                    MSing.m.layerController.dialogManager.StartDialog(ZCV.m.gameData.GetSelectWorld(), ZCV.m.stageType, tempButtonStageIndex, ScriptParser.eSCRIPTLAYER.WORLDMAP, CheckNextState, true);
+                    if (MSing.m.layerController.dialogManager.StartDialog(ZCV.m.gameData.GetSelectWorld(), ZCV.m.stageType, tempButtonStageIndex, ScriptParser.eSCRIPTLAYER.WORLDMAP, CheckNextState, true) == false)
+                    {
+                        CheckNextState();
+                    }
                     MSing.m.dialogForceIgnore = true;
                 }
             }
