@@ -126,6 +126,7 @@ public class TimeController : MonoBehaviour
         int resultSecond = -1;
 
         int baseSecond = (int)GetStandardTime_Type(timeType, second).TotalSeconds;
+        resultSecond = baseSecond;
         
         return resultSecond;
     }
