@@ -310,7 +310,10 @@ public class TouchControl : MonoBehaviour
                                     bool isReady = false;
 
                                     if( this.clickSquad == null)
+                                    {
+                                    	this.touchFlag = false;
                                     	return;
+                                    }
                                     
                                     if( this.clickSquad.squad.squadType == eSQUADTYPE.CLERIC || this.clickSquad.squad.squadType == eSQUADTYPE.HUNTER)
                                     	GS.m.soundManager.PlayEffectByType(SOUNDTYPE.DROPSQUAD_FEMALE);

@@ -181,11 +181,13 @@ public class BattleTests : IDisposable
 	public void ASquadDraggedBeforeGoStartsWhereItWasDroppedAndTheSaveKeepsThePlace()
 	{
 		// The squire stands at (-11.2, 1.5), seen at (284, 510); it is dropped at (804, 260), the field's (-6, -1). The
-		// pawn, from (-11.2, 0), is dropped past the band's corner and kept at (-4.5, 1.5).
+		// pawn, from (-11.2, 0), is dropped past the band's corner and kept at (-4.5, 1.5). A tap on the squire first
+		// moves nothing, and the pawn's drag then moves the pawn.
 		Menu.Open();
 		StartBattle(0);
-		Menu.Do("drag 284 510 804 260");
+		Menu.Do("touch 284 510");
 		Menu.Do("drag 284 360 1000 600");
+		Menu.Do("drag 284 510 804 260");
 		Menu.Do("tap Button_go");
 		Menu.Restart();
 		int set = ZCV.m.squadData.GetBattleSet();
