@@ -1861,7 +1861,7 @@ public class TutorialManager : ZItem {
                     } else if (idleState) {
                         idleState = false;
 
-                        while (MSing.m.inventoryLayer.popup_UpgradeFinished.gameObject == null && !MSing.m.inventoryLayer.popup_UpgradeFinished.gameObject.activeInHierarchy) {
+                        while (MSing.m.inventoryLayer.popup_UpgradeFinished == null || !MSing.m.inventoryLayer.popup_UpgradeFinished.gameObject.activeInHierarchy) {
                             yield return new WaitForEndOfFrame();
                         }
 
