@@ -561,6 +561,7 @@ public class Unit : ZObject
                 Debug.Log("to : " + to);
             }
             Debug.Log("!pathSeeker.IsDone()");
+            isPathFollowWait = false;
             return;
         }
 
@@ -593,6 +594,7 @@ public class Unit : ZObject
         }
 
         foundFirstPath = true;
+        isPathFollowWait = false;
     }
 
     MoveIgnoreDelegate moveIgnoreCallback = null;
@@ -684,9 +686,8 @@ public class Unit : ZObject
     {
         base.Spawn(position, spawnType, param);
         
-        // initLocalPosition is offset again on every Spawn, so it has to be back at the centre
-        // before each spawn or the offsets add up.
-        initLocalPosition = GetInitPosition(myIndex, initLocalPosition);
+        // initLocalPosition is rebuilt from the centre on every Spawn, so the offsets never add up.
+        initLocalPosition = GetInitPosition(myIndex, Vector3.zero);
         thisTransform.localPosition = initLocalPosition;
         
         if (param != null)
@@ -982,6 +983,8 @@ public class Unit : ZObject
                 if (!findEnemyAI)
                 {
                     Vector3 to = new Vector3(GS.m.zCamera.aspectFindLimitSize.x, GetPosition().y, 0f);
+                    if (IamEnemy())
+                        to.x = -GS.m.zCamera.aspectFindLimitSize.x;
                     FindPath(to);
                 }
 
@@ -1441,7 +1444,7 @@ public class Unit : ZObject
             if (distance > ATTACKABLE_UNIT_DISTANCE)
             {
                 // A path request is made only when there is no path; isPathFollowWait stays set
-                // until OnPathComplete succeeds, so no second request is sent meanwhile. When the
+                // until OnPathComplete runs or the request is dropped, so no second request is sent meanwhile. When the
                 // path runs out it is cleared, so the next frame asks for a new one.
                 if (isPathFollowWait == false && path == null)
                 {
@@ -1660,8 +1663,8 @@ public class Unit : ZObject
     /// <summary>
     /// Bush ambush: the squad turns invincible for 5 s, moves at approach speed to the hide spot,
     /// and checks at the configured interval for an enemy in range. When one is found it gets the
-    /// ATTACK condition and charges at double approach speed. Either way it then returns to MOVE,
-    /// restores the speed, and goes back to enemy search.
+    /// ATTACK condition and charges at double approach speed. Either way, once any charge ends, it
+    /// returns to MOVE, restores the speed, and goes back to enemy search.
     /// </summary>
     private IEnumerator Obstacle_Bush(ObstacleBush obstacleObj)
     {
@@ -1711,12 +1714,16 @@ public class Unit : ZObject
 
         }
 
+		mySquad.RemoveCondition(eCONDITION.INVINCIBLE);
+        obstacleObj.RemoveActivate(GetLeader());
+
+        while (foundTarget && IsAlive() && state == eSTATE.ATTACK)
+            yield return null;
+
         if (IsAlive())
             state = eSTATE.MOVE;
 
         SetObstacleActivated(obstacle, false);
-		mySquad.RemoveCondition(eCONDITION.INVINCIBLE);
-        obstacleObj.RemoveActivate(GetLeader());
         currentSpeed = savedCurrentSpeed;
 
         Debug.LogWarning("Obstacle_Bush END: " + timeCount);
