@@ -13,6 +13,7 @@ public class Unit_C4_BISHOP_FX_deprecated : MonoBehaviour
     Unit[] streamHPClone;
     int streamPosCloneIndex;
     float[] addHP;
+    bool hopInProgress;
 
     public void StartFX(Vector3 startPos, List<Vector3> unitPos, List<Unit> unitHP, List<float> _addHP)
     {
@@ -32,6 +33,10 @@ public class Unit_C4_BISHOP_FX_deprecated : MonoBehaviour
 
     private void FxInit()
     {
+        // Wait until the current hop has finished before starting the next one.
+        if (hopInProgress)
+            return;
+
         // After the last hop the object destroys itself, which also stops the repeating invoke.
         if (streamPosCloneIndex >= streamPosClone.Length)
         {
@@ -50,6 +55,7 @@ public class Unit_C4_BISHOP_FX_deprecated : MonoBehaviour
     IEnumerator MoveToPosition(Vector3 from, Vector3 to, float timeToMove)
     {
         float time = 0f;
+        hopInProgress = true;
 
         while (time < 1f)
         {
@@ -68,5 +74,7 @@ public class Unit_C4_BISHOP_FX_deprecated : MonoBehaviour
 
         if (streamPosCloneIndex < streamPosClone.Length)
             streamPosCloneIndex++;
+
+        hopInProgress = false;
     }
 }
