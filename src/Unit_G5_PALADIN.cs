@@ -93,7 +93,7 @@ public class Unit_G5_PALADIN : Unit_G1_SQUIRE
 		mySquad.SetCondition(mySquad.mySquadInfo.activeSkillDataList[ZCV.MAIN_INDEX].condition, mySquad.mySquadInfo.activeSkillDataList[ZCV.ACTIVEDATA_INDEX].sec, 0, eSQUAD.MAX);
 		if(_targetAllyList.Count>0) {
 			for(int _Index=0; _Index<_targetAllyList.Count; _Index++) {
-				_targetAllyList[_Index].mySquad.SetCondition(mySquad.mySquadInfo.activeSkillDataList[ZCV.ACTIVEDATA_INDEX].condition, mySquad.mySquadInfo.activeSkillDataList[ZCV.ACTIVEDATA_INDEX].value, 0, eSQUAD.G5_PALADIN);
+				_targetAllyList[_Index].mySquad.SetCondition(mySquad.mySquadInfo.activeSkillDataList[ZCV.ACTIVEDATA_INDEX].condition, mySquad.mySquadInfo.activeSkillDataList[ZCV.ACTIVEDATA_INDEX].sec, mySquad.mySquadInfo.activeSkillDataList[ZCV.ACTIVEDATA_INDEX].value, eSQUAD.G5_PALADIN);
 				_actionSquad.Add(_targetAllyList[_Index].mySquad);
 			}
 		}
