@@ -59,9 +59,9 @@ public class Unit_W3_GLADIATOR : Unit_W1_PAWN
         {
             for (int i = 0; i < activeTargets.Count; i++)
             {
-                // A dead target ends the whole sequence, so later targets are skipped.
+                // A dead target is passed over, so later targets are still struck.
                 if (activeTargets[i].IsAlive() == false)
-                    break;
+                    continue;
 
                 activeTargets[i].AddHP(-mySquad.squadInfo.GetTotalPercentDamage(mySquad.mySquadInfo.activeSkillDataList[ZCV.ACTIVEDATA_INDEX].value), isLeader, true, LabelManager.eFONTCOLOR.SKILLDAMAGE);
 
