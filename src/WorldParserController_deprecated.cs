@@ -197,13 +197,14 @@ public class WorldParserController_deprecated : ZBase
 	}
 
 	/// <summary>
-	/// ParseStageFile registers the parser in the dictionary synchronously, so the lookup in the
-	/// loop never misses.
+	/// ParseStageFile registers the parser in the dictionary synchronously, so the lookup right
+	/// after it never misses. The loop stops if ReloadWorld destroys the parser meanwhile.
 	/// </summary>
 	IEnumerator ParseAndCheck(string strStage)
 	{
 		ParseStageFile(strStage);
-		while(chaterParserDict[strStage].IsReady() == false)
+		ChapterParser_Deprecated chapterParser = chaterParserDict[strStage];
+		while(chapterParser != null && chapterParser.IsReady() == false)
 		{
 			yield return null;
 		}
