@@ -518,8 +518,8 @@ public class XmlManager : MonoBehaviour
 	/// </summary>
 	IEnumerator ReadyCheck()
 	{
-		bool allReady = true;
-		while(allReady == true)
+		bool allReady = false;
+		while(allReady == false)
 		{
 			allReady = true;
 			for(int i = 0; i < xmlDataList.Count; ++i)
@@ -564,6 +564,9 @@ public class XmlManager : MonoBehaviour
 				}
 				yield return new WaitForEndOfFrame();
 			}
+
+			if(allReady == false)
+				yield return new WaitForEndOfFrame();
 		}
 		isReady = true;
 	}
