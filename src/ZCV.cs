@@ -300,6 +300,8 @@ public class ZCV : ZBase
 		{
 			if( firstHandleLog == false )
 			{
+				// Set before reporting, so later exceptions never start a second report.
+				firstHandleLog = true;
 				output = "Oh My God T_T : " + logString + " *[TYPE]* " + type.ToString() + " 개발자를 살려주세요 ㅠㅠ.." ;
 				stack  = stackTrace;
 
@@ -314,21 +316,22 @@ public class ZCV : ZBase
 						MSing.m.popupManager.AddLoading();
 					else if(Application.loadedLevelName.Contains(GetSceneStr(eSCENE.GAME)))
 						GS.m.popupManager.AddLoading();
-					logger.EndGame(null);
+					if(logger != null)
+					{
+						logger.EndGame(null);
 
-					// Needs m.gameData, which is created during the FIRSTTIME_DATA stage.
-					logString = logString + " GetTutorialState() : " + m.gameData.GetTutorialState().ToString();
-					logger.LogCrash(logString, stackTrace,	
-						(result) =>
-						{
-							eNETCODE code	= (eNETCODE)ZUtil.TryGetInt("code", result, -1);
-							System.Diagnostics.Process.GetCurrentProcess().Kill();
-						}
-					);
+						// Needs m.gameData, which is created during the FIRSTTIME_DATA stage.
+						if(m.gameData != null)
+							logString = logString + " GetTutorialState() : " + m.gameData.GetTutorialState().ToString();
+						logger.LogCrash(logString, stackTrace,	
+							(result) =>
+							{
+								eNETCODE code	= (eNETCODE)ZUtil.TryGetInt("code", result, -1);
+								System.Diagnostics.Process.GetCurrentProcess().Kill();
+							}
+						);
+					}
 				}
-
-				// Set after reporting, so later exceptions never start a second report.
-				firstHandleLog = true;
 			}
 		}
 	}
