@@ -57,8 +57,8 @@ public class ZFileLoader : MonoBehaviour {
 	}
 
     /// <summary>
-    /// These builders are shared, so each coroutine reads them only up to its first yield; the URL
-    /// is rebuilt into a string only after that yield.
+    /// These builders are shared, so each coroutine reads them only up to its first yield; the paths
+    /// are copied into strings before that yield.
     /// </summary>
     StringBuilder strFullFilename = new StringBuilder();
     StringBuilder strLocalfile = new StringBuilder();
@@ -82,18 +82,20 @@ public class ZFileLoader : MonoBehaviour {
         strUrlFile.Append(GameInfo.STR_CDN_URL);
         strUrlFile.Append(strFullFilename);
 
-        WWW www = new WWW("file:///" + strLocalfile.ToString());
+        string localFile = strLocalfile.ToString();
+        string urlFile = strUrlFile.ToString();
+        WWW www = new WWW("file:///" + localFile);
         yield return www;
 
         // A load error or a zero-length file both count as a cache miss.
         if(!string.IsNullOrEmpty(www.error) || www.bytes.Length == 0) {
             www.Dispose();
             www = null;
-            www = new WWW(strUrlFile.ToString());
+            www = new WWW(urlFile);
             yield return www;
             
             if(!string.IsNullOrEmpty(www.error) || www.bytes.Length == 0) {
-		        Debug.Log(strUrlFile.ToString() + " load url file error: " + www.error);
+		        Debug.Log(urlFile + " load url file error: " + www.error);
                 www.Dispose();
                 www = null;
 
@@ -102,11 +104,11 @@ public class ZFileLoader : MonoBehaviour {
 				yield break;
 		    }
 
-			File.WriteAllBytes(strLocalfile.ToString(), www.bytes);
-			Debug.Log("Loader saved url file to: " + strLocalfile.ToString());
+			File.WriteAllBytes(localFile, www.bytes);
+			Debug.Log("Loader saved url file to: " + localFile);
 		}
 		else {
-			Debug.Log("Loaded Local cache file: " + strLocalfile.ToString());
+			Debug.Log("Loaded Local cache file: " + localFile);
 		}
 
         if(onComplete != null) {
