@@ -370,7 +370,7 @@ public class ZNetData : ZNetHandler
 	{
 		eNETDATA       reqType = eNETDATA.LINK_DISCONNECT_OTHER;
 		string         strRoute = reqType.ToString();
-		RequestData(strRoute, null, null, false);
+		RequestData(strRoute, callback, null, false);
 	}
 
 	/// <summary>
