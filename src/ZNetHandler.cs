@@ -50,6 +50,9 @@ public class ZNetHandler : MonoBehaviour {
 		// "data.dataHandler.GETTIME".
 		strRouter.Append(strRoute);
 
+		if (zNetwork == null)
+			return;
+
 		JsonObject reqJson = new JsonObject();
 		reqJson.Add("rid", zNetwork.GetChannel());
 		if(useOriginUDID)
