@@ -155,12 +155,13 @@ public class ZObjectManager : ZObjectManagerBase
     {
         base.KillAll();
         {
-            // KillAll leaves _liveObjectCount unchanged.
+            // KillAll resets _liveObjectCount to zero.
             for (int i = 0; i < _objectList.Count; ++i) {
                 if (_objectList[i].IsAlive()) {
                     _objectList[i].KillObject();
                 }
             }
+            _liveObjectCount = 0;
         }
     }
 
@@ -169,9 +170,8 @@ public class ZObjectManager : ZObjectManagerBase
         base.KillObject(oneObject);
 
         if (oneObject.state != ZObjectBase.eSTATE.DEAD) {
-            // The kill only happens while the live count is above zero, even though this path does
-            // not lower it.
-            if (_liveObjectCount > 0) {
+            // The kill happens while the live count is not negative; this path does not lower it.
+            if (_liveObjectCount >= 0) {
                 oneObject.KillObject();
             } else {
                 Debug.LogWarning(gameObject + " _liveObjectCount < 0");
@@ -220,9 +220,13 @@ public class ZObjectManager : ZObjectManagerBase
 
     protected override void CheckMakeCount(int count)
     {
-        // Free slots are estimated as total minus live; with 10 objects and 7 live, a request for
-        // 5 makes 2 more.
-        int diffCount = _objectList.Count - _liveObjectCount;
+        // Free slots are the DEAD objects; with 3 DEAD objects, a request for 5 makes 2 more.
+        int diffCount = 0;
+        for (int i = 0; i < _objectList.Count; ++i) {
+            if (_objectList[i].state == ZObjectBase.eSTATE.DEAD) {
+                ++diffCount;
+            }
+        }
 
         if (count > diffCount) {
             int makeCount = count - diffCount;
