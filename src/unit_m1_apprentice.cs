@@ -38,9 +38,9 @@ public class Unit_M1_APPRENTICE : Unit
 				// skips the case where the same leader comes up twice in a row.
 				if (target != leader && leader.IsAlive() && !leader.GetCondition(eCONDITION.STEALTH) && !leader.GetCondition(eCONDITION.DEFLECT) && !leader.GetCondition(eCONDITION.INVINCIBLE))
 				{
-					// The HP read here is this unit's own leader's, not the candidate's, so every
-					// candidate gets the same value and the first valid one wins.
-					float hp = unitLeader.GetHP();
+					// The HP read here is the candidate's own, so the candidate with the highest
+					// HP wins.
+					float hp = leader.GetHP();
 					if (hp > maxHP)
 					{
 						maxHP = hp;
