@@ -77,7 +77,7 @@ public class ZUtil : MonoBehaviour
         for(int i = 0; i < strSplit.Length; ++i)
         {
             // Entries that fail to parse stay 0.
-            float.TryParse(strSplit[i], out floatSplit[i]);
+            float.TryParse(strSplit[i], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out floatSplit[i]);
         }
         
         return floatSplit;
