@@ -55,6 +55,9 @@ public class ZNetChat : ZNetHandler
     }
 
     public void SendChat(string strMsg, Action<JsonObject> callback) {
+        if (zNetwork == null)
+            return;
+
         Dictionary<string, string> jsonData = new Dictionary<string, string>();
         jsonData["content"] = strMsg;
         jsonData["from"] = zNetwork.GetUDID();
