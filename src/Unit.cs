@@ -90,7 +90,7 @@ public class Unit : ZObject
     private bool beforeDieFlag = false;
 
     public int skillfxBuffZ = 0;
-    private float zzzPercent = 1f;
+    private float formationStretch = 1f;
 	
 	private GameObject ghostAnim = null;
 	private GameObject ghostPosition = null;
@@ -642,7 +642,7 @@ public class Unit : ZObject
                 currentSpeed = Random.Range(moveSpeed - AKWARD_SPEED_GAP, moveSpeed + AKWARD_SPEED_GAP);
                 unitGap = Random.Range(baseUnitSpeed - AKWARD_SPEED_GAP, baseUnitSpeed + AKWARD_SPEED_GAP);
 
-                zzzPercent = Random.Range(1f, 1.5f);
+                formationStretch = Random.Range(1f, 1.5f);
             }
 
             yield return new WaitForSeconds(AKWARD_WALKER_TIME);
@@ -924,7 +924,7 @@ public class Unit : ZObject
     {
         // Followers aim at their stretched formation slot around the leader. When they do not turn
         // freely they copy the leader's facing.
-        Vector3 to = GetLeaderPosition() + (initLocalPosition * zzzPercent);
+        Vector3 to = GetLeaderPosition() + (initLocalPosition * formationStretch);
         MoveTowards(thisTransform.position, to, currentSpeed, isChangeDirection);
     }
 
