@@ -54,25 +54,25 @@ public class MySquadController : MonoBehaviour
         if (itemCount >= maxCount)
             return;
 
-        MySquadItem asdf = go.GetComponent<MySquadItem>();
-        asdf.gameObject.SetActive(true);
+        MySquadItem squadItem = go.GetComponent<MySquadItem>();
+        squadItem.gameObject.SetActive(true);
 
         if (!MSing.m.isViewMode)
-            asdf.SetData(realIndex, ZCV.m.squadData.GetMySquadInfo(realIndex));
+            squadItem.SetData(realIndex, ZCV.m.squadData.GetMySquadInfo(realIndex));
         else
-            asdf.SetData(realIndex, MSing.m.friendData.squadList[realIndex]);
+            squadItem.SetData(realIndex, MSing.m.friendData.squadList[realIndex]);
 
         if (MSing.m.isPVPMode) {
             if (!MSing.m.isViewMode)
-                asdf.SetSelect(ZCV.m.squadData.GetPvPSelect(realIndex));
+                squadItem.SetSelect(ZCV.m.squadData.GetPvPSelect(realIndex));
             else
-                asdf.SetSelect(MSing.m.friendData.squadList[realIndex].isPVPBattleSetSelected[MSing.m.viewModeSet]);
+                squadItem.SetSelect(MSing.m.friendData.squadList[realIndex].isPVPBattleSetSelected[MSing.m.viewModeSet]);
         }
         else {
-            asdf.SetSelect(ZCV.m.squadData.GetSelect(realIndex));
+            squadItem.SetSelect(ZCV.m.squadData.GetSelect(realIndex));
         }
 
-        asdf.Refresh_ItemSlot();
+        squadItem.Refresh_ItemSlot();
     }
 	/// <summary>
 	/// isReady stays false until ReloadFinal completes.
