@@ -156,7 +156,7 @@ public class PVPLayer : ZLayer {
 
 		for( int i = 0; i < (int)eTOPBUTTON.MAX ; i ++)
 		{
-			UISprite iPance = topButton[ i ].GetComponent<UISprite>();
+			UISprite topButtonSprite = topButton[ i ].GetComponent<UISprite>();
 			string spriteName = string.Empty;
 			
 			if( i == (int)button )
@@ -168,7 +168,7 @@ public class PVPLayer : ZLayer {
 				spriteName = STR_BUTTON_SPRITE[i] + "Nor";
 			}
 			
-			iPance.spriteName = spriteName;
+			topButtonSprite.spriteName = spriteName;
 			// normalSprite is set too so the hover and press states do not return to the old
 			// sprite.
 			topButton[ i ].normalSprite = spriteName;

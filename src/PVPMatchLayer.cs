@@ -67,11 +67,11 @@ public class PVPMatchLayer : ZLayer {
 			// Refresh Purchase
 			string key = refreshType.ToString();
 
-			StringBuilder iPance = new StringBuilder();
-			iPance.Length =0;
+			StringBuilder refreshMessage = new StringBuilder();
+			refreshMessage.Length =0;
 			// The format takes the price as {0} and the localized currency name as {1}.
-			iPance.AppendFormat( Localization.Get("PVP_REFRESH"), refreshPrice, Localization.Get(key)) ;
-			MSing.m.popupManager.AddPopupButton( PopupManager.BUTTON.NO_YES, iPance.ToString(), PopupCloseDelegate_Refresh);
+			refreshMessage.AppendFormat( Localization.Get("PVP_REFRESH"), refreshPrice, Localization.Get(key)) ;
+			MSing.m.popupManager.AddPopupButton( PopupManager.BUTTON.NO_YES, refreshMessage.ToString(), PopupCloseDelegate_Refresh);
 		}
 	}
 
