@@ -53,7 +53,7 @@ public class ZFileLoader : MonoBehaviour {
         }
 
 		// Starting the coroutine by name means it can also be stopped by that name.
-		StartCoroutine("LoadFileZZZZZ", (object)strFilename);
+		StartCoroutine("LoadFileRoutine", (object)strFilename);
 	}
 
     /// <summary>
@@ -64,7 +64,7 @@ public class ZFileLoader : MonoBehaviour {
     StringBuilder strLocalfile = new StringBuilder();
     StringBuilder strUrlFile = new StringBuilder();
 
-	IEnumerator LoadFileZZZZZ(string strFilename) {
+	IEnumerator LoadFileRoutine(string strFilename) {
         OnCompelteLoadDelegate onComplete;
         loaderDict.TryGetValue(strFilename, out onComplete);
 
