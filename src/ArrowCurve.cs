@@ -20,9 +20,9 @@ public class ArrowCurve : LongShot
 		// Flips the sprite horizontally when the target is to the right.
 		if(startPos.x - targetObject.x < 0)
 		{
-			Vector3 temp_ant_ScaleV3 = thisTransform.localScale;
-			temp_ant_ScaleV3.x = Mathf.Abs(temp_ant_ScaleV3.x)* -1;
-			thisTransform.localScale = temp_ant_ScaleV3;
+			Vector3 flippedScale = thisTransform.localScale;
+			flippedScale.x = Mathf.Abs(flippedScale.x)* -1;
+			thisTransform.localScale = flippedScale;
 		}
 		float time_ = 0;
 		// Distance times 5 only selects a bracket: a distance of 2.5 gives 12.5, so the flight

@@ -36,9 +36,9 @@ public class BombBoss : LongShot
 			
 		if(startPos.x - targetObject.x < 0)
 		{
-			Vector3 temp_ant_ScaleV3 = thisTransform.localScale;
-			temp_ant_ScaleV3.x = Mathf.Abs(temp_ant_ScaleV3.x)* -1;
-			thisTransform.localScale = temp_ant_ScaleV3;
+			Vector3 flippedScale = thisTransform.localScale;
+			flippedScale.x = Mathf.Abs(flippedScale.x)* -1;
+			thisTransform.localScale = flippedScale;
 		}
 		float time_ = 0;
 		time_ = Mathf.Abs(Vector3.Distance(tempVector[0],tempVector[2])) * 5;
