@@ -1096,88 +1096,88 @@ public class MySquadData : ZDataManagerBase
             MySquadInfo mySquadInfo = mySquadList[i];
             SquadInfo squadInfo = mySquadInfo.squad;
             SimpleJSON.JSONClass tempClass = new SimpleJSON.JSONClass();
-            SimpleJSON.JSONArray tmpArray1 = new SimpleJSON.JSONArray();
+            SimpleJSON.JSONArray battleSetArray = new SimpleJSON.JSONArray();
 
             for (int j = 0; j < mySquadInfo.isBattleSetSelected.Length; j++)
             {
-                tmpArray1.Add(mySquadInfo.isBattleSetSelected[j].ToString());
+                battleSetArray.Add(mySquadInfo.isBattleSetSelected[j].ToString());
             }
 
-            tempClass[StaticString.STR_DATA_SET] = tmpArray1;
+            tempClass[StaticString.STR_DATA_SET] = battleSetArray;
 
-            SimpleJSON.JSONArray tmpArray2 = new SimpleJSON.JSONArray();
+            SimpleJSON.JSONArray pvpBattleSetArray = new SimpleJSON.JSONArray();
 
             for (int j = 0; j < mySquadInfo.isPVPBattleSetSelected.Length; j++)
             {
-                tmpArray2.Add(mySquadInfo.isPVPBattleSetSelected[j].ToString());
+                pvpBattleSetArray.Add(mySquadInfo.isPVPBattleSetSelected[j].ToString());
             }
 
-            tempClass[StaticString.STR_DATA_PVP_SET] = tmpArray2;
+            tempClass[StaticString.STR_DATA_PVP_SET] = pvpBattleSetArray;
 
-            SimpleJSON.JSONArray tmpArray3 = new SimpleJSON.JSONArray();
+            SimpleJSON.JSONArray battleSetPositionArray = new SimpleJSON.JSONArray();
 
             for (int j = 0; j < mySquadInfo.battleSetVector.Length; j++)
             {
                 // Positions are stored as Vector2, so z is dropped. On load it comes back from the
                 // bracketed text.
                 Vector2 tmpVector = (Vector2)mySquadInfo.battleSetVector[j];
-                tmpArray3.Add(tmpVector.ToString());
+                battleSetPositionArray.Add(tmpVector.ToString());
             }
 
-            tempClass[StaticString.STR_DATA_POSITION] = tmpArray3;
+            tempClass[StaticString.STR_DATA_POSITION] = battleSetPositionArray;
 
-            SimpleJSON.JSONArray tmpArray4 = new SimpleJSON.JSONArray();
+            SimpleJSON.JSONArray pvpPositionArray = new SimpleJSON.JSONArray();
 
             for (int j = 0; j < mySquadInfo.pvpSetVector.Length; j++)
             {
                 Vector2 tmpVector = (Vector2)mySquadInfo.pvpSetVector[j];
-                tmpArray4.Add(tmpVector.ToString());
+                pvpPositionArray.Add(tmpVector.ToString());
             }
 
-            tempClass[StaticString.STR_DATA_PVP_POSITION] = tmpArray4;
+            tempClass[StaticString.STR_DATA_PVP_POSITION] = pvpPositionArray;
 
-            SimpleJSON.JSONArray tmpArray5 = new SimpleJSON.JSONArray();
+            SimpleJSON.JSONArray squadStatsArray = new SimpleJSON.JSONArray();
 
-            tmpArray5.Add(squadInfo.tech.ToString());
-            tmpArray5.Add(squadInfo.speed.ToString());
-            tmpArray5.Add(squadInfo.range.ToString());
-            tmpArray5.Add(squadInfo.star.ToString());
-            tmpArray5.Add(squadInfo.level.ToString());
-            tmpArray5.Add(squadInfo.squad.ToString());
-            tmpArray5.Add(squadInfo.exp.ToString());
-            tmpArray5.Add(squadInfo.passiveLevel.ToString());
+            squadStatsArray.Add(squadInfo.tech.ToString());
+            squadStatsArray.Add(squadInfo.speed.ToString());
+            squadStatsArray.Add(squadInfo.range.ToString());
+            squadStatsArray.Add(squadInfo.star.ToString());
+            squadStatsArray.Add(squadInfo.level.ToString());
+            squadStatsArray.Add(squadInfo.squad.ToString());
+            squadStatsArray.Add(squadInfo.exp.ToString());
+            squadStatsArray.Add(squadInfo.passiveLevel.ToString());
             // The three hero fields are written only when amIHero is set, and they go at positions
             // 8 to 10 to match ParseData.
             if (amIHero)
             {
-                tmpArray5.Add(((eHEROPREFAB)squadInfo.prefabIndex).ToString());
-                tmpArray5.Add(squadInfo.heroCooltime.ToString());
-                tmpArray5.Add(squadInfo.heroMainSelected.ToString());
+                squadStatsArray.Add(((eHEROPREFAB)squadInfo.prefabIndex).ToString());
+                squadStatsArray.Add(squadInfo.heroCooltime.ToString());
+                squadStatsArray.Add(squadInfo.heroMainSelected.ToString());
             }
             else
             {
-                tmpArray5.Add(((eUNITPREFAB)squadInfo.prefabIndex).ToString());
+                squadStatsArray.Add(((eUNITPREFAB)squadInfo.prefabIndex).ToString());
             }
 
-            tempClass[StaticString.STR_DATA_SQUAD] = tmpArray5;
+            tempClass[StaticString.STR_DATA_SQUAD] = squadStatsArray;
 
-            SimpleJSON.JSONArray tmpArray6 = new SimpleJSON.JSONArray();
+            SimpleJSON.JSONArray activeLevelArray = new SimpleJSON.JSONArray();
 
             for (int j = 0; j < squadInfo.activeList.Count; j++)
             {
-                tmpArray6.Add(squadInfo.activeList[j].level.ToString());
+                activeLevelArray.Add(squadInfo.activeList[j].level.ToString());
             }
 
-            tempClass[StaticString.STR_KEY_ACTIVE] = tmpArray6;
+            tempClass[StaticString.STR_KEY_ACTIVE] = activeLevelArray;
 
-            SimpleJSON.JSONArray tmpArray7 = new SimpleJSON.JSONArray();
+            SimpleJSON.JSONArray addonArray = new SimpleJSON.JSONArray();
 
             for (int j = 0; j < squadInfo.addonList.Length; j++)
             {
-                tmpArray7.Add(squadInfo.addonList[j].ToString());
+                addonArray.Add(squadInfo.addonList[j].ToString());
             }
 
-            tempClass[StaticString.STR_DATA_ADDON] = tmpArray7;
+            tempClass[StaticString.STR_DATA_ADDON] = addonArray;
 
             tempClass[StaticString.STR_DATA_INFO] = mySquadInfo.index.ToString();
 
