@@ -85,14 +85,14 @@ public class GameLayer : ZLayer
 		}
 		else
 		{
-			bool bool10x = false;
-			bool.TryParse(PlayerPrefs.GetString(PrefString.SPEED_10X), out bool10x);
+			bool isSpeed10xOn = false;
+			bool.TryParse(PlayerPrefs.GetString(PrefString.SPEED_10X), out isSpeed10xOn);
 	
-			bool boolAA = false;
-			bool.TryParse(PlayerPrefs.GetString(PrefString.AUTO_SKILL), out boolAA);
+			bool isAutoSkillOn = false;
+			bool.TryParse(PlayerPrefs.GetString(PrefString.AUTO_SKILL), out isAutoSkillOn);
 			
-			Set10x(bool10x);
-			SetAutoActiveSkill(boolAA);
+			Set10x(isSpeed10xOn);
+			SetAutoActiveSkill(isAutoSkillOn);
 		}
 		
 		// Position is captured here so RebirthReset can return the camera after the intro
