@@ -238,16 +238,16 @@ public class TouchControl : MonoBehaviour
 		                    Vector2 pTouch1 = touch1.position - touch1.deltaPosition;
 		                    Vector2 pTouch2 = touch2.position - touch2.deltaPosition;
 
-		                    float pMouDis = (pTouch1 - pTouch2).magnitude;
-		                    float tMouDis = (touch1.position - touch2.position).magnitude;
+		                    float prevPinchDistance = (pTouch1 - pTouch2).magnitude;
+		                    float pinchDistance = (touch1.position - touch2.position).magnitude;
 
 		                    // Positive when the fingers move together, which grows the
 		                    // orthographic size and zooms out; the result is clamped to [2.5,
 		                    // 3.6].
-		                    float delteMouDis = pMouDis - tMouDis;
+		                    float pinchDelta = prevPinchDistance - pinchDistance;
 
 		                    float cameraSize = this.mainCamera.orthographicSize;
-		                    cameraSize = cameraSize + delteMouDis * 1.0f;
+		                    cameraSize = cameraSize + pinchDelta * 1.0f;
 		                    cameraSize = Mathf.Max(cameraSize, MINSCALE);
 		                    cameraSize = Mathf.Min(cameraSize, DEFAULT_CAMSIZE);
 							
