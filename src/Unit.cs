@@ -1290,7 +1290,7 @@ public class Unit : ZObject
                 SetDirectionToLeft(false);
             }
 
-            float myHPsquad = mySquad.attackSquad.GetHP();
+            float targetSquadHP = mySquad.attackSquad.GetHP();
 			
 			if (mySquad.GetCondition(eCONDITION.BLIND))
 			{
@@ -1298,7 +1298,7 @@ public class Unit : ZObject
                 {
                     damage = mySquad.GetUnitDamage();
                     if (DataInfo.IsShortRangeAttack(mySquad.squadInfo.squadType))
-                        myHPsquad = mySquad.attackSquad.AddHP(-(mySquad.GetUnitDamage()), isLeader);
+                        targetSquadHP = mySquad.attackSquad.AddHP(-(mySquad.GetUnitDamage()), isLeader);
                 }
                 else
                 {
@@ -1310,18 +1310,18 @@ public class Unit : ZObject
 				// 버프 들어갔음. 근데 버프가 보이는건 리더만.
 				damage = mySquad.GetUnitDamage();
 				if (DataInfo.IsShortRangeAttack(mySquad.squadInfo.squadType))
-					myHPsquad = mySquad.attackSquad.AddHP(-(mySquad.GetUnitDamage()), isLeader, true, LabelManager.eFONTCOLOR.SKILLDAMAGE);
+					targetSquadHP = mySquad.attackSquad.AddHP(-(mySquad.GetUnitDamage()), isLeader, true, LabelManager.eFONTCOLOR.SKILLDAMAGE);
 			}
 			else
 			{
 				damage = mySquad.GetUnitDamage();
 				if (DataInfo.IsShortRangeAttack(mySquad.squadInfo.squadType))
-					myHPsquad = mySquad.attackSquad.AddHP(-(mySquad.GetUnitDamage()), isLeader);
+					targetSquadHP = mySquad.attackSquad.AddHP(-(mySquad.GetUnitDamage()), isLeader);
 			}
 
             // Followers have distance checked only through the HP test; only the leader drops a
             // target that is out of range.
-            if (myHPsquad < 0 || (isLeader && distance > mySquad.GetRange()))
+            if (targetSquadHP < 0 || (isLeader && distance > mySquad.GetRange()))
             {
                 mySquad.attackSquad = null;
 
