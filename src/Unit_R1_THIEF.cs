@@ -24,9 +24,9 @@ public class Unit_R1_THIEF : Unit {
                 // repeat is harmless because its HP cannot be lower than itself.
                 if ((retValue != uu) && uu.IsAlive()) {
                     if (!uu.GetCondition(eCONDITION.STEALTH) && !uu.GetCondition(eCONDITION.INVINCIBLE)) {
-                        float dist = uu.GetHP();
-                        if (dist < minLife) {
-                            minLife = dist;
+                        float hp = uu.GetHP();
+                        if (hp < minLife) {
+                            minLife = hp;
                             retValue = uu;
                         }
                     }
@@ -51,11 +51,11 @@ public class Unit_R1_THIEF : Unit {
 				}
 			}
 			_targetEnemyList.Sort(delegate(Unit x, Unit y) {
-				float dist1 = x.GetHP();
-				float dist2 = y.GetHP();
-				if (dist1 > dist2) {
+				float hpX = x.GetHP();
+				float hpY = y.GetHP();
+				if (hpX > hpY) {
 					return 1;
-				} else if (dist1 < dist2) {
+				} else if (hpX < hpY) {
 					return -1;
 				} else {
 					return 0;
