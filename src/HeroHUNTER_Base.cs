@@ -5,7 +5,7 @@ public class HeroHUNTER_Base : Unit_H1_ARCHER
 {
 	private int						finishCount;
 	private int						attackCount;
-	private Squad					isFirstAttackSquad;
+	private Squad					trackedTargetSquad;
 	private RaycastHit2D[]			raycastEnemy;
 	private List<Squad>				passiveTarget = new List<Squad>();
 	
@@ -15,10 +15,10 @@ public class HeroHUNTER_Base : Unit_H1_ARCHER
 	/// </summary>
 	void	PulseTrigger()
 	{
-		if(isFirstAttackSquad.IsAlive()) {
+		if(trackedTargetSquad.IsAlive()) {
 			passiveTarget.Clear();
 			raycastEnemy = new RaycastHit2D[10];
-			int _count = Physics2D.LinecastNonAlloc(GetLeaderPosition(), isFirstAttackSquad.GetLeaderPosition(), raycastEnemy, myEnemyLayerMask);
+			int _count = Physics2D.LinecastNonAlloc(GetLeaderPosition(), trackedTargetSquad.GetLeaderPosition(), raycastEnemy, myEnemyLayerMask);
 			if (_count > 0) {
 				for (int i = 0; i < _count; i++) {
 					Squad _squad	= raycastEnemy[i].collider.GetComponent<Unit>().GetLeader().mySquad;
@@ -44,14 +44,14 @@ public class HeroHUNTER_Base : Unit_H1_ARCHER
 					passiveTarget[i].AddHP(-_damage, true);
 				}
 			}
-			isFirstAttackSquad = null;
+			trackedTargetSquad = null;
 		}
 	}
 	
 	public override void Initialize(ZObjectManagerBase myManager, string strPrefab)
 	{
 		base.Initialize(myManager, strPrefab);
-		isFirstAttackSquad = null;
+		trackedTargetSquad = null;
 	}
 	
 	public override void StartGame()
@@ -80,11 +80,11 @@ public class HeroHUNTER_Base : Unit_H1_ARCHER
 	protected override void ActivatePassive()
 	{
 		if(mySquad.attackSquad!=null) {
-			if(isFirstAttackSquad != mySquad.attackSquad || isFirstAttackSquad == null) {
-				isFirstAttackSquad = mySquad.attackSquad;
+			if(trackedTargetSquad != mySquad.attackSquad || trackedTargetSquad == null) {
+				trackedTargetSquad = mySquad.attackSquad;
 				attackCount		= 0;
 				attackCount++;
-			} else if(isFirstAttackSquad == mySquad.attackSquad) {
+			} else if(trackedTargetSquad == mySquad.attackSquad) {
 				attackCount++;
 				if(attackCount == finishCount) {
 					attackCount 		= 0;

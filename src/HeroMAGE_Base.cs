@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class HeroMAGE_Base : Unit_M1_APPRENTICE
 {
-	private Squad	isFirstAttackSquad;
+	private Squad	trackedTargetSquad;
 	
 	/// <summary>
 	/// Bonus on the first hit against a new target: extra damage above base if its HP fraction is
@@ -10,14 +10,14 @@ public class HeroMAGE_Base : Unit_M1_APPRENTICE
 	/// </summary>
 	void EtherBlast()
 	{
-		if(isFirstAttackSquad.IsAlive()) {
+		if(trackedTargetSquad.IsAlive()) {
 			float	_damage = mySquad.squadInfo.GetTotalPercentDamage(ZCV.m.xmlManager.GetPassiveSkillParser(mySquad.squadInfo.passive).GetDamage(mySquad.squadInfo.passiveLevel)) - mySquad.squadInfo.GetTotalDamage();
 			// The value is a percent; 30 means an HP fraction of 0.3.
-			if(isFirstAttackSquad.GetPercentHP()<ZCV.m.xmlManager.GetPassiveSkillParser(mySquad.squadInfo.passive).GetValue(mySquad.squadInfo.passiveLevel)*0.01f) {
-				isFirstAttackSquad.AddHP(-_damage, true);
+			if(trackedTargetSquad.GetPercentHP()<ZCV.m.xmlManager.GetPassiveSkillParser(mySquad.squadInfo.passive).GetValue(mySquad.squadInfo.passiveLevel)*0.01f) {
+				trackedTargetSquad.AddHP(-_damage, true);
 			} else {
-				isFirstAttackSquad.AddHP(-(_damage*2), true);
-				isFirstAttackSquad.SetCondition(ZCV.m.xmlManager.GetPassiveSkillParser(mySquad.squadInfo.passive).GetCondition(0), ZCV.m.xmlManager.GetPassiveSkillParser(mySquad.squadInfo.passive).GetSecond(mySquad.squadInfo.passiveLevel), 0, eSQUAD.MAX);
+				trackedTargetSquad.AddHP(-(_damage*2), true);
+				trackedTargetSquad.SetCondition(ZCV.m.xmlManager.GetPassiveSkillParser(mySquad.squadInfo.passive).GetCondition(0), ZCV.m.xmlManager.GetPassiveSkillParser(mySquad.squadInfo.passive).GetSecond(mySquad.squadInfo.passiveLevel), 0, eSQUAD.MAX);
 			}
 		}
 	}
@@ -25,7 +25,7 @@ public class HeroMAGE_Base : Unit_M1_APPRENTICE
 	public override void Initialize(ZObjectManagerBase myManager, string strPrefab)
 	{
 		base.Initialize(myManager, strPrefab);
-		isFirstAttackSquad = null;
+		trackedTargetSquad = null;
 	}
 	
 	/// <summary>
@@ -34,8 +34,8 @@ public class HeroMAGE_Base : Unit_M1_APPRENTICE
 	protected override void ActivatePassive()
 	{
 		if(mySquad.attackSquad!=null) {
-			if(isFirstAttackSquad != mySquad.attackSquad || isFirstAttackSquad == null) {
-				isFirstAttackSquad = mySquad.attackSquad;
+			if(trackedTargetSquad != mySquad.attackSquad || trackedTargetSquad == null) {
+				trackedTargetSquad = mySquad.attackSquad;
 				EtherBlast();
 			}
 		}
