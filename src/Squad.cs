@@ -18,7 +18,7 @@ public class Squad : ZObject
 
     public SquadInfo squadInfo = new SquadInfo();
     private float[] conditionTimeCounter = new float[(int)eCONDITION.MAX];
-    private int[] isConditionEnabled = new int[(int)eCONDITION.MAX];
+    private int[] conditionStackCount = new int[(int)eCONDITION.MAX];
 
     static readonly string STR_PREFAB_CONDITIONICON = "prefab/ConditionIcon";
     static readonly string STR_PREFAB_PROGRESSBAR = "prefab/ProgressBar";
@@ -472,8 +472,8 @@ public class Squad : ZObject
             // dispelled.
             if (GetCondition(eCONDITION.BLOCK))
             {
-                isConditionEnabled[(int)eCONDITION.BLOCK]--;
-                if (isConditionEnabled[(int)eCONDITION.BLOCK] <= 0)
+                conditionStackCount[(int)eCONDITION.BLOCK]--;
+                if (conditionStackCount[(int)eCONDITION.BLOCK] <= 0)
                 {
                     conditionIcon.DelIcon(eCONDITION.BLOCK);
                 }
@@ -968,7 +968,7 @@ public class Squad : ZObject
 
         for (int i = 0; i < conditionTimeCounter.Length; i++)
         {
-            isConditionEnabled[i] = 0;
+            conditionStackCount[i] = 0;
             conditionTimeCounter[i] = 0;
         }
 
@@ -1094,8 +1094,8 @@ public class Squad : ZObject
                     // When the count is still above zero after expiry, as a BLOCK with charges
                     // left would be, the timer stays negative and this branch runs again next
                     // frame.
-                    isConditionEnabled[i]--;
-                    if (isConditionEnabled[i] <= 0)
+                    conditionStackCount[i]--;
+                    if (conditionStackCount[i] <= 0)
                     {
                         conditionIcon.DelIcon((eCONDITION)i);
                     }
@@ -1186,7 +1186,7 @@ public class Squad : ZObject
     /// <returns></returns>
     public bool GetCondition(eCONDITION checkCondition)
     {
-        if (isConditionEnabled[(int)checkCondition] > 0)
+        if (conditionStackCount[(int)checkCondition] > 0)
         {
             return true;
         }
@@ -1216,7 +1216,7 @@ public class Squad : ZObject
         }
         // Reapplying a condition resets its count to 1 and restarts its timer; durations are not
         // added together.
-        isConditionEnabled[(int)newCondition] = 1;
+        conditionStackCount[(int)newCondition] = 1;
         conditionTimeCounter[(int)newCondition] = sec;
         float conditionValue = ZCV.m.xmlManager.GetConditionParser().GetConditionValue(newCondition);
         Debug.LogWarning("SetCondition: " + newCondition + ": " + conditionValue);
@@ -1254,7 +1254,7 @@ public class Squad : ZObject
                 break;
             case eCONDITION.BLOCK:
                 {
-                    isConditionEnabled[(int)newCondition] = 5;
+                    conditionStackCount[(int)newCondition] = 5;
                     conditionTimeCounter[(int)newCondition] = float.PositiveInfinity;
                 }
                 break;
@@ -1272,7 +1272,7 @@ public class Squad : ZObject
                     // Cleansed entries are turned off and given a negative timer, so FrameUpdate
                     // skips them and runs no expiry code for them. Colour set by INVINCIBLE or
                     // STEALTH is not restored here.
-                    isConditionEnabled[(int)DataInfo.CLEANSE_CONDITIONS[i]] = 0;
+                    conditionStackCount[(int)DataInfo.CLEANSE_CONDITIONS[i]] = 0;
                     conditionTimeCounter[(int)DataInfo.CLEANSE_CONDITIONS[i]] = -1;
                 }
                 break;
@@ -1295,7 +1295,7 @@ public class Squad : ZObject
             case eCONDITION.DISPEL:
                 for (int i = 0; i < DataInfo.DISPEL_CONDITIONS.Length; i++)
                 {
-                    isConditionEnabled[(int)DataInfo.DISPEL_CONDITIONS[i]] = 0;
+                    conditionStackCount[(int)DataInfo.DISPEL_CONDITIONS[i]] = 0;
                     conditionTimeCounter[(int)DataInfo.DISPEL_CONDITIONS[i]] = -1;
                 }
                 break;
