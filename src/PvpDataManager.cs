@@ -60,15 +60,15 @@ public class PvpDataManager : MyDataController<FightRecord>
     /// Grades count up from 0, and the label counts down. With a realm count of 5, grade 0 shows
     /// "5" and grade 4 shows "1". A grade equal to the realm count shows "S".
     /// </summary>
-    public string GetRealmGradeStr(int humanGrade)
+    public string GetRealmGradeStr(int realmGrade)
     {
-        if( humanGrade == pvpInfoParser.GetRealmCount() )
+        if( realmGrade == pvpInfoParser.GetRealmCount() )
         {
             return "S";
         }
         else
         {
-            return (pvpInfoParser.GetRealmCount() - humanGrade).ToString();
+            return (pvpInfoParser.GetRealmCount() - realmGrade).ToString();
         }
     }
 
