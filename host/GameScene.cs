@@ -49,7 +49,7 @@ public static class GameScene
 		gs.popupManager = popupManager;
 		gs.popup_battleResult = result.GetComponent<Popup_battleResult>();
 		// The tutorial waits for, and presses, the button inside the event button's frame.
-		gs.popup_battleResult.btn_Event = gs.popup_battleResult.resultButton[2].transform.GetChild(0).gameObject;
+		gs.popup_battleResult.btn_Event = gs.popup_battleResult.resultButton[(int)Popup_battleResult.eRESULTBUTTON.EVENT_STAGE].transform.GetChild(0).gameObject;
 		gs.popup_Rebirth = rebirth.GetComponent<Popup_Rebirth>();
 		// The story dialog and the tutorial are the menu scene's objects, here as in the menu.
 		gs.dialogManager = Engine.Spawn("scene_menu/DialogManager").GetComponent<DialogManager>();
