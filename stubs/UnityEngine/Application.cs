@@ -152,7 +152,7 @@ namespace UnityEngine
 		public static implicit operator LayerMask(int value) => new LayerMask { value = value };
 		/// <summary>-1 for a name that is not in the table.</summary>
 		public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
-		public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
+		public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] ?? "" : "";
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]

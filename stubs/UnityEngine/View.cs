@@ -271,8 +271,7 @@ namespace UnityEngine
 				if (colon >= 0) { cls = name.Substring(colon + 1); name = name.Substring(0, colon); }
 				GameObject go = FindInView(root, Unquote(name), false) ?? throw new FormatException("no object " + name + " in the view");
 				if (type == typeof(GameObject)) return go;
-				Component c = go.GetComponent(cls != null ? FindType(cls) : type) ?? throw new FormatException(name + " has no " + (cls ?? type.Name));
-				return c;
+				return go.GetComponent(cls != null ? FindType(cls) : type) ?? throw new FormatException(name + " has no " + (cls ?? type.Name));
 			}
 			if (value.StartsWith("res:")) return Resources.Load(value.Substring(4), type);
 			if (value.StartsWith("[") && value.EndsWith("]") && (type.IsArray || typeof(IList).IsAssignableFrom(type)))
