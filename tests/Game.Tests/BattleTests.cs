@@ -242,7 +242,7 @@ public class BattleTests : IDisposable
 		Menu.Do("tap Button_BGM");
 		Menu.Do("tap Button_Close");
 		Assert.Equal(speed, Time.timeScale);
-		Assert.Equal(new[] { false, true }, PlayerPrefsX.GetBoolArray("UISOUND_SETTING", true, 5)[..2]);
+		Assert.Equal(new[] { false, true }, PlayerPrefsX.GetBoolArray("UISOUND_SETTING", true, (int)Popup_GNB_Setting.eSETTINGINFO.MAX)[..2]);
 
 		Menu.Do("tap Button_setting");
 		Menu.Do("tap Button_Retreat");

@@ -248,7 +248,7 @@ public class ManageTests
 		Menu.Do("tap Button_SellAll");
 		Assert.Equal(gold + metal * ZUtil.GetValue(ZCV.m.xmlManager.GetShopParser().GetSellPriceAt(eITEM.MATERIAL, (int)eMATERIAL.METAL)), Gold);
 		Menu.Do("tap Button_List_Side_All");
-		Menu.Do("tap " + "LayerController/Layer_MANAGE_SQUAD_LIST/Popup_Manage_Unit_Info/Button_Close");
+		Menu.Do("tap LayerController/Layer_MANAGE_SQUAD_LIST/Popup_Manage_Unit_Info/Button_Close");
 		TapCard(0);
 		Menu.Do("tap Button_NextClass");
 		Menu.Do("tap 0000_InventoryItem");

@@ -15,7 +15,7 @@ public class SettingsTests
 		Menu.Do("tap Button_BGM");
 		Menu.Do("tap Button_VIB");
 		Menu.Do("tap Button_Close");
-		Assert.Equal(new[] { false, true, false, true, true }, PlayerPrefsX.GetBoolArray("UISOUND_SETTING", true, 5));
+		Assert.Equal(new[] { false, true, false, true, true }, PlayerPrefsX.GetBoolArray("UISOUND_SETTING", true, (int)Popup_GNB_Setting.eSETTINGINFO.MAX));
 
 		Menu.Do("tap Button_Setting");
 		Menu.Do("tap Button_GoogleLogin");

@@ -47,7 +47,6 @@ public class SocialRulesTests
 	[Fact]
 	public void TheWeeklyRewardFollowsTheGradeInPvpinfo()
 	{
-		int ruby = 0;
 		Menu.Open();
 		ZCV zcv = ZCV.m;
 		PvpData pvp = zcv.pvpDataManager.GetMyPvPData();
@@ -55,7 +54,7 @@ public class SocialRulesTests
 		pvp.playCount = 20;
 		pvp.nextRewardDate = zcv.timeController.GetServerTime().StartOfWeek(DayOfWeek.Monday).AddDays(-7);
 		zcv.pvpDataManager.SaveData();
-		ruby = zcv.gameData.GetRuby();
+		int ruby = zcv.gameData.GetRuby();
 		Menu.Restart();
 		Assert.Equal(ruby + 10, ZCV.m.gameData.GetRuby());
 		Menu.Restart();

@@ -45,6 +45,6 @@ public class StartTests : NewPlayer
 		Assert.Equal("Tester", ZCV.m.myUserInfo.GetUsername());
 		Engine.quit = true;
 		Engine.Reset();
-		Assert.Equal("Tester", PlayerPrefs.GetString("username"));
+		Assert.Equal("Tester", PlayerPrefs.GetString(PrefString.USERNAME));
 	}
 }

@@ -51,7 +51,7 @@ public class WorldTests
 		Assert.True(stages[3].btnStage.isEnabled);
 		Assert.False(stages[3].clearStar.gameObject.activeSelf);
 		Assert.Equal("4", stages[3].stageIndexSprite.spriteName);
-		for (int i = 4; i < 10; i++) Assert.False(stages[i].btnStage.isEnabled);
+		for (int i = 4; i < ChapterObstacleParser.NUM_OF_STAGE_PER_CHAPTER; i++) Assert.False(stages[i].btnStage.isEnabled);
 		// The story of a stage the save has reached counts as read (the skip button shows).
 		Assert.Equal(13, PlayerPrefs.GetInt("DIALOG_READ_NUM"));
 		Assert.Contains("Button_stage_05 is disabled", Program.Command("tap Button_stage_05"));
@@ -67,7 +67,7 @@ public class WorldTests
 		Assert.Equal(eWORLD.NORMAL, ZCV.m.gameData.GetSelectWorld());
 		ZCV.m.gameData.SetWorld(eWORLD.MASTER);
 		Menu.Do("tap Button_LevelSelect");
-		Assert.True(MSing.m.layerController.worldmapLayer.popup_LevelSelect.uiButton[1].isEnabled);
+		Assert.True(MSing.m.layerController.worldmapLayer.popup_LevelSelect.uiButton[(int)eWORLD.MASTER].isEnabled);
 		Assert.Contains("Button_Hell is disabled", Program.Command("tap Button_Hell"));
 	}
 
@@ -88,8 +88,8 @@ public class WorldTests
 			Assert.Contains("worldText: " + name, Shown());
 			Assert.Equal(world, ZCV.m.gameData.GetSelectWorld());
 			StageButton[] stages = MSing.m.stageMapLayer.btnStages;
-			Assert.Equal(10, stages.Length);
-			for (int i = 0; i < 10; i++) Assert.Equal(i, stages[i].stageIndex);
+			Assert.Equal(ChapterObstacleParser.NUM_OF_STAGE_PER_CHAPTER, stages.Length);
+			for (int i = 0; i < ChapterObstacleParser.NUM_OF_STAGE_PER_CHAPTER; i++) Assert.Equal(i, stages[i].stageIndex);
 			// The chapter comes from the world's own file, which pays more than the normal world's first stage (exp 20).
 			ChapterObstacleParser chapter = ZCV.m.chapterParserManager.GetChapterParser(eSTAGETYPE.stage, world, 0);
 			Assert.EndsWith("stage" + StaticString.STR_STAGE_PREFIX[(int)world] + "0001", chapter.GetFilename());
