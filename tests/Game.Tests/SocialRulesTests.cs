@@ -59,6 +59,17 @@ public class SocialRulesTests
 		Assert.Equal(ruby + 10, ZCV.m.gameData.GetRuby());
 		Menu.Restart();
 		Assert.Equal(ruby + 10, ZCV.m.gameData.GetRuby());
+
+		// A week with fewer fights than the 20 (but at least 5) lowers the grade before the reward; the lower grade is
+		// the one a later start reads.
+		pvp = ZCV.m.pvpDataManager.GetMyPvPData();
+		pvp.playCount = 5;
+		pvp.nextRewardDate = ZCV.m.timeController.GetServerTime().StartOfWeek(DayOfWeek.Monday);
+		ZCV.m.pvpDataManager.SaveData();
+		Menu.Restart();
+		Assert.Equal(1, ZCV.m.pvpDataManager.GetMyPvPData().grade);
+		Menu.Restart();
+		Assert.Equal(1, ZCV.m.pvpDataManager.GetMyPvPData().grade);
 	}
 
 	[Fact]
