@@ -238,14 +238,14 @@ public class PvpDataManager : MyDataController<FightRecord>
     /// </summary>
     public void AddFightRecord(int fightsec, bool isWin, eWINTYPE winStar = eWINTYPE.MAX)
     {
-        FightRecord fuser = new FightRecord();
-        fuser.fid = matchData.userInfo.uid;
-        fuser.myHero = matchData.userInfo.myHero;
-        fuser.username = matchData.userInfo.username;
-        fuser.fightsec = fightsec;
-        fuser.fightDate = DateTime.Now;
-        fuser.isWin = isWin;
-        myPvpMatchData.attackRecord.Add(fuser);
+        FightRecord newAttackRecord = new FightRecord();
+        newAttackRecord.fid = matchData.userInfo.uid;
+        newAttackRecord.myHero = matchData.userInfo.myHero;
+        newAttackRecord.username = matchData.userInfo.username;
+        newAttackRecord.fightsec = fightsec;
+        newAttackRecord.fightDate = DateTime.Now;
+        newAttackRecord.isWin = isWin;
+        myPvpMatchData.attackRecord.Add(newAttackRecord);
 
         // Stars add the same amount to both point and totalPoint. A win with eWINTYPE.MAX still
         // counts as a win but adds no points.
@@ -276,7 +276,7 @@ public class PvpDataManager : MyDataController<FightRecord>
         }
 
         // SEND TO MATCHED USER;
-        FightRecord matchDefenseRecord = new FightRecord( fuser );
+        FightRecord matchDefenseRecord = new FightRecord( newAttackRecord );
         matchDefenseRecord.fid = myNetData.GetUDID();
         matchDefenseRecord.isWin = ! isWin;
 
