@@ -318,9 +318,9 @@ public class MainLayer : ZLayer
 				// the chain ends.
 				if( nextRareCount != eSERVERRARE.NONE ) 
 				{ 
-					eSERVERRARE nextis = nextRareCount;
+					eSERVERRARE queuedRareType = nextRareCount;
 					nextRareCount = eSERVERRARE.NONE;
-					ZCV.m.zNetwork.zNetData.GetServerRareCount( nextis, OnComplete_GetServerRareCount ); 
+					ZCV.m.zNetwork.zNetData.GetServerRareCount( queuedRareType, OnComplete_GetServerRareCount ); 
 				}
 			} else { Debug.LogError( "OnComplete_GetServerRareCount Too Late" ); }
 		} else { Debug.LogWarning( "NOT MAIN SCENE" ); }
