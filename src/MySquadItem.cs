@@ -213,8 +213,8 @@ public class MySquadItem : ZItem
 				}
 				else
 				{
-					string Enum2StrTmp = mySquadInfo.squad.GetSlotAddon(i).ToString();
-					if(itemInfo[i].atlas.GetSprite(Enum2StrTmp) != null)
+					string addonSpriteName = mySquadInfo.squad.GetSlotAddon(i).ToString();
+					if(itemInfo[i].atlas.GetSprite(addonSpriteName) != null)
 					{
 						itemInfo[i].spriteName = mySquadInfo.squad.GetSlotAddon(i).ToString();
 					}
