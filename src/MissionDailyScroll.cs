@@ -71,15 +71,15 @@ public class MissionDailyScroll : MonoBehaviour
 		// Writes into spriteAllDoneRewards and lbl_AllDoneRewards by the same index, so both
 		// arrays must hold at least as many entries as there are rewards.
 		for (int i = 0; i < items.Count; i++) {
-			InventoryData items2 = items[i];
-			string itemKey = InventoryData.GetItemKey (items2);
-			InventoryData items3 = new InventoryData();
-			items3.itemType  = items2.itemType;
-			items3.subType   = items2.subType;
-			items3.count	 = items2.count;
+			InventoryData allDoneReward = items[i];
+			string itemKey = InventoryData.GetItemKey (allDoneReward);
+			InventoryData allDoneRewardCopy = new InventoryData();
+			allDoneRewardCopy.itemType  = allDoneReward.itemType;
+			allDoneRewardCopy.subType   = allDoneReward.subType;
+			allDoneRewardCopy.count	 = allDoneReward.count;
 			// Currencies use fixed icon names instead of the item key. A missing sprite falls back
 			// to a placeholder icon.
-			switch (items2.itemType) {
+			switch (allDoneReward.itemType) {
 			case eITEM.GOLD:
 				itemKey = "GOLD_01";
 				break;
@@ -93,14 +93,14 @@ public class MissionDailyScroll : MonoBehaviour
 				itemKey = "VALOR";
 				break;
 			}
-			spriteAllDoneRewards [i].atlas = InventoryItem.GetAtlas (items2.itemType);
+			spriteAllDoneRewards [i].atlas = InventoryItem.GetAtlas (allDoneReward.itemType);
 			if (spriteAllDoneRewards [i].atlas.GetSprite (itemKey) != null) {
 				spriteAllDoneRewards [i].spriteName = itemKey;
 			} else {
 				spriteAllDoneRewards [i].spriteName = "DummyIcon128x128";
 			}
 			
-			lbl_AllDoneRewards [i].text = ZUtil.GetValue (items3.count).ToString ();
+			lbl_AllDoneRewards [i].text = ZUtil.GetValue (allDoneRewardCopy.count).ToString ();
 		}
 		UpdaetAllCollectButton();
 	}
