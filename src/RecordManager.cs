@@ -56,7 +56,7 @@ public class RecordManager : MyDataController<RecordData>
         }
     }
 
-    public SimpleJSON.JSONNode TottJson()
+    public SimpleJSON.JSONNode ToJsonArray()
     {
         JSONArray arrayData = new JSONArray();
         for (int i = 0; i < myRecord.Length; i++)
