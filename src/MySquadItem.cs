@@ -78,37 +78,37 @@ public class MySquadItem : ZItem
 		string tempString;
 
 		StringBuilder temp = new StringBuilder();
-		StringBuilder temp_ = new StringBuilder();
+		StringBuilder prefabPath = new StringBuilder();
 		temp.Length = 0;
 		temp.Append("Unit_");
 		temp.Append(mySquadInfo_.squad.squad);
-		temp_.Length = 0;
-		temp_.Append(GS.STR_PREFAB_UNIT_BASE);
-		temp_.Append(temp);
-		tempString = temp_.ToString();
+		prefabPath.Length = 0;
+		prefabPath.Append(GS.STR_PREFAB_UNIT_BASE);
+		prefabPath.Append(temp);
+		tempString = prefabPath.ToString();
 
-		GameObject temps = (GameObject)Resources.Load(tempString, typeof(GameObject));
-		GameObject temp2 = (GameObject)Instantiate (temps, new Vector3(0, 0, 0), Quaternion.identity);
+		GameObject unitPrefab = (GameObject)Resources.Load(tempString, typeof(GameObject));
+		GameObject unitModel = (GameObject)Instantiate (unitPrefab, new Vector3(0, 0, 0), Quaternion.identity);
 		// Kinematic so physics does not move the model off the card.
-		temp2.rigidbody2D.isKinematic = true;
+		unitModel.rigidbody2D.isKinematic = true;
 		
-		temp2.transform.parent = thisTransform;
-		temp2.transform.localScale = unitScale;
-		temp2.transform.position = unitCardPosition.position;
-		myUnitSprite = temp2;
+		unitModel.transform.parent = thisTransform;
+		unitModel.transform.localScale = unitScale;
+		unitModel.transform.position = unitCardPosition.position;
+		myUnitSprite = unitModel;
 		
-		SpriteRenderer[] temp3;
-		temp3 = temp2.GetComponentsInChildren<SpriteRenderer>();
+		SpriteRenderer[] unitRenderers;
+		unitRenderers = unitModel.GetComponentsInChildren<SpriteRenderer>();
 		
-		if(temp3 != null)
+		if(unitRenderers != null)
 		{
-			for(int i = 0 ; i < temp3.Length; i++)
+			for(int i = 0 ; i < unitRenderers.Length; i++)
 			{
 				// Every sprite renderer of the model goes to the 2DGUI layer at order 1 so it
 				// draws with the menu camera above the card background.
-				temp3[i].sortingLayerName = "Default";
-				temp3[i].gameObject.layer = LayerMask.NameToLayer("2DGUI");
-				temp3[i].sortingOrder = 1;
+				unitRenderers[i].sortingLayerName = "Default";
+				unitRenderers[i].gameObject.layer = LayerMask.NameToLayer("2DGUI");
+				unitRenderers[i].sortingOrder = 1;
 			}
 		}
 		

@@ -203,7 +203,7 @@ public class MyTowerHeroController : MonoBehaviour
 	private void MakeUnit_EX(eENEMY whatEnemy, MyTowerHeroItem towerHeroItem)
 	{
 		StringBuilder temp = new StringBuilder();
-		StringBuilder temp_ = new StringBuilder();
+		StringBuilder prefabPath = new StringBuilder();
 		temp.Length = 0;
 		if (EnemyInfo.IsBoss(whatEnemy))
 		{
@@ -214,37 +214,37 @@ public class MyTowerHeroController : MonoBehaviour
 			temp.Append("Enemy");
 		}
 		temp.Append(whatEnemy);
-		temp_.Length = 0;
-		temp_.Append(GS.STR_PREFAB_UNIT_BASE);
-		temp_.Append(temp);
+		prefabPath.Length = 0;
+		prefabPath.Append(GS.STR_PREFAB_UNIT_BASE);
+		prefabPath.Append(temp);
 
-		SpriteRenderer[] temp3;
-		GameObject enemyPrefab = (GameObject)Resources.Load(temp_.ToString(), typeof(GameObject));
+		SpriteRenderer[] unitRenderers;
+		GameObject enemyPrefab = (GameObject)Resources.Load(prefabPath.ToString(), typeof(GameObject));
 		GameObject enemyObject = (GameObject)Instantiate (enemyPrefab, new Vector3(0, 0, 0), Quaternion.identity);
 		enemyObject.rigidbody2D.isKinematic = true;
-		temp3 = enemyObject.GetComponentsInChildren<SpriteRenderer>(true);
-		for(int i = 0 ; i < temp3.Length; i++)
+		unitRenderers = enemyObject.GetComponentsInChildren<SpriteRenderer>(true);
+		for(int i = 0 ; i < unitRenderers.Length; i++)
 		{
-			temp3[i].gameObject.layer = LayerMask.NameToLayer("2DGUI");
-			temp3[i].sortingLayerName = "Default";
+			unitRenderers[i].gameObject.layer = LayerMask.NameToLayer("2DGUI");
+			unitRenderers[i].sortingLayerName = "Default";
 			// Renderers further back in z draw lower; for example z 0.5 gives order 100 and z 0
 			// gives 150.
-			temp3[i].sortingOrder = 150 - (int)(temp3[i].transform.position.z *100) ;
+			unitRenderers[i].sortingOrder = 150 - (int)(unitRenderers[i].transform.position.z *100) ;
 		}
 
 		// For this boss, everything under "head_0" is drawn one order below the head itself.
 		if(whatEnemy == eENEMY.Arachanai)
 		{
-			for(int i = 0 ; i < temp3.Length; i++)
+			for(int i = 0 ; i < unitRenderers.Length; i++)
 			{
-				if(temp3[i].name == "head_0")
+				if(unitRenderers[i].name == "head_0")
 				{
-					SpriteRenderer[] temp4 = temp3[i].gameObject.GetComponentsInChildren<SpriteRenderer>();
-					for(int j = 0; j < temp4.Length; j++)
+					SpriteRenderer[] headChildRenderers = unitRenderers[i].gameObject.GetComponentsInChildren<SpriteRenderer>();
+					for(int j = 0; j < headChildRenderers.Length; j++)
 					{
-						if(temp3[i] != temp4[j])
+						if(unitRenderers[i] != headChildRenderers[j])
 						{
-							temp4[j].sortingOrder = temp3[i].sortingOrder - 1;
+							headChildRenderers[j].sortingOrder = unitRenderers[i].sortingOrder - 1;
 						}
 					}
 				}

@@ -86,7 +86,7 @@ public class MyTowerPrisonItem : ZItem
 		bool isBoss = EnemyInfo.IsBoss(infoData.enemyType);
 		
 		StringBuilder temp = new StringBuilder();
-		StringBuilder temp_ = new StringBuilder();
+		StringBuilder prefabPath = new StringBuilder();
 		temp.Length = 0;
 		if(isBoss)
 		{
@@ -97,12 +97,12 @@ public class MyTowerPrisonItem : ZItem
 			temp.Append("Enemy");
 		}
 		temp.Append(infoData.enemyType.ToString());
-		temp_.Length = 0;
-		temp_.Append(GS.STR_PREFAB_UNIT_BASE);
-		temp_.Append(temp);
+		prefabPath.Length = 0;
+		prefabPath.Append(GS.STR_PREFAB_UNIT_BASE);
+		prefabPath.Append(temp);
 
 		GameObject enemyPrefab;
-		enemyPrefab = (GameObject)Resources.Load(temp_.ToString(), typeof(GameObject));
+		enemyPrefab = (GameObject)Resources.Load(prefabPath.ToString(), typeof(GameObject));
 
 		eSQUADTYPE temptypeenum;
 		temptypeenum = EnemyInfo.GetSquadType(infoData.enemyType);
@@ -124,26 +124,26 @@ public class MyTowerPrisonItem : ZItem
 			}
 			enemyObject.transform.position = unitCardPosition.position;
 
-			SpriteRenderer[] temp3;
-			temp3 = enemyObject.GetComponentsInChildren<SpriteRenderer>();
+			SpriteRenderer[] unitRenderers;
+			unitRenderers = enemyObject.GetComponentsInChildren<SpriteRenderer>();
 
 
-			if(temp3 != null)
+			if(unitRenderers != null)
 			{
-				for(int j = 0; j < temp3.Length; j++)
+				for(int j = 0; j < unitRenderers.Length; j++)
 				{
-					temp3[j].gameObject.layer = LayerMask.NameToLayer("2DGUI");
-					temp3[j].sortingLayerName = "Default";
+					unitRenderers[j].gameObject.layer = LayerMask.NameToLayer("2DGUI");
+					unitRenderers[j].sortingLayerName = "Default";
 
 					if(isBoss)
 					{
 						// Boss parts are ordered by local depth, for example local z -0.5 gives
 						// order 51; other units all use order 1.
-						temp3[j].sortingOrder = (int)(temp3[j].transform.localPosition.z * -100) + 1;
+						unitRenderers[j].sortingOrder = (int)(unitRenderers[j].transform.localPosition.z * -100) + 1;
 					}
 					else
 					{
-						temp3[j].sortingOrder = 1;
+						unitRenderers[j].sortingOrder = 1;
 					}
 				}
 			}
