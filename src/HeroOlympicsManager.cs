@@ -386,14 +386,14 @@ public class HeroOlympicsManager : MonoBehaviour
 		ZDebug.Assert(ZCV.m.heroOlympic_Unit != eHEROPREFAB.MAX);
 
 		StringBuilder sb	= new StringBuilder(PrefabInfo.GetHeroPrefabname(ZCV.m.heroOlympic_Unit));
-		StringBuilder sb1	= new StringBuilder();
+		StringBuilder prefabPath	= new StringBuilder();
 
-		sb1.Length = 0;
+		prefabPath.Length = 0;
 
-		sb1.Append(GS.STR_PREFAB_UNIT_BASE);
-		sb1.Append(sb);
+		prefabPath.Append(GS.STR_PREFAB_UNIT_BASE);
+		prefabPath.Append(sb);
 
-		GameObject spawnAlly	= ZUtil.MakePrefabObject_Ex(sb1.ToString(), allyPosition);
+		GameObject spawnAlly	= ZUtil.MakePrefabObject_Ex(prefabPath.ToString(), allyPosition);
 		Vector3 toPosition		= Vector3.one;
 
 		// A scale of x = -1 mirrors the hero horizontally.

@@ -36,11 +36,11 @@ public class Popup_HeroEncounter : MonoBehaviour
 		StringBuilder sb = new StringBuilder ();
 		sb.Length = 0;
 		sb.AppendFormat (PrefabInfo.GetHeroPrefabname (heroPrefabIndex));
-		StringBuilder sb1 = new StringBuilder ();
-		sb1.Length = 0;
-		sb1.Append(GS.STR_PREFAB_UNIT_BASE);
-		sb1.Append (sb);
-		GameObject obj = (GameObject)Resources.Load(sb1.ToString(), typeof(GameObject));
+		StringBuilder prefabPath = new StringBuilder ();
+		prefabPath.Length = 0;
+		prefabPath.Append(GS.STR_PREFAB_UNIT_BASE);
+		prefabPath.Append (sb);
+		GameObject obj = (GameObject)Resources.Load(prefabPath.ToString(), typeof(GameObject));
 		GameObject heroPrefab = (GameObject)GameObject.Instantiate(obj, Vector3.zero, Quaternion.identity);
 		// Kinematic stops gravity and collisions from moving the model out of its UI slot.
 		heroPrefab.rigidbody2D.isKinematic = true;

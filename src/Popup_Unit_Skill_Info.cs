@@ -97,12 +97,12 @@ public class Popup_Unit_Skill_Info : MonoBehaviour
 		}
 		
 		tempName.Append(type.ToString());
-		StringBuilder tempName2 = new StringBuilder();
-		tempName2.Length = 0;
-		tempName2.Append(GS.STR_PREFAB_UNIT_BASE);
-		tempName2.Append(tempName);
+		StringBuilder prefabPath = new StringBuilder();
+		prefabPath.Length = 0;
+		prefabPath.Append(GS.STR_PREFAB_UNIT_BASE);
+		prefabPath.Append(tempName);
 
-		GameObject tempUnit = (GameObject)Resources.Load(tempName2.ToString(), typeof(GameObject));
+		GameObject tempUnit = (GameObject)Resources.Load(prefabPath.ToString(), typeof(GameObject));
 		
 		for(int i = 0; i < makeEnemyNum; i++)
 		{
@@ -155,11 +155,11 @@ public class Popup_Unit_Skill_Info : MonoBehaviour
 	private void MakeUnit(eSQUAD type)
 	{
 		StringBuilder tempName = new StringBuilder(PrefabInfo.GetSquadPrefabname(type));
-		StringBuilder tempName2 = new StringBuilder();
-		tempName2.Length = 0;
-		tempName2.Append(GS.STR_PREFAB_UNIT_BASE);
-		tempName2.Append(tempName);
-		GameObject tempUnit = (GameObject)Resources.Load(tempName2.ToString(), typeof(GameObject));
+		StringBuilder prefabPath = new StringBuilder();
+		prefabPath.Length = 0;
+		prefabPath.Append(GS.STR_PREFAB_UNIT_BASE);
+		prefabPath.Append(tempName);
+		GameObject tempUnit = (GameObject)Resources.Load(prefabPath.ToString(), typeof(GameObject));
 		
 		for(int i = 0; i < 5; i++)
 		{

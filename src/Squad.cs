@@ -1340,14 +1340,14 @@ public class Squad : ZObject
     public static GameObject MakeUnit(eSQUAD whatSquad)
     {
         StringBuilder sb = new StringBuilder();
-        StringBuilder sb2 = new StringBuilder();
+        StringBuilder prefabPath = new StringBuilder();
         sb.Length = 0;
         sb.Append("Unit_");
         sb.Append(whatSquad);
-        sb2.Length = 0;
-        sb2.Append(GS.STR_PREFAB_UNIT_BASE);
-        sb2.Append(sb);
-        GameObject go = (GameObject)Resources.Load(sb2.ToString(), typeof(GameObject));
+        prefabPath.Length = 0;
+        prefabPath.Append(GS.STR_PREFAB_UNIT_BASE);
+        prefabPath.Append(sb);
+        GameObject go = (GameObject)Resources.Load(prefabPath.ToString(), typeof(GameObject));
 
         GameObject retValue = (GameObject)UnityEngine.Object.Instantiate(go, Vector3.zero, Quaternion.identity);
         return retValue;
