@@ -421,8 +421,8 @@ public class BattleReadyManager : MonoBehaviour
     
     /// <summary>
     /// Saves every leader position and then clears the board. saveEX chooses between the current
-    /// PVP set and the last battle set as the save target. removeReady is false while this runs and
-    /// true once it has finished.
+    /// PVP set and the last battle set as the save target; without it the hero goes under the set it
+    /// was placed in. removeReady is false while this runs and true once it has finished.
     /// </summary>
     public void RemoveAllSelectedUnitList(bool saveEX = false)
     {
