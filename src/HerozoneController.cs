@@ -196,14 +196,14 @@ public class HerozoneController : MonoBehaviour {
 		isReady = true;
 	}
 	
-	/// <summary>
-	/// Relies on Popup_InfoSet having set clickedSquadInfo and heroPositonIndex; the slot is marked
-	/// -1 so a restart shows it empty.
-	/// </summary>
 	public bool IsHireable() {
 		return save_SquadType[heroPositonIndex] != -1;
 	}
 
+	/// <summary>
+	/// Relies on Popup_InfoSet having set clickedSquadInfo and heroPositonIndex; the slot is marked
+	/// -1 so a restart shows it empty.
+	/// </summary>
 	public void BuyFinished() {
 		//add to heroData
 		ZCV.m.heroData.AddHero(clickedSquadInfo, true);
