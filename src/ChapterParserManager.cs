@@ -113,13 +113,13 @@ public class ChapterParserManager : MonoBehaviour
 		if ( null != onComplete)
 		{
 			// 파싱이 완료되면 리턴
-			StartCoroutine( CheckDoneFor(onComplete));
+			StartCoroutine( CheckDone(onComplete));
 		}
 
 		return this.chapterParser;
 	}
 	
-	IEnumerator CheckDone()
+	IEnumerator CheckDone(OnCompelteDelegateParser callback)
 	{
 		while (true)
 		{
@@ -128,19 +128,9 @@ public class ChapterParserManager : MonoBehaviour
 			yield return new WaitForEndOfFrame();
 		}
 
-		if ( null != onComplete)
-			onComplete(chapterParser);
-		
-	}
-
-
-	private IEnumerator CheckDoneFor(OnCompelteDelegateParser callback)
-	{
-		while (!IsReady())
-			yield return new WaitForEndOfFrame();
-
 		if ( null != callback)
 			callback(chapterParser);
+		
 	}
 
 	public StageObstacle GetStageInfo (int stageIndex)
