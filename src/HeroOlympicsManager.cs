@@ -246,16 +246,9 @@ public class HeroOlympicsManager : MonoBehaviour
 		{
 			// Exactly two loot items use the itemSprite_EX_2 layout. Any other count uses
 			// itemSprite.
-			if (lootDatas.Count != 2)
-			{
-				itemSprite[i].gameObject.SetActive(true);
-			}
-			else
-			{
-				itemSprite_EX_2[i].gameObject.SetActive(true);
-			}
-
 			GameObject slot = (lootDatas.Count != 2) ? itemSprite[i] : itemSprite_EX_2[i];
+			slot.SetActive(true);
+
 			UISprite sprite = slot.GetComponentInChildren<UISprite>();
 			UILabel lbl_name = slot.GetComponentInChildren<UILabel>();
 			sprite.spriteName = InventoryData.GetItemKey(lootDatas[i].itemType, lootDatas[i].subType);
