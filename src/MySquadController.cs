@@ -62,17 +62,22 @@ public class MySquadController : MonoBehaviour
         else
             squadItem.SetData(realIndex, MSing.m.friendData.squadList[realIndex]);
 
-        if (MSing.m.isPVPMode) {
-            if (!MSing.m.isViewMode)
-                squadItem.SetSelect(ZCV.m.squadData.GetPvPSelect(realIndex));
-            else
-                squadItem.SetSelect(MSing.m.friendData.squadList[realIndex].isPVPBattleSetSelected[MSing.m.viewModeSet]);
-        }
-        else {
-            squadItem.SetSelect(ZCV.m.squadData.GetSelect(realIndex));
-        }
+        squadItem.SetSelect(IsSelected(realIndex));
 
         squadItem.Refresh_ItemSlot();
+    }
+
+    bool IsSelected(int index)
+    {
+        if (MSing.m.isPVPMode) {
+            if (!MSing.m.isViewMode)
+                return ZCV.m.squadData.GetPvPSelect(index);
+            else
+                return MSing.m.friendData.squadList[index].isPVPBattleSetSelected[MSing.m.viewModeSet];
+        }
+        else {
+            return ZCV.m.squadData.GetSelect(index);
+        }
     }
 	/// <summary>
 	/// isReady stays false until ReloadFinal completes.
@@ -490,17 +495,7 @@ public class MySquadController : MonoBehaviour
 		int selectedCount = 0;
 		int totalCount = MSing.m.isViewMode ? MSing.m.friendData.squadList.Count : ZCV.m.squadData.Count;
 		for (int i = 0; i < totalCount; ++i) {
-			bool isSelected;
-			if (MSing.m.isPVPMode) {
-				if (!MSing.m.isViewMode)
-					isSelected = ZCV.m.squadData.GetPvPSelect(i);
-				else
-					isSelected = MSing.m.friendData.squadList[i].isPVPBattleSetSelected[MSing.m.viewModeSet];
-			}
-			else {
-				isSelected = ZCV.m.squadData.GetSelect(i);
-			}
-			if (isSelected) {
+			if (IsSelected(i)) {
 				selectedCount++;
 			}
 		}
