@@ -205,7 +205,7 @@ public class Skill_Commander : MonoBehaviour
 
     /// <summary>
     /// Heals every 0.5 s until the configured duration is reached, so a 3 s duration gives 6 ticks.
-    /// The target list is read on each tick, so a later GetUnit call changes who gets healed.
+    /// The list is a copy taken at the cast, so a later GetUnit call does not change who gets healed.
     /// </summary>
     private IEnumerator AddHP(List<Unit> list)
     {
@@ -214,12 +214,12 @@ public class Skill_Commander : MonoBehaviour
         {
             time += 0.5f;
 
-            for (int i = 0; i < _targetList.Count; i++)
+            for (int i = 0; i < list.Count; i++)
             {
                 // Targets can die or be destroyed while the heal runs, so each tick skips them.
-                if (_targetList[i] != null && _targetList[i].IsAlive())
+                if (list[i] != null && list[i].IsAlive())
                 {
-                    _targetList[i].mySquad.AddHP(_targetList[i].mySquad.squadInfo.GetPercentHP(ZCV.m.xmlManager.GetPlayInfoParser().GetHealSkillValue(), false), true, true, LabelManager.eFONTCOLOR.HEAL);
+                    list[i].mySquad.AddHP(list[i].mySquad.squadInfo.GetPercentHP(ZCV.m.xmlManager.GetPlayInfoParser().GetHealSkillValue(), false), true, true, LabelManager.eFONTCOLOR.HEAL);
                 }
             }
 
@@ -256,7 +256,7 @@ public class Skill_Commander : MonoBehaviour
                 GS.m.soundManager.PlayEffectByType(SOUNDTYPE.COMMAND_SKILL_HEAL);
                 GetUnit(targetPos, true);                
                 GS.m.fxManager.Spawn(targetPos, FX.COMMANDER_HEAL, 0f, false);
-                StartCoroutine(AddHP(_targetList));
+                StartCoroutine(AddHP(new List<Unit>(_targetList)));
                 break;
             case eCOMMANDER_SKILL.MIND_CONTROL:
                 GS.m.soundManager.PlayEffectByType(SOUNDTYPE.COMMAND_SKILL_MIND_CONTROL);

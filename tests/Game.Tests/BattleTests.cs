@@ -229,6 +229,28 @@ public class BattleTests : IDisposable
 	}
 
 	[Fact]
+	public void TheCommandersHealStaysOnThePlayersSquadsWhenASmiteFollows()
+	{
+		// The heal ticks on the squads it found when cast: a smite cast while it runs strikes the enemy squads, and the
+		// next tick heals none of them.
+		Menu.Open();
+		ZCV.m.gameData.AddCommanderExp(100);
+		ZCV.m.gameData.AddCommanderExp(200); // the third level opens the heal
+		ZCV.m.myInventoryData.AddItem(eITEM.COMMANDER_SKILL, (int)eCOMMANDER_SKILL.SMITE, 1, false);
+		ZCV.m.myInventoryData.AddItem(eITEM.COMMANDER_SKILL, (int)eCOMMANDER_SKILL.HEAL, 1, false);
+		StartBattle(2);
+		Menu.Do("tap Button_go");
+		Menu.Do("tap btnSkillList1");
+		Menu.Do("tap btnSkillList0");
+		Squad[] enemies = Array.FindAll(GS.m.gameManager.GetComponentsInChildren<Squad>(), s => s.IamEnemy() && s.IsAlive());
+		Assert.NotEmpty(enemies);
+		float[] struck = Array.ConvertAll(enemies, s => s.GetHP());
+		Assert.All(enemies, s => Assert.True(s.GetPercentHP() < 1, "the smite strikes " + s.name));
+		Menu.Do("wait 1");
+		for (int i = 0; i < enemies.Length; i++) Assert.True(enemies[i].GetHP() <= struck[i], enemies[i].GetHP() + " after " + struck[i]);
+	}
+
+	[Fact]
 	public void TheSettingsPopupPausesSavesTheSoundAndItsRetreatLosesTheBattleRematchReturnsToBattleReady()
 	{
 		Menu.Open();
