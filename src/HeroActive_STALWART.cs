@@ -47,15 +47,15 @@ public class HeroActive_STALWART : ActiveSkill
 	}
 	
 	/// <summary>
-	/// Keeps the previous list when nothing is hit. Entries are raw units, not leaders, so every
-	/// hit unit is moved.
+	/// Empties the list when nothing is hit. Entries are raw units, not leaders, so every hit unit
+	/// is moved.
 	/// </summary>
 	private void RangeTarget(float radius)
 	{
 		int resultCount = Physics2D.OverlapCircleNonAlloc((Vector2)myUnit.GetLeaderPosition(), radius, _targetHits, myUnit.myEnemyLayerMask);
 		
+		_targetEnemyList.Clear();
 		if(resultCount > 0) {
-			_targetEnemyList.Clear();
 			for(int i=0; i<resultCount; ++i) {
 				Unit target = _targetHits[i].GetComponent<Unit>();
 				if(_targetEnemyList.Contains(target) == false) {
