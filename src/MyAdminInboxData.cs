@@ -55,7 +55,6 @@ public class MyAdminInboxData : MyDataController<AdminInboxData> {
 		myDataList.Clear();
 		strPrefKey = "ADMIN_INBOX";
 		base.Initialize( newNetData );
-		LoadData( null );
 	}
 	
 	/// <summary>
