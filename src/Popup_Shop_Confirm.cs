@@ -123,11 +123,10 @@ public class Popup_Shop_Confirm : MonoBehaviour
 
 				if (ZCV.m.gameData.BuyItem(ref priceInfo))
 				{
-					// Gem purchases add to the USE_GEM quest. The amount used is the item count,
-					// not the price.
+					// Gem purchases add the rubies spent to the USE_GEM quest.
 					if(!myItemData.priceInfo.isGold)
 					{
-						ZCV.m.questManager.AddAchieve(eQUEST.USE_GEM, ZUtil.GetValue(myItemData.priceInfo.count));
+						ZCV.m.questManager.AddAchieve(eQUEST.USE_GEM, priceInfo.price);
 						ZCV.m.questManager.SaveData();
 					}
 					switch(myItemData.itemType)
