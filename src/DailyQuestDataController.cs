@@ -103,9 +103,9 @@ public class DailyQuestDataController : QuestDataController
 		if (resetTime.CompareTo(standardDate) < 0)
 		{
 			myDataList.Clear();
-			// The list is replaced with the parser's fresh quest list before Reset clears each
-			// quest, and the new date is saved right away.
-			myDataList = questParser.myDataList;
+			// The list is replaced with a copy of the parser's fresh quest list before Reset clears
+			// each quest, and the new date is saved right away.
+			myDataList = new List<Quest>(questParser.myDataList);
 			resetTime = standardDate;
 			Reset();
 			SaveData(null);

@@ -453,9 +453,9 @@ public class QuestDataController : MyDataController<Quest>
     public override void FirsttimeLoad()
     {
         myDataList.Clear();
-        // Shares the parser's list instance, so later adds and removes change
-        // questParser.myDataList too.
-        myDataList = questParser.myDataList;
+        // A copy of the parser's list, so later adds and removes leave questParser.myDataList as
+        // parsed.
+        myDataList = new List<Quest>(questParser.myDataList);
         SaveData(null);
     }
 
