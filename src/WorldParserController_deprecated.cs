@@ -315,13 +315,13 @@ public class WorldParserController_deprecated : ZBase
 	}
 
 	/// <summary>
-	/// maxStageFileIndex is how many chapters ReloadWorld preloads. A max of 35 gives 3, so
-	/// chapters 1 to 3 (stages 0 to 29) are loaded.
+	/// maxStageFileIndex is how many chapters ReloadWorld preloads. A max of 35 gives 4, so
+	/// chapters 1 to 4 (stages 0 to 34) are loaded.
 	/// </summary>
 	public void State_READ_STAGE_INFO_Done(XmlParser parser)
 	{
 		maxStage = parser.GetIntValueAt(ZCV.MAIN_INDEX, "max", 0);
-		maxStageFileIndex = maxStage / 10;
+		maxStageFileIndex = (maxStage + 9) / 10;
 		subState++;
 	}
 
