@@ -532,6 +532,16 @@ public class XmlManager : MonoBehaviour
 				yield return new WaitForEndOfFrame();
 			}
 
+			for(int i = 0; i < xmlExtDataList.Count; ++i)
+			{
+				if(xmlExtDataList[i].IsReady() == false)
+				{
+					allReady = false;
+					break;
+				}
+				yield return new WaitForEndOfFrame();
+			}
+
 			for(int i = 0; i < (int)eSQUAD_FILE.MAX; ++i)
 			{
 				for(int squad = 0; squad < (int)eSQUADTYPE.MAX; ++squad)
@@ -563,6 +573,52 @@ public class XmlManager : MonoBehaviour
 					break;
 				}
 				yield return new WaitForEndOfFrame();
+			}
+
+			for(int i = 0; i < (int)ePASSIVESKILL.MAX; ++i)
+			{
+				if(passiveSkillDataList[i].IsReady() == false)
+				{
+					allReady = false;
+					break;
+				}
+				yield return new WaitForEndOfFrame();
+			}
+
+			for(int squad = 0; squad < (int)eSQUADTYPE.MAX; ++squad)
+			{
+				for(int star = 0; star < (int)eHEROSTAR.MAX; ++star)
+				{
+					if(heroDataList[squad][star].IsReady() == false)
+					{
+						allReady = false;
+						break;
+					}
+					yield return new WaitForEndOfFrame();
+				}
+			}
+
+			for(int w = 0; w < (int)eWORLD.MAX; ++w)
+			{
+				for(int squad = 0; squad < (int)eSQUADTYPE.MAX; ++squad)
+				{
+					if(enemyDataList[w][squad].IsReady() == false)
+					{
+						allReady = false;
+						break;
+					}
+					yield return new WaitForEndOfFrame();
+
+					for(int star = 0; star < (int)eHEROSTAR.MAX; ++star)
+					{
+						if(bossWorldList[w][squad][star].IsReady() == false)
+						{
+							allReady = false;
+							break;
+						}
+						yield return new WaitForEndOfFrame();
+					}
+				}
 			}
 
 			if(allReady == false)
