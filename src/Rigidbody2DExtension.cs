@@ -26,10 +26,10 @@ public static class Rigidbody2DExtension
 		Vector3 baseForce = dir.normalized * explosionForce * wearoff;
 		body.AddForce(baseForce);
 		
-		// The uplift factor depends only on upliftModifier and the radius, not on the body's
-		// distance.
+		// The uplift falls off with the body's distance like the base force, scaled by
+		// upliftModifier over the radius.
 		float upliftWearoff = 1 - upliftModifier / explosionRadius;
-		Vector2 upliftForce = (Vector2.up * explosionForce) * upliftWearoff;
+		Vector2 upliftForce = (Vector2.up * explosionForce) * upliftWearoff * wearoff;
 		body.AddForce(upliftForce);
 	}
 }
